@@ -16,7 +16,6 @@ using Localization;
 using IxreRia;
 using IxreRia.BLManager;
 using IxreRia.BLManager.Entities;
-using IxreRia.BLManager.XmlUtils;
 using IxreRia.DownloaderDB;
 using IxreRia.DownloaderEngine;
 using IxreRia.Utils;
@@ -630,12 +629,12 @@ namespace BrateNix
                 currentSkin = skin;
                 // Relative pack URI into this assembly's resources. Any skin value other than WOW
                 // or Diablo3 loads the black theme.
-                String skinPath = "BrateNix;;;component/Themes/BlackSkin.xaml";
+                String skinPath = "/BrateNix;component/Themes/BlackSkin.xaml";
 
                 if (skin == GuiSkin.WOW)
-                    skinPath = "BrateNix;;;component/Themes/WOWSkin/WOWSkin.xaml";
+                    skinPath = "/BrateNix;component/Themes/WOWSkin/WOWSkin.xaml";
                 else if (skin == GuiSkin.Diablo3)
-                    skinPath = "BrateNix;;;component/Themes/DiabloSkin/Diablo3Skin.xaml";
+                    skinPath = "/BrateNix;component/Themes/DiabloSkin/Diablo3Skin.xaml";
 
                 Uri uri = new Uri(skinPath, UriKind.Relative);
                 // now, load the dictionary   

@@ -3732,14 +3732,14 @@ namespace BrateNix {
                 return true;
             }
 
-            bool show = Settings.Default.ShowWoWNotice;
+            bool show = Properties.Settings.Default.ShowWoWNotice;
             if(show) {
                 bool checkResult = true;
                 var result = WPFMessageBox.Show(this, new LString("82DFAA08-6766-41d6-9566-F9E57BAAD27B", "Important notice").Translated, new LString("93C45D48-99EE-411a-BCB6-013FF3E79D81", "Users and owners of the World of Warcraft MMO Gaming Mouse are responsible for how they use the device within World of Warcraft.  SteelSeries and Blizzard Entertainment do not condone or support any actions or inappropriate implementations with any of the features of this mouse or its software that violates the rules set forth by Blizzard Entertainment and the World of Warcraft Terms of Use Agreement, such as the prohibition against automating gameplay. For more information, please review the World of Warcraft Terms of Use at http://www.worldofwarcraft.com/legal/termsofuse.html").Translated, null,
                     new LString("686B8CCB-CB27-4c3d-94DD-96C0DC80B77B", "Don't show it again.").Translated
                                 , WPFMessageBoxButtons.YesNo, WPFMessageBoxImage.Warning, out checkResult);
                 if(checkResult && result == WPFMessageBoxResult.Yes) {
-                    Settings.Default.ShowWoWNotice = false;
+                    Properties.Settings.Default.ShowWoWNotice = false;
                 }
                 return (result == WPFMessageBoxResult.Yes);
             }

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Linq;
 using System.Windows;
@@ -14,6 +15,8 @@ namespace BrateNix.Apex
     /// </summary>
     public partial class ApexZoneList : UserControl
     {
+        internal ObjectDataProvider ColorsZoneList => (ObjectDataProvider)Resources["ColorsZoneList"];
+
         #region EVENT HANDLER
         // Advanced Color Picker UserControl Event
         public event EventHandler OnColorChange;

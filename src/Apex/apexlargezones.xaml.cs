@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System.Windows;
 using System.Windows.Controls;
 using IxreRia;
@@ -10,6 +11,8 @@ namespace BrateNix.Apex
     /// </summary>
     public partial class ApexLargeZones : UserControl
     {
+        internal ObjectDataProvider ColorsZoneListLarge => (ObjectDataProvider)Resources["ColorsZoneListLarge"];
+
         public ApexLargeZones()
         {
             // Loads the XAML, including the ColorsZoneListLarge provider the list binds to.

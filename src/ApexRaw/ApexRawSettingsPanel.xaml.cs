@@ -22,15 +22,15 @@ namespace BrateNix.ApexRaw
 		{
 			this.InitializeComponent();
 
-			Localization.Translator.LanguageChanged += new EventHandler(Translator_LanguageChanged);
+			global::Localization.Translator.LanguageChanged += new EventHandler(Translator_LanguageChanged);
 
 			// Keys 0 to 3 are the polling-rate indexes stored in the settings: 0 is 125 Hz and 3
 			// is 1000 Hz.
 			Dictionary<uint, string> pollingRate = new Dictionary<uint, string>();
-			pollingRate.Add(0, new Localization.LString("{ba0e3db9-9592-4576-bdd9-c456165d6fdf}", "125 Hz").Translated);
-			pollingRate.Add(1, new Localization.LString("{77060599-c510-477f-94b8-2cfda0272e16}", "250 Hz").Translated);
-			pollingRate.Add(2, new Localization.LString("{2a12e151-d08b-449f-af7c-7d94d6ad89b2}", "500 Hz").Translated);
-			pollingRate.Add(3, new Localization.LString("{ccc65e6e-b21e-46ba-bc8a-d369280620ae}", "1000 Hz").Translated);
+			pollingRate.Add(0, new global::Localization.LString("{ba0e3db9-9592-4576-bdd9-c456165d6fdf}", "125 Hz").Translated);
+			pollingRate.Add(1, new global::Localization.LString("{77060599-c510-477f-94b8-2cfda0272e16}", "250 Hz").Translated);
+			pollingRate.Add(2, new global::Localization.LString("{2a12e151-d08b-449f-af7c-7d94d6ad89b2}", "500 Hz").Translated);
+			pollingRate.Add(3, new global::Localization.LString("{ccc65e6e-b21e-46ba-bc8a-d369280620ae}", "1000 Hz").Translated);
 			pollingRateScroll.SetValueNames(pollingRate);
 
 			// Keys run from 1 to 8, and level 1 is 0%.
@@ -60,10 +60,10 @@ namespace BrateNix.ApexRaw
 		private void Translator_LanguageChanged(object sender, EventArgs e)
 		{
 			Dictionary<uint, string> pollingRate = new Dictionary<uint, string>();
-			pollingRate.Add(0, new Localization.LString("{ba0e3db9-9592-4576-bdd9-c456165d6fdf}", "125 Hz").Translated);
-			pollingRate.Add(1, new Localization.LString("{77060599-c510-477f-94b8-2cfda0272e16}", "250 Hz").Translated);
-			pollingRate.Add(2, new Localization.LString("{2a12e151-d08b-449f-af7c-7d94d6ad89b2}", "500 Hz").Translated);
-			pollingRate.Add(3, new Localization.LString("{ccc65e6e-b21e-46ba-bc8a-d369280620ae}", "1000 Hz").Translated);
+			pollingRate.Add(0, new global::Localization.LString("{ba0e3db9-9592-4576-bdd9-c456165d6fdf}", "125 Hz").Translated);
+			pollingRate.Add(1, new global::Localization.LString("{77060599-c510-477f-94b8-2cfda0272e16}", "250 Hz").Translated);
+			pollingRate.Add(2, new global::Localization.LString("{2a12e151-d08b-449f-af7c-7d94d6ad89b2}", "500 Hz").Translated);
+			pollingRate.Add(3, new global::Localization.LString("{ccc65e6e-b21e-46ba-bc8a-d369280620ae}", "1000 Hz").Translated);
 			pollingRateScroll.SetValueNames(pollingRate);
 			// Assigning Rez to its own value re-applies the current selection against the newly
 			// translated names.

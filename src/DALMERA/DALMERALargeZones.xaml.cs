@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -17,6 +18,8 @@ namespace BrateNix.DALMERA
 
     public partial class DALMERALargeZones : UserControl
     {
+        internal ObjectDataProvider ColorsZoneListLarge => (ObjectDataProvider)Resources["ColorsZoneListLarge"];
+
         public DALMERALargeZones()
         {
             InitializeComponent();

@@ -46,7 +46,7 @@ namespace BrateNix.DALMERA {
         public DALMERASettingsPanel(MainGuiWindow p)
         {
             this.InitializeComponent();
-            Localization.Translator.LanguageChanged += Translator_LanguageChanged;
+            global::Localization.Translator.LanguageChanged += Translator_LanguageChanged;
             this.parent = p;
             this.parent.OnTabsStateChange += parent_OnTabsStateChange;
             
@@ -108,16 +108,16 @@ namespace BrateNix.DALMERA {
 
                     switch (tmp) {
                         case 0:
-                            so = Localization.Translator.TranslateForward(new Guid("65ad0c07-93f5-4053-a658-199c412cdcbc"), s);
+                            so = global::Localization.Translator.TranslateForward(new Guid("65ad0c07-93f5-4053-a658-199c412cdcbc"), s);
                             break;
                         case 1:
-                            so = Localization.Translator.TranslateForward(new Guid("435447be-f71e-4b94-b5f0-eeea74f6f207"), s);
+                            so = global::Localization.Translator.TranslateForward(new Guid("435447be-f71e-4b94-b5f0-eeea74f6f207"), s);
                             break;
                         case 2:
-                            so = Localization.Translator.TranslateForward(new Guid("e84d362b-85d7-4877-9dfd-e97a9b6f0182"), s);
+                            so = global::Localization.Translator.TranslateForward(new Guid("e84d362b-85d7-4877-9dfd-e97a9b6f0182"), s);
                             break;
                         case 3:
-                            so = Localization.Translator.TranslateForward(new Guid("8cf2ae8a-5f26-4619-9fce-30d0ae501bc7"), s);
+                            so = global::Localization.Translator.TranslateForward(new Guid("8cf2ae8a-5f26-4619-9fce-30d0ae501bc7"), s);
                             break;
                     }
                     azl.gbColorZones.Header = so;

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 namespace BrateNix.DALMERA {
     using System;
     using System.Windows;
@@ -7,6 +8,8 @@ namespace BrateNix.DALMERA {
     using CustomWPFColorPicker;
 
     public partial class DALMERAZoneList : UserControl {
+        internal ObjectDataProvider ColorsZoneList => (ObjectDataProvider)Resources["ColorsZoneList"];
+
         private ColorZone cz;
 
         public DALMERAZoneList() {

@@ -4,7 +4,6 @@
     using IxreRia.FirmwareFlasher;
     using System;
     using System.Resources;
-    using utils;
 
     /// <summary>
     /// Shows the flasher dialog modally. isRunning drops a nested request, such as OnCheckFirmware

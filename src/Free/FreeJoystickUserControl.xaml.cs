@@ -5,17 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Runtime.CompilerServices;
 using IxreRia;
-using IxreRia.Config;
-using IxreRia.Generic;
-using IxreRia.Input;
-using IxreRia.Managers;
 using IxreRia.Devices;
-using IxreRia.Devices.Free;
-using IxreRia.Devices.Free.Exceptions;
 using BrateNix.Free.ViewModel;
 using BrateNix.Free;
-using BrateNix.Free.Services;
-using BrateNix.Helpers;
 using Localization;
 
 namespace BrateNix.Free

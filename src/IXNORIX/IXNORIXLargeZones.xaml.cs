@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Windows.Controls;
 using System.Xml.Serialization;
@@ -14,6 +15,8 @@ namespace BrateNix.IXNORIX
 {
     public partial class IXNORIXLargeZones : UserControl
     {
+        internal ObjectDataProvider ColorsZoneListLarge => (ObjectDataProvider)Resources["ColorsZoneListLarge"];
+
         #region init ..
         public IXNORIXLargeZones()
         {

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using IxreRia.Devices;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,6 +9,8 @@ namespace BrateNix.LORVETIA {
     /// Interaction logic for LORVETIALargeZones.xaml
     /// </summary>
     public partial class LORVETIALargeZones : UserControl   {
+        internal ObjectDataProvider ColorsZoneListLarge => (ObjectDataProvider)Resources["ColorsZoneListLarge"];
+
 
         /// <summary>
         /// Loads the XAML layout. This control adds no behaviour of its own.

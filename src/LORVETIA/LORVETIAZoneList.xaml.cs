@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -16,6 +17,8 @@ namespace BrateNix.LORVETIA
     /// </summary>
     public partial class LORVETIAZoneList : UserControl
     {
+        internal ObjectDataProvider ColorsZoneList => (ObjectDataProvider)Resources["ColorsZoneList"];
+
         /// <summary>
         /// Raised after a zone's colour is set by the picker, the Bisque button or Paste; the
         /// sender is the changed ColorZone.

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -17,6 +18,8 @@ namespace BrateNix.MSIGEColor
 
     public partial class MSIGEColorLargeZones : UserControl
     {
+        internal ObjectDataProvider ColorsZoneListLarge => (ObjectDataProvider)Resources["ColorsZoneListLarge"];
+
         public MSIGEColorLargeZones()
         {
             InitializeComponent();

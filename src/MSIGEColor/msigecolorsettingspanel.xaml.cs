@@ -332,7 +332,7 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 			MSIGEColorColorModeEnum colorMode = aps.Layers[num].ColorMode;
 			// The effect is selected between the manual: false and manual: true calls; keep that
 			// order.
-			colorZoneSliders.Start_cmbEffects_SelectionChanged(manual: false);
+			colorZoneSliders.Start_cmbEffects_SelectionChanged(false);
 			foreach (ComboBoxItem item in colorZoneSliders.cmbEffects.Items)
 			{
 				if (item.Tag != null)
@@ -351,7 +351,7 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 					item.IsSelected = false;
 				}
 			}
-			colorZoneSliders.Start_cmbEffects_SelectionChanged(manual: true);
+			colorZoneSliders.Start_cmbEffects_SelectionChanged(true);
 			colorZoneSliders.Load(aps, num);
 			colorZoneSliders.PropertyChanged += azl_PropertyChanged;
 			// Save, UpdateMSIGEColorZoneList and the language handler all read the layer index
@@ -397,7 +397,7 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 			}
 			uint param = Convert.ToUInt32(slider.Tag);
 			MSIGEColorColorModeEnum colorMode = aps.Layers[param].ColorMode;
-			slider.Start_cmbEffects_SelectionChanged(manual: false);
+			slider.Start_cmbEffects_SelectionChanged(false);
 			foreach (ComboBoxItem item in slider.cmbEffects.Items)
 			{
 				if (item.Tag != null)
@@ -416,7 +416,7 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 					item.IsSelected = false;
 				}
 			}
-			slider.Start_cmbEffects_SelectionChanged(manual: true);
+			slider.Start_cmbEffects_SelectionChanged(true);
 			if (slider.czl?.ColorsZoneList.Data is ColorZones colorZones)
 			{
 				colorZones.ManualUpdate(colorMode);

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +10,8 @@ namespace BrateNix.MSIGEColor;
 
 public partial class MSIGEColorZoneList : UserControl
 {
+    internal ObjectDataProvider ColorsZoneList => (ObjectDataProvider)Resources["ColorsZoneList"];
+
 	/// <summary>
 	/// Zone last clicked, used by the picker result handler and Button_Click.
 	/// </summary>

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using IxreRia.Devices;
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,8 @@ namespace BrateNix.MSIGEMono
     /// Interaction logic for MSIGEMonoLargeZones.xaml
     /// </summary>
     public partial class MSIGEMonoLargeZones : UserControl   {
+        internal ObjectDataProvider ColorsZoneListLarge => (ObjectDataProvider)Resources["ColorsZoneListLarge"];
+
 
         public MSIGEMonoLargeZones() {
             InitializeComponent();

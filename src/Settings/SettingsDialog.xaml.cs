@@ -9,7 +9,6 @@ using IxreRia;
 using IxreRia.BLManager;
 using IxreRia.Utils;
 using BrateNix.Properties;
-using BrateNix.Utils;
 
 namespace BrateNix.Settings
 {

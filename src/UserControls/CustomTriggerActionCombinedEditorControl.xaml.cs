@@ -5,15 +5,12 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using FontDialogWPF;
-using Ini;
 using ISSPlugin;
 using Microsoft.Samples.CustomControls;
 using IxreRia.Actions;
 using IxreRia.BLManager.Entities;
-using IxreRia.SSScript;
 using BrateNix.UserControls.SepparateActionListEditors;
 using MessageBox = System.Windows.MessageBox;
-using Utilities.SX;
 using Application = System.Windows.Application;
 
 
@@ -335,10 +332,10 @@ namespace BrateNix.UserControls
                 cace.SetIgnoreFocusRequest(true);
                 
                 
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke((System.Action)(() =>
                 {
                      
-                    Dispatcher.BeginInvoke((Action)(() => { cace.SetIgnoreFocusRequest(false); }), DispatcherPriority.SystemIdle);
+                    Dispatcher.BeginInvoke((System.Action)(() => { cace.SetIgnoreFocusRequest(false); }), DispatcherPriority.SystemIdle);
                 }), DispatcherPriority.SystemIdle);
             }
         }

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +10,8 @@ namespace BrateNix.UserControls
 {
     public partial class CustomTriggerPanel : UserControl
     {
+        internal ObjectDataProvider CustomActionDataContext => (ObjectDataProvider)Resources["CustomActionDataContext"];
+
         public event EventHandler OnCustomActionChanged;
         /// <summary>
         /// Null when nothing is selected; SelCustomAction then returns null and SelIndex holds -1.

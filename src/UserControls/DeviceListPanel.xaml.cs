@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 
-using IxreRia.DALManager.Entities;
 using IxreRia.BLManager.Entities;
 
 namespace BrateNix.UserControls

@@ -8,9 +8,7 @@ using IxreRia.BLManager;
 using IxreRia.BLManager.Entities;
 using Action = IxreRia.BLManager.Entities.Action;
 using IxreRia.CommunicationsManager.CommunicationsManager;
-using IxreRia.CommunicationsManager.DrawerBase;
 using Localization;
-using IxreRia.CommunicationsManager.DeviceBase;
 
 
 using System.Collections;

@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
-using BrateNix.HotSpot;
-using BrateNix.RazorObject;
 
 namespace BrateNix.UserControls
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using IxreRia.BLManager.Entities;
 using IxreRia.Actions;
-using IxreRia.SSScript;
 using System.Windows.Media;
 using IxreRia.Utils;
 using BrateNix.UserControls.SepparateActionListEditors;
@@ -350,7 +349,7 @@ namespace BrateNix.UserControls
                             fontSize = 23.999399999999998;
                         else
                             fontSize = 15.9996;
-                        IxreRia.Utils.WPFMessageBox.Show(GuiManager.GetMainGuiFromInstance(), "ENGINE", "Font size must be between 6 - 18", IxreRia.Utils.WPFMessageBoxButtons.OK, IxreRia.Utils.WPFMessageBoxImage.Warning);
+                        WPFMessageBox.Show(GuiManager.GetMainGuiFromInstance(), "ENGINE", "Font size must be between 6 - 18", IxreRia.Utils.WPFMessageBoxButtons.OK, IxreRia.Utils.WPFMessageBoxImage.Warning);
                     }
                     else
                     {

@@ -30,6 +30,9 @@ namespace BrateNix.UserControls
     /// </summary>
     public partial class MainDevicePanel : System.Windows.Controls.UserControl
     {
+        internal ObjectDataProvider DeviceHotSpotList => (ObjectDataProvider)Resources["DeviceHotSpotList"];
+        internal Label lblPELRAVELLayers = new Label();
+
 
         #region private variables
 

@@ -13,7 +13,7 @@ namespace BrateNix.UserControls
 	{
 		string oldlblCaption;
 		readonly string lblCaption;
-		private string hLabel = new Localization.LString("{ea5958a3-60e0-4133-84d8-e649165de07e}", "Button").Translated;
+		private string hLabel = new global::Localization.LString("{ea5958a3-60e0-4133-84d8-e649165de07e}", "Button").Translated;
 		readonly string lblTooltip;
 		readonly Guid hotSpotID;
 		readonly int hotSpotType;

@@ -21,6 +21,8 @@ namespace BrateNix.UserControls
     /// </summary>
     public partial class StatisticDevicePanel : UserControl
     {
+        internal ObjectDataProvider StatDeviceHotSpotList => (ObjectDataProvider)Resources["StatDeviceHotSpotList"];
+
         /// <summary>
         /// A value of -1 makes the next LayoutUpdated see a skin mismatch and remeasure label
         /// widths, as long as no skin casts to -1. LoadMappingByLayout resets it after rebuilding

@@ -1,3 +1,4 @@
+using System.Windows.Data;
 namespace BrateNix.UserControls
 {
 	using System;
@@ -13,6 +14,8 @@ namespace BrateNix.UserControls
 	
 	public partial class StatisticListViewPanel : UserControl
 	{
+	    internal ObjectDataProvider StatDeviceHotSpotList => (ObjectDataProvider)Resources["StatDeviceHotSpotList"];
+
 		public event EventHandler OnHotSpotSelected;
 		public StatisticListViewPanel()
 		{

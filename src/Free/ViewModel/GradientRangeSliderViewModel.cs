@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using Utilities;
-using Utilities.Extensions;
 
 namespace BrateNix.Free.ViewModel
 {

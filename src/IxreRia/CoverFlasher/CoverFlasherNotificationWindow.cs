@@ -24,7 +24,7 @@ namespace IxreRia.CoverFlasher
         {
             // This replaces every merged dictionary of the whole application with this theme, not
             // just the dictionaries of this window.
-            ResourceDictionary dictionary = Application.LoadComponent(new Uri("IxreRia;;;component/Themes/BlackSkin.xaml", UriKind.Relative)) as ResourceDictionary;
+            ResourceDictionary dictionary = Application.LoadComponent(new Uri("/BrateNix;component/Themes/BlackSkin.xaml", UriKind.Relative)) as ResourceDictionary;
             var w = Application.Current.Resources.MergedDictionaries;
             if (w.Count > 0)
             {

@@ -32,7 +32,7 @@ namespace IxreRia.DownloaderEngine
         /// </summary>
         private void UpdateNotificationWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            Uri DefApp = new Uri("IxreRia;;;component/Themes/BlackSkin.xaml", UriKind.Relative);
+            Uri DefApp = new Uri("/BrateNix;component/Themes/BlackSkin.xaml", UriKind.Relative);
             ResourceDictionary DefAppDictionary = Application.LoadComponent(DefApp) as ResourceDictionary;
             System.Collections.ObjectModel.Collection<ResourceDictionary> MergedDictionaries = Application.Current.Resources.MergedDictionaries;
             if (MergedDictionaries.Count > 0)

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using IxreRia.Actions;
-using IxreRia.SSScript;
 using Localization;
 
 namespace BrateNix.UserControls.SepparateActionListEditors

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using Localization;
 using IxreRia.Actions;
 using IxreRia.CommunicationsManager;
-using IxreRia.SSScript;
 using IxreRia.Utils;
 using Utilities;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using IxreRia.Actions;
 using Localization;
-using IxreRia.SSScript;
 using System.Windows.Media;
 
 namespace BrateNix.UserControls.SepparateActionListEditors

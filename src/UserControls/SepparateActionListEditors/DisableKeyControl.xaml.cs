@@ -1,6 +1,5 @@
 using System;
 using IxreRia.Actions;
-using IxreRia.SSScript;
 
 namespace BrateNix.UserControls.SepparateActionListEditors
 {

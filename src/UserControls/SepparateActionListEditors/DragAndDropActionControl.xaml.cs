@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using IxreRia.Actions;
-using IxreRia.SSScript;
 using Localization;
 using ZEngineLib.CommunicationsManager;
 using IxreRia;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using IxreRia.SSScript;
 using IxreRia.Actions;
 
 namespace BrateNix.UserControls.SepparateActionListEditors

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using IxreRia.Actions;
-using IxreRia.SSScript;
 using Utilities;
 using IxreRia;
 

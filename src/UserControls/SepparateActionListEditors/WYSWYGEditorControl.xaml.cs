@@ -1,5 +1,4 @@
 using IxreRia.Actions;
-using IxreRia.SSScript;
 using System;
 using System.Linq;
 using System.Windows;

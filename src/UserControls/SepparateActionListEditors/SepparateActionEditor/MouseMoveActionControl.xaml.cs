@@ -2,10 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using BrateNix.ColorPicker;
-using IxreRia.SSScript;
 using IxreRia.Actions;
-using DownDetector;
 using ZEngineLib.CommunicationsManager;
 using Localization;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using BrateNix.ColorPicker;
-using IxreRia.SSScript;
 using IxreRia.Actions;
-using DownDetector;
 using ZEngineLib.CommunicationsManager;
 using Utilities;
 using Localization;

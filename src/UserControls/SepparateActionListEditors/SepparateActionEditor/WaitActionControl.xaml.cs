@@ -2,8 +2,6 @@ using System;
 using System.Windows.Controls;
 using Localization;
 using IxreRia.Actions;
-using IxreRia.SSScript;
-using BrateNix.ColorPicker;
 using Utilities;
 
 namespace BrateNix.UserControls.SepparateActionListEditors.SepparateActionEditor

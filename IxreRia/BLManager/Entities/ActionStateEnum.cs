@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace IxreRia.BLManager.Entities
+{
+    public enum ActionStateEnum
+    {
+        Action,
+        Default,
+        Disabled,
+        Edited,
+        ProfileAction
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace IxreRia.BLManager.Entities
+{
+    public enum DeviceType
+    {
+        Apex,
+        AS50,
+        Falcon,
+        FreeDevice,
+        FreeSensei,
+        GameMOUSE,
+        HeadsetDevice,
+        Hunt,
+        KeyboardDevice,
+        MouseDevice,
+        MXDevice
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace IxreRia.BLManager.Entities
+{
+    public class ProfileMapping : Mapping
+    {
+
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace IxreRia.BLManager.Entities
+{
+    public enum ProfileStateEnum
+    {
+        Default,
+        Profile,
+        User,
+        UserState
+    }
+}

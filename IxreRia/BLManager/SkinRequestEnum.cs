@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace IxreRia.BLManager
+{
+    public enum SkinRequestEnum
+    {
+        D3,
+        Default,
+        WOW
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace IxreRia.Devices
+{
+    public enum MSIGEColorColorModeEnum
+    {
+        Gaming,
+        msAudioMode,
+        msGamingMode,
+        msGaysDualMode,
+        Off,
+        OneColor
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Threading;
+using System.Windows.Media;
+
+namespace ISSPlugin
+{
+    public interface ISSEditor
+    {
+        bool IsValidSaveState();
+
+        void Load(object trigger);
+
+        event EventHandler OnStateChange;
+
+        object Save();
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Controls.Primitives;
+
+namespace BrateNix
+{
+    public enum Highlight
+    {
+
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Controls.Primitives;
+
+namespace BrateNix.UserControls
+{
+    public enum FreeBtnType
+    {
+        LJoy8,
+        LJoyMouse,
+        None,
+        RJoy8,
+        RJoyMouse
+    }
+}
