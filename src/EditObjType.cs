@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix
 {
+    /// <summary>
+    /// What the key editor currently edits: an action of the actions tree or a hotspot mapping.
+    /// </summary>
     public enum EditObjType
     {
         Action,

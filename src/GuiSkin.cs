@@ -1,17 +1,14 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix
 {
+    /// <summary>
+    /// Skin of the GUI. The values are stored as int in the GuiCurrentSkin setting and read back
+    /// as 1 = Diablo, 2 = WOW, anything else = Black, so they must not change.
+    /// </summary>
     public enum GuiSkin
     {
-        Black,
-        Diablo3,
-        SteelSkin,
-        WOW
+        Black = 0,
+        Diablo3 = 1,
+        WOW = 2,
+        SteelSkin = 3
     }
 }

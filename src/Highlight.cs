@@ -1,14 +1,11 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix
 {
+    /// <summary>
+    /// Highlight style of an SSButton; its name keys the style resource
+    /// (ComponentResourceKey(SSButton, name)).
+    /// </summary>
     public enum Highlight
     {
-
+        None
     }
 }

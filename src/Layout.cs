@@ -1,12 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix
 {
+    /// <summary>
+    /// Frame layout of a CustomWindow. The name is part of the frame-style dictionary file name
+    /// (Themes/resFrameStyle...&lt;Layout&gt;[Max].xaml).
+    /// </summary>
     public enum Layout
     {
         CustomWindow,

@@ -204,6 +204,8 @@ namespace BrateNix {
 
             customTriggerPanel = new CustomTriggerPanel();
             customTriggerPanel.OnEditCustomAction += customActionPanel_OnEditCustomAction;
+            customTriggerPanel.OnNewCustomAction += customTriggerPanel_OnNewCustomAction;
+            customTriggerPanel.OnRemoveCustomAction += customTriggerPanel_OnRemoveCustomAction;
 
             onboardProfiles = new OnboardProfilesPanel();
 
@@ -681,6 +683,26 @@ namespace BrateNix {
             }
         }
 
+        private void customTriggerPanel_OnNewCustomAction(object sender, EventArgs e) {
+            if(CurrentProfile != null) {
+                if(CurrentProfile.Profile.CustomTriggers == null)
+                    CurrentProfile.Profile.CustomTriggers = new List<CustomTrigger>();
+                CurrentProfile.Profile.CustomTriggers.Add(new CustomTrigger { ID = Guid.NewGuid(), Name = "NewCustomTrigger", Action = new ActionList() });
+                IsEdited = true;
+                LoadCustomAction(2);
+                ManageGuiButtons();
+            }
+        }
+
+        private void customTriggerPanel_OnRemoveCustomAction(object sender, EventArgs e) {
+            if(CurrentProfile != null && CurrentProfile.Profile.CustomTriggers != null && customTriggerPanel.SelCustomAction != null) {
+                CurrentProfile.Profile.CustomTriggers.Remove(customTriggerPanel.SelCustomAction);
+                IsEdited = true;
+                LoadCustomAction(-1);
+                ManageGuiButtons();
+            }
+        }
+
         private void customActionPanel_OnEditCustomAction(object sender, EventArgs e) {
             CustomTrigger ct = customTriggerPanel.SelCustomAction;
             ShowCTEditor(ct);
@@ -989,8 +1011,8 @@ namespace BrateNix {
                             foreach(KeyValuePair<int, string> kvp in CurrentProfile.Profile.GetHotKeyAlternators()) {
                                 foreach(Mapping map in (List<IxreRia.BLManager.Entities.Mapping>)CurrentProfile.Profile.HotKeyLayers[kvp.Key]) {
                                     if(map.Action != null && map.Action.ID == act.ID) {
-                                        map.Action = null;
                                         map.Action.IsDeleted = true;
+                                        map.Action = null;
                                         map.IsOriginal = true;
                                         map.IsDirty = true;
                                         if(kvp.Key == mainDevicePanel.hkCurrentLayout) {
@@ -1670,6 +1692,7 @@ namespace BrateNix {
                     tabcol0.Width = GridLength.Auto;
                     rbButtons.Visibility = System.Windows.Visibility.Visible;
                     tabcol1.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    rbCustomT.Visibility = System.Windows.Visibility.Visible;
                     tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
                     rbSettings.Visibility = System.Windows.Visibility.Visible;
                     tabcol4.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);

@@ -1,14 +1,27 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.Actions
 {
+    /// <summary>
+    /// Identifies a key by its HID usage page and usage id; equal values name the same key (dictionary key).
+    /// </summary>
     public struct KeyIdentified
     {
-        public KeyIdentified(uint hidPage, uint hidId) { }
+        /// <summary>
+        /// Creates the key of usage <paramref name="hidId"/> on page <paramref name="hidPage"/>.
+        /// </summary>
+        public KeyIdentified(uint hidPage, uint hidId)
+        {
+            HidPage = hidPage;
+            HidId = hidId;
+        }
+
+        /// <summary>
+        /// HID usage page (0x07 keyboard, 0x09 buttons, 0x0C consumer).
+        /// </summary>
+        public uint HidPage { get; }
+
+        /// <summary>
+        /// HID usage id on the page.
+        /// </summary>
+        public uint HidId { get; }
     }
 }

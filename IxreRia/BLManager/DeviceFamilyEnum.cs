@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.BLManager
 {
+    /// <summary>
+    /// Device families that bring their own GUI skin (Diablo III and World of Warcraft editions).
+    /// </summary>
     public enum DeviceFamilyEnum
     {
         D3,

@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.BLManager
 {
+    /// <summary>
+    /// Skin the engine asks the GUI to apply when a device connects (OnSkinRequest).
+    /// </summary>
     public enum SkinRequestEnum
     {
         D3,

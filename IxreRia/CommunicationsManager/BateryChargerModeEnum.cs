@@ -1,18 +1,14 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.CommunicationsManager
 {
+    /// <summary>
+    /// Charging-pad state reported by a wireless mouse (values as the mouse reports them).
+    /// </summary>
     public enum BateryChargerModeEnum
     {
-        EnteredUnknownState,
-        MouseChargingByPadOff,
-        MouseChargingByPadOn,
-        MouseNotOnPad,
-        MouseOnPad
+        EnteredUnknownState = 0,
+        MouseOnPad = 1,
+        MouseNotOnPad = 2,
+        MouseChargingByPadOn = 3,
+        MouseChargingByPadOff = 4
     }
 }

@@ -1,18 +1,14 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.CommunicationsManager
 {
+    /// <summary>
+    /// Battery level reported by a wireless mouse (values as the mouse reports them).
+    /// </summary>
     public enum BateryStatusEnum
     {
-        BatteryCharging,
-        BatteryCritical,
-        BatteryEmpty,
-        BatteryFull,
-        BatteryLow
+        BatteryEmpty = 0,
+        BatteryCritical = 1,
+        BatteryLow = 2,
+        BatteryFull = 3,
+        BatteryCharging = 4
     }
 }

@@ -1,23 +1,91 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
+using System.Linq;
 using System.Windows.Threading;
-using System.Windows.Media;
+using DeviceStandIn;
+using IxreRia.FirmwareFlasher;
 
 namespace IxreRia.CoverFlasher
 {
+    /// <summary>
+    /// Keeps the ROM of the device covers current: finds a connected device whose cover ROM is older than the image shipped
+    /// for it (Rom entries of Data/Firmware/Firmware.xml) and flashes the image.
+    /// </summary>
     public static class RomFlasherUtils
     {
+        /// <summary>
+        /// Progress of flashing: fraction 0..1 of the step, the step, a message (for <see cref="Operations.Error"/>).
+        /// </summary>
+        /// <returns>false to stop flashing</returns>
         public delegate bool OnProgress(double progress, Operations operationID, string message);
 
+        /// <summary>
+        /// Steps of flashing.
+        /// </summary>
         public enum Operations { Error, Verify, Writing }
 
-        public static bool FlashFirmware(IxreRia.CoverFlasher.RomFlasherUtils.OnProgress onProgress, Dispatcher dispatcher)
+        /// <summary>
+        /// Element of the firmware list that names a cover ROM image.
+        /// </summary>
+        private const string Kind = "Rom";
+
+        /// <summary>
+        /// Raised by <see cref="CheckConnectedDevices"/> when a connected device's cover ROM is older than its image
+        /// (sender: its PhysicalID). The GUI then offers to flash it.
+        /// </summary>
+        public static event EventHandler OnCheckFirmware;
+
+        /// <summary>
+        /// Checks the connected devices and raises <see cref="OnCheckFirmware"/> when a cover ROM needs flashing (call on
+        /// start and when a device is connected, on the GUI thread: the handler shows a dialog).
+        /// </summary>
+        /// <returns>true when the event was raised</returns>
+        public static bool CheckConnectedDevices()
         {
-            throw new NotImplementedException();
+            StandInDevice device = FindDevice();
+            if (device == null)
+            {
+                return false;
+            }
+            EventHandler handler = OnCheckFirmware;
+            if (handler != null)
+            {
+                handler(device.PhysicalID, EventArgs.Empty);
+            }
+            return true;
         }
 
-        public static event EventHandler OnCheckFirmware;
+        /// <summary>
+        /// Flashes the cover ROM that needs the update: writes the image block by block and verifies it. Progress is
+        /// reported on the calling thread.
+        /// </summary>
+        /// <returns>true when the image was written and verified; false when no cover needs it, flashing failed or
+        /// <paramref name="onProgress"/> stopped it</returns>
+        public static bool FlashFirmware(IxreRia.CoverFlasher.RomFlasherUtils.OnProgress onProgress, Dispatcher dispatcher)
+        {
+            Func<double, FirmwareImages.Step, string, bool> progress = (p, step, message) => onProgress == null ||
+                onProgress(p, step == FirmwareImages.Step.Writing ? Operations.Writing : step == FirmwareImages.Step.Verifying ? Operations.Verify : Operations.Error, message);
+            StandInDevice device = FindDevice();
+            byte[] image = device == null ? null : FirmwareImages.Load(Kind, device.PhysicalID);
+            if (image == null)
+            {
+                progress(0, FirmwareImages.Step.Error, device == null ? "no cover needs an update" : "the ROM image cannot be read");
+                return false;
+            }
+            if (!FirmwareImages.WriteAndVerify(image, device.EraseRom, device.WriteRomBlock, device.ReadRom, progress))
+            {
+                return false;
+            }
+            device.FinishRom(FirmwareImages.FindVersion(Kind, device.PhysicalID));
+            return true;
+        }
+
+        private static StandInDevice FindDevice()
+        {
+            return StandInDevices.Connected.FirstOrDefault(d =>
+            {
+                string version = FirmwareImages.FindVersion(Kind, d.PhysicalID);
+                return version != null && FirmwareImages.IsOlder(d.RomVersion, version);
+            });
+        }
     }
 }

@@ -1,19 +1,86 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
+using System.Threading;
+using DeviceStandIn;
 
 namespace IxreRia.Devices
 {
+    /// <summary>
+    /// Watches the FREE gamepad: in measure mode the pad reports its raw joystick positions, which are passed on
+    /// through <see cref="FreeJoystickMoved"/> (on the thread that turned measure mode on).
+    /// </summary>
     public static class FreeDetector
     {
+        private const string FreePid = "PID_1412";
+        private static readonly object sync = new object();
+        private static bool measuring;
+        private static SynchronizationContext context;
+
+        /// <summary>
+        /// Raw joystick positions while measuring: device (its PID), left x, left y, right x, right y.
+        /// </summary>
         public static event Action<uint, int, int, int, int> FreeJoystickMoved;
 
+        /// <summary>
+        /// True while measure mode is on.
+        /// </summary>
+        public static bool MeasureMode
+        {
+            get { return measuring; }
+        }
+
+        /// <summary>
+        /// Turns measure mode (raw joystick reporting) of the connected FREE pads on or off.
+        /// </summary>
         public static void SetMesureMode(bool on)
         {
-            throw new NotImplementedException();
+            lock (sync)
+            {
+                foreach (StandInDevice device in StandInDevices.Connected)
+                {
+                    if (IsFree(device))
+                    {
+                        device.MeasureMode = on;
+                    }
+                }
+                if (on == measuring)
+                {
+                    return;
+                }
+                measuring = on;
+                if (on)
+                {
+                    context = SynchronizationContext.Current;
+                    StandInDevices.JoystickReport += StandInDevices_JoystickReport;
+                }
+                else
+                {
+                    StandInDevices.JoystickReport -= StandInDevices_JoystickReport;
+                    context = null;
+                }
+            }
+        }
+
+        private static bool IsFree(StandInDevice device)
+        {
+            return device.PhysicalID != null && device.PhysicalID.ToUpperInvariant().Contains(FreePid);
+        }
+
+        private static void StandInDevices_JoystickReport(StandInDevice device, int x, int y, int rx, int ry)
+        {
+            if (!measuring || !IsFree(device))
+            {
+                return;
+            }
+            const uint pid = 0x1412;
+            SynchronizationContext target = context;
+            if (target != null && target != SynchronizationContext.Current)
+            {
+                target.Post(state => FreeJoystickMoved?.Invoke(pid, x, y, rx, ry), null);
+            }
+            else
+            {
+                FreeJoystickMoved?.Invoke(pid, x, y, rx, ry);
+            }
         }
     }
 }

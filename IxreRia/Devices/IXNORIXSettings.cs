@@ -1,28 +1,85 @@
-using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
+using System.Xml.Serialization;
 
 namespace IxreRia.Devices
 {
+    /// <summary>
+    /// Settings of the IXNORIX keyboard (GT72 key colours), stored in Profile.Settings: the keyboard region and per layer (and for the sleep layer, used while the computer sleeps) the lighting effect and the zone colours.
+    /// </summary>
     public class IXNORIXSettings
     {
-        public IXNORIXSettings() { }
+        static IXNORIXSettings()
+        {
+            List<List<Point>> zones = new List<List<Point>>
+            {
+                SettingsXml.Rectangle(20, 40, 250, 180), SettingsXml.Rectangle(275, 40, 250, 180), SettingsXml.Rectangle(530, 40, 250, 180),
+                SettingsXml.Rectangle(0, 40, 15, 180), SettingsXml.Rectangle(20, 240, 375, 25), SettingsXml.Rectangle(405, 240, 375, 25),
+                SettingsXml.Rectangle(350, 280, 100, 30)
+            };
+            LargeZones = zones.GetRange(0, 3);
+            SmallZones = SettingsXml.Scale(SettingsXml.SmallScale, zones.ToArray());
+            SmallDualZones = SettingsXml.Scale(SettingsXml.SmallScale, SettingsXml.Rectangle(20, 40, 375, 180), SettingsXml.Rectangle(405, 40, 375, 180));
+        }
 
-        public IXNORIXSettings(byte region, Dictionary<uint, IxreRia.Devices.IXNORIXLayer> layers, IxreRia.Devices.IXNORIXLayer sleepLayer) { }
+        /// <summary>
+        /// The factory settings ("Restore Defaults"): region 0 (not set: the panel reads it from the keyboard) and four factory layers; the sleep layer is off.
+        /// </summary>
+        public IXNORIXSettings()
+        {
+            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.IXNORIXLayer());
+            SleepLayer = new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
+        }
 
-        public static List<List<Point>> LargeZones { get; set; }
+        /// <summary>
+        /// Settings with the given region and layers (the layers are kept, not copied).
+        /// </summary>
+        public IXNORIXSettings(byte region, Dictionary<uint, IxreRia.Devices.IXNORIXLayer> layers, IxreRia.Devices.IXNORIXLayer sleepLayer)
+        {
+            Region = region;
+            Layers = layers ?? SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.IXNORIXLayer());
+            SleepLayer = sleepLayer ?? new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
+        }
 
-        public Dictionary<uint, IxreRia.Devices.IXNORIXLayer> Layers { get; set; }
-
+        /// <summary>
+        /// Keyboard region (layout) id; 0 = not set.
+        /// </summary>
         public byte Region { get; set; }
 
+        /// <summary>
+        /// The layers by number (0..3).
+        /// </summary>
+        [XmlIgnore]
+        public Dictionary<uint, IxreRia.Devices.IXNORIXLayer> Layers { get; set; }
+
+        /// <summary>
+        /// <see cref="Layers"/> as stored in a profile.
+        /// </summary>
+        [XmlArray("Layers"), XmlArrayItem("Layer")]
+        public LayerEntry<IxreRia.Devices.IXNORIXLayer>[] LayerEntries
+        {
+            get { return LayerEntry<IxreRia.Devices.IXNORIXLayer>.FromDictionary(Layers); }
+            set { Layers = LayerEntry<IxreRia.Devices.IXNORIXLayer>.ToDictionary(value); }
+        }
+
+        /// <summary>
+        /// Lighting while the computer sleeps (effect: a Tag of the sleep effect combo, 0 = off).
+        /// </summary>
         public IxreRia.Devices.IXNORIXLayer SleepLayer { get; set; }
 
-        public static List<List<Point>> SmallDualZones { get; set; }
+        /// <summary>
+        /// Outlines of keyboard zones 1-3 on the key picture.
+        /// </summary>
+        public static List<List<Point>> LargeZones { get; set; }
 
+        /// <summary>
+        /// Outlines of zones 1-7 in the panel's zone list: keyboard left, middle, right, left side, light bar left and right, logo (the gaming zone uses the first).
+        /// </summary>
         public static List<List<Point>> SmallZones { get; set; }
+
+        /// <summary>
+        /// Outlines of the two Dual Color zones in the panel's zone list.
+        /// </summary>
+        public static List<List<Point>> SmallDualZones { get; set; }
     }
 }

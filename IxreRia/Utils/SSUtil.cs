@@ -1,22 +1,55 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
 
 namespace IxreRia.Utils
 {
+    /// <summary>
+    /// Small helpers of the engine.
+    /// </summary>
     public static class SSUtil
     {
-        public static void CopyStream(System.IO.Stream input, System.IO.Stream output)
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetForegroundWindow();
+
+        [DllImport("user32.dll")]
+        private static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId);
+
+        /// <summary>
+        /// Copies the rest of <paramref name="input"/> to <paramref name="output"/>.
+        /// </summary>
+        public static void CopyStream(Stream input, Stream output)
         {
-            throw new NotImplementedException();
+            byte[] buffer = new byte[32768];
+            int read;
+            while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                output.Write(buffer, 0, read);
+            }
         }
 
+        /// <summary>
+        /// Whether the program is the active application (its window is the foreground window), i.e. whether
+        /// the keys typed now go to it. False where this cannot be asked (no Windows desktop).
+        /// </summary>
         public static bool IsTalriRoActive()
         {
-            throw new NotImplementedException();
+            try
+            {
+                IntPtr window = GetForegroundWindow();
+                if (window == IntPtr.Zero)
+                {
+                    return false;
+                }
+                uint processId;
+                GetWindowThreadProcessId(window, out processId);
+                return processId == (uint)Process.GetCurrentProcess().Id;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 }

@@ -1,16 +1,110 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
+using System.IO;
+using System.Xml.Serialization;
+using Utilities;
 
 namespace IxreRia.Utils
 {
+    /// <summary>
+    /// What the user last selected (device and profile), kept between runs in UserSettings.xml in the data folder.
+    /// Each change is written at once.
+    /// </summary>
     public static class UserSettings
     {
-        public static Guid LastSelectedDevice { get; set; }
+        /// <summary>
+        /// Name of the file in the data folder.
+        /// </summary>
+        public const string FileName = "UserSettings.xml";
 
-        public static Guid LastSelectedProfile { get; set; }
+        private static readonly object sync = new object();
+        private static Values values;
+
+        /// <summary>
+        /// The stored values (public for XmlSerializer).
+        /// </summary>
+        public class Values
+        {
+            /// <summary>Id of the last selected device.</summary>
+            public Guid LastSelectedDevice { get; set; }
+
+            /// <summary>Id of the last selected profile.</summary>
+            public Guid LastSelectedProfile { get; set; }
+        }
+
+        static UserSettings()
+        {
+            ConfigClass.DataFolderChanged += delegate { lock (sync) { values = null; } };
+        }
+
+        /// <summary>
+        /// Id of the last selected device (Guid.Empty when none).
+        /// </summary>
+        public static Guid LastSelectedDevice
+        {
+            get { lock (sync) { return Current.LastSelectedDevice; } }
+            set { lock (sync) { Current.LastSelectedDevice = value; Save(); } }
+        }
+
+        /// <summary>
+        /// Id of the last selected profile (Guid.Empty when none).
+        /// </summary>
+        public static Guid LastSelectedProfile
+        {
+            get { lock (sync) { return Current.LastSelectedProfile; } }
+            set { lock (sync) { Current.LastSelectedProfile = value; Save(); } }
+        }
+
+        private static string FilePath
+        {
+            get { return Path.Combine(ConfigClass.DataFolder, FileName); }
+        }
+
+        /// <summary>
+        /// The values, read on first use; a missing or damaged file gives empty ids.
+        /// </summary>
+        private static Values Current
+        {
+            get
+            {
+                if (values == null)
+                {
+                    try
+                    {
+                        if (File.Exists(FilePath))
+                        {
+                            using (FileStream fs = File.OpenRead(FilePath))
+                            {
+                                values = (Values)new XmlSerializer(typeof(Values)).Deserialize(fs);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogWriter.LogSystem(FileName + " could not be read, defaults used: " + ex.Message);
+                    }
+                    if (values == null)
+                    {
+                        values = new Values();
+                    }
+                }
+                return values;
+            }
+        }
+
+        private static void Save()
+        {
+            try
+            {
+                Directory.CreateDirectory(ConfigClass.DataFolder);
+                using (FileStream fs = File.Create(FilePath))
+                {
+                    new XmlSerializer(typeof(Values)).Serialize(fs, values);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogWriter.LogSystem(FileName + " could not be written: " + ex.Message);
+            }
+        }
     }
 }

@@ -1,21 +1,17 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.Utils
 {
+    /// <summary>
+    /// Icon of the program's message box (BrateNix.WPFMessageBox).
+    /// </summary>
     public enum WPFMessageBoxImage
     {
-        Error,
-        Exclamation,
-        Information,
         None,
+        Information,
         Question,
+        Warning,
+        Exclamation,
+        Error,
         Stop,
-        Time,
-        Warning
+        Time
     }
 }

@@ -1,17 +1,14 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.Utils
 {
+    /// <summary>
+    /// Button the user closed the program's message box with (None when it was closed otherwise).
+    /// </summary>
     public enum WPFMessageBoxResult
     {
-        Cancel,
         None,
         OK,
-        Yes
+        Cancel,
+        Yes,
+        No
     }
 }

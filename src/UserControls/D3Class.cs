@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix.UserControls
 {
+    /// <summary>
+    /// Diablo III hero class chosen in the SelectClassPanel.
+    /// </summary>
     public enum D3Class
     {
         Barbarian,

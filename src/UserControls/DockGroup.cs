@@ -1,16 +1,12 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix.UserControls
 {
+    /// <summary>
+    /// Column a dock pane belongs to.
+    /// </summary>
     public enum DockGroup
     {
-        Center,
         Left,
+        Center,
         Right
     }
 }

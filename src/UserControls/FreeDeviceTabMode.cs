@@ -1,16 +1,12 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix.UserControls
 {
+    /// <summary>
+    /// Tab of the FREE device panel. Stored as int in the FreeTabSet setting (0, 1, 2).
+    /// </summary>
     public enum FreeDeviceTabMode
     {
-        Button,
-        LeftJoy,
-        RightJoy
+        Button = 0,
+        LeftJoy = 1,
+        RightJoy = 2
     }
 }

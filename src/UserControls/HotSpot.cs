@@ -1,33 +1,169 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
+using IxreRia.BLManager.Entities;
+using Action = IxreRia.BLManager.Entities.Action;
 
 namespace BrateNix.UserControls
 {
+    /// <summary>
+    /// One key of the device picture in MainDevicePanel (an item of DeviceHotSpots). It shows the
+    /// mapping it holds: the label and colours come from the mapping's action. The values the item
+    /// templates bind (MappingObj, HLabel, HLabelW, UserMouseOver, FreeAutoCorner) are dependency
+    /// properties, so the lists follow their changes. Only WindowsBase types are kept, so the class
+    /// also loads where PresentationCore is missing.
+    /// </summary>
     public class HotSpot : DependencyObject
     {
-        public void AplyNewValues(IxreRia.BLManager.Entities.Action action)
+        #region Dependency properties
+
+        public static readonly DependencyProperty MappingObjProperty = DependencyProperty.Register("MappingObj", typeof(Mapping), typeof(HotSpot), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty HLabelProperty = DependencyProperty.Register("HLabel", typeof(string), typeof(HotSpot), new PropertyMetadata(string.Empty));
+
+        public static readonly DependencyProperty HLabelWProperty = DependencyProperty.Register("HLabelW", typeof(double), typeof(HotSpot), new PropertyMetadata((double)40));
+
+        public static readonly DependencyProperty UserMouseOverProperty = DependencyProperty.Register("UserMouseOver", typeof(bool), typeof(HotSpot), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty FreeAutoCornerProperty = DependencyProperty.Register("FreeAutoCorner", typeof(bool), typeof(HotSpot), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty BackgroundColorProperty = DependencyProperty.Register("BackgroundColor", typeof(System.Drawing.Color), typeof(HotSpot), new PropertyMetadata(System.Drawing.Color.Empty));
+
+        public static readonly DependencyProperty ForegroundColorProperty = DependencyProperty.Register("ForegroundColor", typeof(System.Drawing.Color), typeof(HotSpot), new PropertyMetadata(System.Drawing.Color.Empty));
+
+        public static readonly DependencyProperty IsChangedProperty = DependencyProperty.Register("IsChanged", typeof(bool), typeof(HotSpot), new PropertyMetadata(false));
+
+        #endregion
+
+        /// <summary>
+        /// A spot for the key of mapping; ID is the mapping's HotspotID and stays with the spot when
+        /// another mapping is put on it.
+        /// </summary>
+        public HotSpot(Mapping mapping)
         {
-            throw new NotImplementedException();
+            ID = mapping.HotspotID;
+            MappingObj = mapping;
         }
 
-        public bool FreeAutoCorner { get; set; }
+        /// <summary>
+        /// The mapping the key shows and edits (the item templates put it in the Tag of the key).
+        /// Every assignment, even of the same mapping, shows its action again, because callers
+        /// change a mapping's action and then assign it.
+        /// </summary>
+        public Mapping MappingObj
+        {
+            get { return (Mapping)GetValue(MappingObjProperty); }
+            set
+            {
+                SetValue(MappingObjProperty, value);
+                if (value != null)
+                {
+                    AplyNewValues(value.Action);
+                }
+            }
+        }
 
-        public string HLabel { get; set; }
+        /// <summary>
+        /// The text of the key: the name of its action.
+        /// </summary>
+        public string HLabel
+        {
+            get { return (string)GetValue(HLabelProperty); }
+            set { SetValue(HLabelProperty, value); }
+        }
 
-        public double HLabelW { get; set; }
+        /// <summary>
+        /// Width of the label in the key list; MainDevicePanel gives every label the widest one.
+        /// </summary>
+        public double HLabelW
+        {
+            get { return (double)GetValue(HLabelWProperty); }
+            set { SetValue(HLabelWProperty, value); }
+        }
 
-        public int HotSpotType { get; set; }
+        /// <summary>
+        /// True while the mouse is over the key in either list (drives the hover border).
+        /// </summary>
+        public bool UserMouseOver
+        {
+            get { return (bool)GetValue(UserMouseOverProperty); }
+            set { SetValue(UserMouseOverProperty, value); }
+        }
 
+        /// <summary>
+        /// True for a FREE joystick corner that the auto-corner option fills (shown dimmed).
+        /// </summary>
+        public bool FreeAutoCorner
+        {
+            get { return (bool)GetValue(FreeAutoCornerProperty); }
+            set { SetValue(FreeAutoCornerProperty, value); }
+        }
+
+        /// <summary>
+        /// Key colour of the action.
+        /// </summary>
+        public System.Drawing.Color BackgroundColor
+        {
+            get { return (System.Drawing.Color)GetValue(BackgroundColorProperty); }
+            set { SetValue(BackgroundColorProperty, value); }
+        }
+
+        /// <summary>
+        /// Text colour of the action.
+        /// </summary>
+        public System.Drawing.Color ForegroundColor
+        {
+            get { return (System.Drawing.Color)GetValue(ForegroundColorProperty); }
+            set { SetValue(ForegroundColorProperty, value); }
+        }
+
+        /// <summary>
+        /// True while the key no longer has its original assignment: its mapping is an override or
+        /// has unsaved changes. An AplyNewValues run with RestoreMappToOriginal set clears it.
+        /// </summary>
+        public bool IsChanged
+        {
+            get { return (bool)GetValue(IsChangedProperty); }
+            set { SetValue(IsChangedProperty, value); }
+        }
+
+        /// <summary>
+        /// Hotspot ID of the key on the picture.
+        /// </summary>
         public Guid ID { get; set; }
 
-        public IxreRia.BLManager.Entities.Mapping MappingObj { get; set; }
+        /// <summary>
+        /// FREE filter group of the key (0 buttons, 1/2 left stick, 4/5 right stick), set by
+        /// MainDevicePanel.PrepareFreeHotspots.
+        /// </summary>
+        public int HotSpotType { get; set; }
 
+        /// <summary>
+        /// Set by callers around one AplyNewValues call when the key went back to its default
+        /// action: the key is then shown as unchanged.
+        /// </summary>
         public bool RestoreMappToOriginal { get; set; }
 
-        public bool UserMouseOver { get; set; }
+        /// <summary>
+        /// Hotspot ID of the key that mirrors this one in left-handed mode (Guid.Empty: none).
+        /// </summary>
+        internal Guid MirrorID { get; set; }
+
+        /// <summary>
+        /// Shows action on the key: its name as label and its colours. A null action leaves
+        /// the key as it is.
+        /// </summary>
+        public void AplyNewValues(Action action)
+        {
+            if (action == null)
+            {
+                return;
+            }
+            HLabel = action.Name ?? string.Empty;
+            BackgroundColor = action.BackgroundColor;
+            ForegroundColor = action.ForeColor;
+
+            Mapping m = MappingObj;
+            IsChanged = !RestoreMappToOriginal && m != null && (!m.IsOriginal || m.IsDirty);
+        }
     }
 }

@@ -169,6 +169,7 @@ namespace BrateNix.UserControls
 			if (currentView == 0)
 			{
 				MStatDataDock.Children.Add(statisticListViewPanel);
+				statisticListViewPanel.listboxsas.ItemsSource = (StatDeviceHotSpots)statisticDevicePanel.StatDeviceHotSpotList.Data;
 				btnSwitch.Content = new LString("{f01f4756-5708-4536-ba32-c5b4d6e0dabd}", "Switch to Device view").Translated;
 				currentView = 1;
 			}

@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix.UserControls
 {
+    /// <summary>
+    /// Kind of content a dock pane holds.
+    /// </summary>
     public enum PanelsType
     {
         Actions,

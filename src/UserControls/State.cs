@@ -1,16 +1,13 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
 namespace BrateNix.UserControls
 {
+    /// <summary>
+    /// State of a dock pane: pinned (Docked), collapsed to its side button (auto hide) or hidden.
+    /// Stored as int in the ...MenuState user settings, whose default 1 docks the pane.
+    /// </summary>
     public enum State
     {
-        Button,
-        Docked,
-        Hiden
+        Button = 0,
+        Docked = 1,
+        Hiden = 2
     }
 }

@@ -1,14 +1,14 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Controls.Primitives;
-
+// Stand-in for the third-party CustomWPFColorPicker library: result of its colour picker dialog.
 namespace CustomWPFColorPicker
 {
+    /// <summary>
+    /// How the colour picker dialog was closed.
+    /// </summary>
     public enum DialogResult
     {
+        /// <summary>The colour was chosen.</summary>
+        OK,
+        /// <summary>The dialog was cancelled.</summary>
         Cancel
     }
 }

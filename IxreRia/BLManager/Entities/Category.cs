@@ -1,16 +1,20 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
 
 namespace IxreRia.BLManager.Entities
 {
+    /// <summary>
+    /// A category of the action, device and profile trees (a header node).
+    /// </summary>
     public class Category
     {
+        /// <summary>
+        /// ID of the category (Guid.Empty for the categories the GUI makes on the fly).
+        /// </summary>
         public Guid ID { get; set; }
 
+        /// <summary>
+        /// Name shown on the header.
+        /// </summary>
         public string Name { get; set; }
     }
 }

@@ -1,15 +1,13 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.BLManager.Entities
 {
+    /// <summary>
+    /// Weight of the font of an action's key label.
+    /// </summary>
     public enum FontWeightEnum
     {
+        /// <summary>Bold.</summary>
         Bold,
+        /// <summary>Normal.</summary>
         Normal
     }
 }

@@ -1,14 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
 
 namespace IxreRia.BLManager.Entities
 {
+    /// <summary>
+    /// The hotspots of a device picture, also indexable by hotspot ID.
+    /// </summary>
     public class HotspotCollection : List<Hotspot>
     {
-        public IxreRia.BLManager.Entities.Hotspot this[Guid id] { get { throw new NotImplementedException(); } }
+        /// <summary>
+        /// The hotspot with that ID (null when there is none).
+        /// </summary>
+        public IxreRia.BLManager.Entities.Hotspot this[Guid id]
+        {
+            get { return Find(h => h.Id == id); }
+        }
     }
 }

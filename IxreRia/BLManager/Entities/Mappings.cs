@@ -1,14 +1,34 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
 
 namespace IxreRia.BLManager.Entities
 {
+    /// <summary>
+    /// The mappings of one layer, also indexable by hotspot ID.
+    /// </summary>
     public class Mappings : List<Mapping>
     {
-        public IxreRia.BLManager.Entities.Mapping this[Guid hotspotId] { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+        /// <summary>
+        /// The mapping of a hotspot (null when the layer has none). Setting replaces it, or adds it when missing.
+        /// </summary>
+        public IxreRia.BLManager.Entities.Mapping this[Guid hotspotId]
+        {
+            get
+            {
+                return Find(m => m.HotspotID == hotspotId);
+            }
+            set
+            {
+                int index = FindIndex(m => m.HotspotID == hotspotId);
+                if (index >= 0)
+                {
+                    this[index] = value;
+                }
+                else
+                {
+                    Add(value);
+                }
+            }
+        }
     }
 }

@@ -1,14 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.BLManager.Entities
 {
+    /// <summary>
+    /// A mapping that belongs to a profile's layer (every mapping the profiles make and load is one).
+    /// </summary>
     public class ProfileMapping : Mapping
     {
-
     }
 }

@@ -1,17 +1,17 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows;
-using System.Windows.Threading;
-using System.Windows.Media;
-
 namespace IxreRia.BLManager.Entities
 {
+    /// <summary>
+    /// Origin of a master profile.
+    /// </summary>
     public enum ProfileStateEnum
     {
+        /// <summary>A default profile shipped with the device definitions (read-only).</summary>
         Default,
+        /// <summary>A stored user profile.</summary>
         Profile,
+        /// <summary>A user profile.</summary>
         User,
+        /// <summary>A user profile just made, not stored yet (stored as <see cref="Profile"/>).</summary>
         UserState
     }
 }

@@ -1,0 +1,340 @@
+// Stand-in for one USB/HID device (mouse, keyboard or gamepad): keeps the state a real device keeps in its
+// memory (keyboard region, active layer, wireless battery, on-board profile slots, firmware image, cover ROM,
+// key-press counters, active profile and settings) and accepts the key and joystick reports it would send.
+using System;
+using System.Collections.Generic;
+
+namespace DeviceStandIn
+{
+    /// <summary>
+    /// One connected device and its state.
+    /// </summary>
+    public class StandInDevice
+    {
+        private readonly object sync = new object();
+        private int batteryChargerMode = 1;
+        private int batteryStatus = 3;
+        private bool romErased;
+
+        /// <summary>Creates a device with the given PhysicalID (e.g. VID_1038&amp;PID_1200) and description.</summary>
+        public StandInDevice(string physicalID, string name)
+        {
+            PhysicalID = physicalID;
+            Name = name ?? physicalID;
+            Region = -1;
+            SlotNames = new Dictionary<int, string>();
+            Slots = new Dictionary<int, byte[]>();
+            FirmwareVersion = "1.00";
+            Firmware = new byte[0];
+            RomVersion = "1.00";
+            Rom = new byte[0];
+            KeyPressCounters = new Dictionary<int, int>();
+            LifetimeKeyPressCounters = new Dictionary<int, int>();
+        }
+
+        #region Identity and keyboard state
+
+        /// <summary>USB identity, e.g. VID_1038&amp;PID_1200.</summary>
+        public string PhysicalID { get; private set; }
+
+        /// <summary>Description from the list file.</summary>
+        public string Name { get; private set; }
+
+        /// <summary>Keyboard layout region stored in the keyboard; -1 = none set yet.</summary>
+        public int Region { get; set; }
+
+        /// <summary>Layer (colour/mapping layer) the device is using now.</summary>
+        public uint ActiveLayer { get; private set; }
+
+        /// <summary>Raised when the device switches its active layer.</summary>
+        public event Action<StandInDevice> LayerChanged;
+
+        /// <summary>Switches the active layer (as the layer key on the keyboard does).</summary>
+        public void SwitchLayer(uint layer)
+        {
+            if (ActiveLayer == layer)
+            {
+                return;
+            }
+            ActiveLayer = layer;
+            LayerChanged?.Invoke(this);
+            StandInDevices.RaiseLayerChanged(this);
+        }
+
+        #endregion
+
+        #region Wireless battery
+
+        /// <summary>Raised when the battery mode or status changes.</summary>
+        public event Action<StandInDevice> BatteryChanged;
+
+        /// <summary>
+        /// Charger mode reported by a wireless mouse: 0 unknown state, 1 on pad, 2 not on pad,
+        /// 3 charging by pad on, 4 charging by pad off.
+        /// </summary>
+        public int BatteryChargerMode
+        {
+            get { return batteryChargerMode; }
+            set
+            {
+                if (batteryChargerMode != value)
+                {
+                    batteryChargerMode = value;
+                    OnBatteryChanged();
+                }
+            }
+        }
+
+        /// <summary>Battery status: 0 empty, 1 critical, 2 low, 3 full, 4 charging.</summary>
+        public int BatteryStatus
+        {
+            get { return batteryStatus; }
+            set
+            {
+                if (batteryStatus != value)
+                {
+                    batteryStatus = value;
+                    OnBatteryChanged();
+                }
+            }
+        }
+
+        private void OnBatteryChanged()
+        {
+            BatteryChanged?.Invoke(this);
+            StandInDevices.RaiseBatteryChanged(this);
+        }
+
+        #endregion
+
+        #region On-board profiles, firmware, cover ROM
+
+        /// <summary>Names of the on-board profile slots (slot number -> name).</summary>
+        public Dictionary<int, string> SlotNames { get; private set; }
+
+        /// <summary>Contents of the on-board profile slots (slot number -> bytes).</summary>
+        public Dictionary<int, byte[]> Slots { get; private set; }
+
+        /// <summary>Version of the firmware in the device.</summary>
+        public string FirmwareVersion { get; set; }
+
+        /// <summary>True while the device runs its boot loader (firmware erased and not finished).</summary>
+        public bool BootLoaderMode { get; set; }
+
+        /// <summary>The firmware image.</summary>
+        public byte[] Firmware { get; private set; }
+
+        /// <summary>Enters the boot loader and erases the firmware area (size bytes of 0xFF).</summary>
+        public void EraseFirmware(int size)
+        {
+            BootLoaderMode = true;
+            Firmware = Erased(size);
+        }
+
+        /// <summary>Writes a block of the firmware image; only in boot-loader mode.</summary>
+        public void WriteFirmwareBlock(int offset, byte[] data)
+        {
+            if (!BootLoaderMode)
+            {
+                throw new InvalidOperationException("The device is not in boot-loader mode.");
+            }
+            WriteBlock(Firmware, offset, data);
+        }
+
+        /// <summary>Reads back part of the firmware image.</summary>
+        public byte[] ReadFirmware(int offset, int length)
+        {
+            return ReadBlock(Firmware, offset, length);
+        }
+
+        /// <summary>Leaves the boot loader, running the new firmware of the given version.</summary>
+        public void FinishFirmware(string version)
+        {
+            FirmwareVersion = version;
+            BootLoaderMode = false;
+        }
+
+        /// <summary>Version of the cover ROM.</summary>
+        public string RomVersion { get; set; }
+
+        /// <summary>The cover ROM image.</summary>
+        public byte[] Rom { get; private set; }
+
+        /// <summary>Erases the cover ROM (size bytes of 0xFF).</summary>
+        public void EraseRom(int size)
+        {
+            Rom = Erased(size);
+            romErased = true;
+        }
+
+        /// <summary>Writes a block of the cover ROM; only after EraseRom.</summary>
+        public void WriteRomBlock(int offset, byte[] data)
+        {
+            if (!romErased)
+            {
+                throw new InvalidOperationException("The cover ROM is not erased.");
+            }
+            WriteBlock(Rom, offset, data);
+        }
+
+        /// <summary>Reads back part of the cover ROM.</summary>
+        public byte[] ReadRom(int offset, int length)
+        {
+            return ReadBlock(Rom, offset, length);
+        }
+
+        /// <summary>Finishes writing the cover ROM with the given version.</summary>
+        public void FinishRom(string version)
+        {
+            RomVersion = version;
+            romErased = false;
+        }
+
+        private static byte[] Erased(int size)
+        {
+            byte[] image = new byte[size];
+            for (int i = 0; i < size; i++)
+            {
+                image[i] = 0xFF;
+            }
+            return image;
+        }
+
+        private static void WriteBlock(byte[] image, int offset, byte[] data)
+        {
+            if (data == null || offset < 0 || offset + data.Length > image.Length)
+            {
+                throw new ArgumentOutOfRangeException("offset", "The block lies outside the erased area.");
+            }
+            Buffer.BlockCopy(data, 0, image, offset, data.Length);
+        }
+
+        private static byte[] ReadBlock(byte[] image, int offset, int length)
+        {
+            if (offset < 0 || length < 0 || offset + length > image.Length)
+            {
+                throw new ArgumentOutOfRangeException("offset", "The block lies outside the image.");
+            }
+            byte[] block = new byte[length];
+            Buffer.BlockCopy(image, offset, block, 0, length);
+            return block;
+        }
+
+        #endregion
+
+        #region Key and joystick reports
+
+        /// <summary>HID usage page of keyboard keys.</summary>
+        public const int KeyboardPage = 0x07;
+
+        /// <summary>True while the device counts key presses into <see cref="KeyPressCounters"/>.</summary>
+        public bool Counting { get; set; }
+
+        /// <summary>
+        /// Key presses counted while <see cref="Counting"/> (key -> count); the key is the usage id for
+        /// keyboard keys (page 7) and <see cref="CounterKey"/> for other pages.
+        /// </summary>
+        public Dictionary<int, int> KeyPressCounters { get; private set; }
+
+        /// <summary>Lifetime key presses kept in the device (same keys as <see cref="KeyPressCounters"/>).</summary>
+        public Dictionary<int, int> LifetimeKeyPressCounters { get; private set; }
+
+        /// <summary>Counter key of a usage: the usage for page 7, (page &lt;&lt; 16) | usage for other pages.</summary>
+        public static int CounterKey(int page, int usage)
+        {
+            return page == KeyboardPage ? usage : (page << 16) | usage;
+        }
+
+        /// <summary>Clears the key-press counters of the session (not the lifetime counters).</summary>
+        public void ClearCounters()
+        {
+            lock (sync)
+            {
+                KeyPressCounters.Clear();
+            }
+        }
+
+        /// <summary>A copy of the session key-press counters.</summary>
+        public Dictionary<int, int> ReadCounters()
+        {
+            lock (sync)
+            {
+                return new Dictionary<int, int>(KeyPressCounters);
+            }
+        }
+
+        /// <summary>A copy of the lifetime key-press counters.</summary>
+        public Dictionary<int, int> ReadLifetimeCounters()
+        {
+            lock (sync)
+            {
+                return new Dictionary<int, int>(LifetimeKeyPressCounters);
+            }
+        }
+
+        /// <summary>Raised for each key report (device, page, usage, pressed).</summary>
+        public event Action<StandInDevice, int, int, bool> KeyReport;
+
+        /// <summary>The device reports a key or button press or release (HID page and usage).</summary>
+        public void SendKey(int page, int usage, bool pressed)
+        {
+            if (pressed)
+            {
+                int key = CounterKey(page, usage);
+                lock (sync)
+                {
+                    Increment(LifetimeKeyPressCounters, key);
+                    if (Counting)
+                    {
+                        Increment(KeyPressCounters, key);
+                    }
+                }
+            }
+            KeyReport?.Invoke(this, page, usage, pressed);
+            StandInDevices.RaiseKeyReport(this, page, usage, pressed);
+        }
+
+        private static void Increment(Dictionary<int, int> counters, int key)
+        {
+            int count;
+            counters.TryGetValue(key, out count);
+            counters[key] = count + 1;
+        }
+
+        /// <summary>True while the gamepad is asked to report raw joystick positions (measure mode).</summary>
+        public bool MeasureMode { get; set; }
+
+        /// <summary>Raised for each joystick report (device, x, y, rx, ry).</summary>
+        public event Action<StandInDevice, int, int, int, int> JoystickReport;
+
+        /// <summary>The gamepad reports its two joysticks (left x/y, right rx/ry).</summary>
+        public void SendJoystick(int x, int y, int rx, int ry)
+        {
+            JoystickReport?.Invoke(this, x, y, rx, ry);
+            StandInDevices.RaiseJoystickReport(this, x, y, rx, ry);
+        }
+
+        #endregion
+
+        #region Active profile
+
+        /// <summary>Profile the device runs now.</summary>
+        public Guid ActiveProfile { get; private set; }
+
+        /// <summary>Settings of the active profile as sent to the device.</summary>
+        public object Settings { get; private set; }
+
+        /// <summary>Raised after a profile is applied.</summary>
+        public event Action<StandInDevice> ProfileApplied;
+
+        /// <summary>Makes the device run a profile with the given settings.</summary>
+        public void ApplyProfile(Guid profileID, object settings)
+        {
+            ActiveProfile = profileID;
+            Settings = settings;
+            ProfileApplied?.Invoke(this);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DeviceStandIn;
+using ISSPlugin;
+using IxreRia.BLManager;
+using IxreRia.BLManager.Entities;
+using IxreRia.Utils;
+using Localization;
+using Xunit;
+using Action = System.Action;
+
+namespace BrateNix.Tests
+{
+    /// <summary>
+    /// A device plug-in the facade must find in its plug-in folder.
+    /// </summary>
+    public class FacadeTestPlugin : ISSDevicePlugin
+    {
+        public string PhysicalID
+        {
+            get { return "VID_1038&PID_1361"; }
+        }
+
+        public ISSEditor GetEditor()
+        {
+            return null;
+        }
+
+        public ISSSettingsEditor GetSettingsEditor()
+        {
+            return null;
+        }
+    }
+
+    [Collection("Engine")]
+    public class FacadeTests : IDisposable
+    {
+        private const string ApexRaw = "VID_1038&PID_1200";
+        private const string Apex = "VID_1038&PID_1202";
+        private const string Sensei = "VID_1038&PID_1361";
+        private const string D3Mouse = "VID_1038&PID_1362";
+        private const string WoWMouse = "VID_1038&PID_1330";
+        private const string Free = "VID_21038&PID_1412";
+        private const string DALMERA = "VID_1038&PID_0309";
+        private const string ShiftBase = "VID_1038&PID_1100";
+        private readonly string folder;
+
+        public FacadeTests()
+        {
+            folder = Path.Combine(Path.GetTempPath(), "bnx-facade-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            ConfigClass.DataFolder = Path.Combine(folder, "data");
+        }
+
+        public void Dispose()
+        {
+            StandInDevices.ListFile = null;
+            BLManager.PluginFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins");
+            Translator.TranslateAllRegisteredObjects(new Dictionary<Guid, string>());
+        }
+
+        /// <summary>
+        /// Starts the engine with these devices plugged in.
+        /// </summary>
+        private void InitWith(params string[] physicalIDs)
+        {
+            string list = Path.Combine(folder, "ConnectedDevices.txt");
+            File.WriteAllLines(list, physicalIDs);
+            StandInDevices.ListFile = list;
+            BLManager.Init();
+        }
+
+        [Fact]
+        public void InitListsConnectedDevicesTheirFamiliesAndBases()
+        {
+            InitWith(ApexRaw, WoWMouse + " wireless", D3Mouse, Free, ShiftBase);
+
+            Assert.Equal(new[] { ApexRaw, WoWMouse, D3Mouse, Free }, BLManager.ConnectedDevices.Select(d => d.PhysicalID).ToArray());
+            Assert.Equal(DeviceType.FreeDevice, BLManager.ConnectedDevices.Single(d => d.PhysicalID == Free).DeviceType);
+            Assert.True(BLManager.IsWoWConnected && BLManager.IsD3Connected && BLManager.IsFreeConnected);
+            Assert.True(BLManager.IsShiftBaseConnected());
+            Assert.False(BLManager.IsZboardBaseConnected());
+
+            // J1: the family's device becomes the first one and the one the GUI selects.
+            BLManager.GetHighestPriorityConnectedDevice(DeviceFamilyEnum.D3);
+            Assert.Equal(D3Mouse, BLManager.ConnectedDevices[0].PhysicalID);
+            Assert.Equal(BLManager.ConnectedDevices[0].ID, UserSettings.LastSelectedDevice);
+        }
+
+        [Fact]
+        public void NoDevicesGiveAnEmptyListAndNoFamilies()
+        {
+            InitWith("# nothing plugged in");
+
+            Assert.Empty(BLManager.ConnectedDevices);
+            Assert.False(BLManager.IsWoWConnected || BLManager.IsD3Connected || BLManager.IsFreeConnected || BLManager.IsShiftBaseConnected());
+        }
+
+        [Fact]
+        public void PluggingAndUnpluggingReloadsTheDeviceListAndAsksForTheFamilySkin()
+        {
+            InitWith(ApexRaw);
+            int reloads = 0;
+            int batteryChanges = 0;
+            var skins = new List<SkinRequestEnum>();
+            Action reload = () => reloads++;
+            Action<SkinRequestEnum> skin = s => skins.Add(s);
+            Action battery = () => batteryChanges++;
+            BLManager.OnReloadDeviceListEvent += reload;
+            BLManager.OnSkinRequest += skin;
+            BLManager.WoWWirelessBatteryStateChanged += battery;
+            try
+            {
+                StandInDevices.Connect(WoWMouse);
+                Assert.Equal(1, reloads);
+                Assert.True(BLManager.IsWoWConnected);
+                Assert.Contains(BLManager.ConnectedDevices, d => d.PhysicalID == WoWMouse);
+                Assert.Equal(SkinRequestEnum.WOW, Assert.Single(skins));
+
+                StandInDevices.Find(WoWMouse).BatteryStatus = 1;
+                Assert.Equal(1, batteryChanges);
+
+                StandInDevices.Disconnect(WoWMouse);
+                Assert.Equal(2, reloads);
+                Assert.False(BLManager.IsWoWConnected);
+                Assert.DoesNotContain(BLManager.ConnectedDevices, d => d.PhysicalID == WoWMouse);
+            }
+            finally
+            {
+                BLManager.OnReloadDeviceListEvent -= reload;
+                BLManager.OnSkinRequest -= skin;
+                BLManager.WoWWirelessBatteryStateChanged -= battery;
+            }
+        }
+
+        [Fact]
+        public void SwitchingAKeyboardLayerRaisesOnlyItsFamilysEvent()
+        {
+            InitWith(DALMERA, Apex);
+            var dalmera = new List<uint>();
+            var apex = new List<uint>();
+            Action<uint> onDalmera = l => dalmera.Add(l);
+            Action<uint> onApex = l => apex.Add(l);
+            BLManager.DALMERALayerChanged += onDalmera;
+            BLManager.ApexLayerChanged += onApex;
+            try
+            {
+                StandInDevices.Find(DALMERA).SwitchLayer(2);
+                StandInDevices.Find(Apex).SwitchLayer(1);
+
+                Assert.Equal(new uint[] { 2 }, dalmera);
+                Assert.Equal(new uint[] { 1 }, apex);
+            }
+            finally
+            {
+                BLManager.DALMERALayerChanged -= onDalmera;
+                BLManager.ApexLayerChanged -= onApex;
+            }
+        }
+
+        [Fact]
+        public void KeyboardsWithoutRegionOrWithOldFirmwareAreReported()
+        {
+            InitWith(ApexRaw, Apex);
+            StandInDevices.Find(Apex).Region = 2;
+            StandInDevices.Find(ApexRaw).FirmwareVersion = "0.90";
+            var asked = new List<int>();
+            int fixes = 0;
+            Action<int> onRegion = id => asked.Add(id);
+            EventHandler onFix = (s, e) => fixes++;
+            try
+            {
+                // A listener is asked at once about the keyboards already waiting.
+                BLManager.RequestRegionInput += onRegion;
+                BLManager.RequestApexRawFWUpdate += onFix;
+                Assert.Equal(new[] { 0x1200 }, asked);
+                Assert.Equal(1, fixes);
+
+                // A keyboard plugged in later is asked when it arrives.
+                StandInDevices.Disconnect(Apex);
+                StandInDevices.Connect(Apex);
+                Assert.Equal(new[] { 0x1200, 0x1202 }, asked);
+                Assert.Equal(1, fixes);
+            }
+            finally
+            {
+                BLManager.RequestRegionInput -= onRegion;
+                BLManager.RequestApexRawFWUpdate -= onFix;
+            }
+        }
+
+        [Fact]
+        public void OnBoardProfileNamesAreReadFromTheMouseSlots()
+        {
+            InitWith(Sensei);
+            StandInDevices.Find(Sensei).SlotNames[2] = "Raid";
+
+            Dictionary<int, string> names = BLManager.SenseiProfileNames;
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, names.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal("Raid", names[2]);
+            Assert.Equal(string.Empty, BLManager.MLGProfileNames[5]);
+        }
+
+        [Fact]
+        public void RegionsAreListedAndTranslated()
+        {
+            InitWith();
+            KeyValuePair<int, string> us = BLManager.SSERegions.First(r => r.Key == 1);
+            Assert.Equal("US", us.Value);
+            Assert.Contains(BLManager.PELRAVELRegions, r => r.Key == 3);
+
+            Guid usId = new Guid("ba4f7bd9-a536-4b01-8f55-db64c4104e5f");
+            Translator.TranslateAllRegisteredObjects(new Dictionary<Guid, string> { { usId, "Etats-Unis" } });
+            Assert.Equal("US", BLManager.SSERegions.First(r => r.Key == 1).Value);
+            BLManager.RefreshSSERegionsTranslations();
+            Assert.Equal("Etats-Unis", BLManager.SSERegions.First(r => r.Key == 1).Value);
+        }
+
+        [Fact]
+        public void MasterProfileNamesAreMadeUniqueWithinTheLength()
+        {
+            InitWith(ApexRaw);
+            Guid device = BLManager.ConnectedDevices[0].ID;
+            MasterProfile taken = MasterProfile.CreateMasterProfile(device);
+            taken.Name = "Game";
+            taken.Save();
+            MasterProfile full = MasterProfile.CreateMasterProfile(device);
+            full.Name = "ABCDEFGHIJ";
+            full.Save();
+
+            Assert.Equal("Other", BLManager.GetUniqueMasterProfileName(" Other ", 100));
+            Assert.Equal("game (2)", BLManager.GetUniqueMasterProfileName("game", 100));
+            Assert.Equal("ABCDEF (2)", BLManager.GetUniqueMasterProfileName("ABCDEFGHIJKL", 10));
+        }
+
+        [Fact]
+        public void PluginsInThePluginFolderAreFoundByPhysicalID()
+        {
+            string plugins = Path.Combine(folder, "Plugins");
+            Directory.CreateDirectory(plugins);
+            File.Copy(typeof(FacadeTestPlugin).Assembly.Location, Path.Combine(plugins, "TestPlugin.dll"));
+            File.WriteAllText(Path.Combine(plugins, "Broken.dll"), "not an assembly");
+            BLManager.PluginFolder = plugins;
+
+            InitWith();
+
+            Assert.IsType<FacadeTestPlugin>(BLManager.Plugins["vid_1038&pid_1361"]);
+            Assert.Single(BLManager.Plugins);
+        }
+    }
+}

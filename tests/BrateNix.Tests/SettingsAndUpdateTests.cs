@@ -1,0 +1,269 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Xml.Serialization;
+using DeviceStandIn;
+using IxreRia.CoverFlasher;
+using IxreRia.Devices;
+using IxreRia.DownloaderDB;
+using IxreRia.DownloaderEngine;
+using IxreRia.FirmwareFlasher;
+using IxreRia.Utils;
+using Xunit;
+
+namespace BrateNix.Tests
+{
+    [Collection("Engine")]
+    public class SettingsAndUpdateTests : IDisposable
+    {
+        private const string ApexRaw = "VID_1038&PID_1200";
+        private const string Mouse = "VID_1038&PID_1361";
+        private readonly string folder;
+        private readonly string feed;
+
+        public SettingsAndUpdateTests()
+        {
+            folder = Path.Combine(Path.GetTempPath(), "bnx-upd-" + Guid.NewGuid().ToString("N"));
+            feed = Path.Combine(folder, "feed");
+            Directory.CreateDirectory(feed);
+            ConfigClass.DataFolder = Path.Combine(folder, "data");
+            ConfigClass.ConfData.UpdateUrl = feed;
+            ConfigClass.ConfData.DBUpdateUrl = new Uri(feed).AbsoluteUri;
+            string list = Path.Combine(folder, "ConnectedDevices.txt");
+            File.WriteAllLines(list, new[] { ApexRaw, Mouse });
+            StandInDevices.ListFile = list;
+        }
+
+        public void Dispose()
+        {
+            StandInDevices.ListFile = null;
+            Directory.Delete(folder, true);
+        }
+
+        private static T RoundTrip<T>(T settings)
+        {
+            XmlSerializer xs = new XmlSerializer(typeof(T));
+            StringWriter text = new StringWriter();
+            xs.Serialize(text, settings);
+            return (T)xs.Deserialize(new StringReader(text.ToString()));
+        }
+
+        [Fact]
+        public void SettingsModelsStartWithThePanelsDefaultsAndKeepTheirValuesInAProfile()
+        {
+            ApexRawSettings raw = new ApexRawSettings();
+            Assert.Equal(new[] { 8, 3, 0 }, new[] { raw.IlluminationIntensity, raw.PollingRate, raw.Region });
+            raw = RoundTrip(new ApexRawSettings(2, 1, 7));
+            Assert.Equal(new[] { 2, 1, 7 }, new[] { raw.IlluminationIntensity, raw.PollingRate, raw.Region });
+            GW2KBSettings gw = RoundTrip(new GW2KBSettings(5, 0));
+            Assert.Equal(new[] { 8, 3 }, new[] { new GW2KBSettings().IlluminationIntensity, new GW2KBSettings().PollingRate });
+            Assert.Equal(new[] { 5, 0 }, new[] { gw.IlluminationIntensity, gw.PollingRate });
+
+            // FREE: the joystick panel starts with dead zone 25, speed 2..9, left 4 directions, right mouse.
+            FREESettings free = new FREESettings();
+            Assert.Equal(new[] { 25, 2, 9, 1, 25, 2, 9, 3 }, new[] { free.LeftDeadZone, free.LeftSpeedMin, free.LeftSpeedMax, free.LeftJoystickType,
+                free.RightDeadZone, free.RightSpeedMin, free.RightSpeedMax, free.RightJoystickType });
+            free = RoundTrip(new FREESettings(false, 2, true, 10, 3, 8, true, 4, 1, false, 30, 1, 10, false, 2));
+            Assert.Equal(new[] { 2, 10, 3, 8, 4, 1, 30, 1, 10, 2 }, new[] { free.LeftJoystickType, free.LeftDeadZone, free.LeftSpeedMin, free.LeftSpeedMax,
+                free.LeftAccelerationMode, free.RightJoystickType, free.RightDeadZone, free.RightSpeedMin, free.RightSpeedMax, free.RightAccelerationMode });
+            Assert.Equal(new[] { false, true, true, false, false }, new[] { free.SSEMode, free.LeftJoystickAutoCorners, free.LeftYInvert,
+                free.RightJoystickAutoCorners, free.RightYInvert });
+
+            // Colour keyboards: four layers (0..3), region 0 = read from the keyboard, the effect combos' "Normal" (Tag 1).
+            DALMERASettings dal = new DALMERASettings();
+            Assert.Equal(new uint[] { 0, 1, 2, 3 }, dal.Layers.Keys.OrderBy(k => k));
+            Assert.Equal(0, dal.Region);
+            Assert.Equal(1, (int)dal.Layers[0].ColorMode);
+            dal.Region = 4;
+            dal.Layers[2].ColorMode = DALMERAColorModeEnum.msGaysDualMode;
+            dal.Layers[2].DualModeColor2 = Color.FromArgb(10, 20, 30);
+            dal = RoundTrip(dal);
+            Assert.Equal(4, dal.Region);
+            Assert.Equal(DALMERAColorModeEnum.DUAL_COLOR, dal.Layers[2].ColorMode);
+            Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), dal.Layers[2].DualModeColor2.ToArgb());
+
+            LORVETIASettings lor = new LORVETIASettings(5, new LORVETIASettings().Layers);
+            lor.Layers[3].ColorMode = LORVETIAColorModeEnum.Audio;
+            lor.Layers[3].GamingColor = Color.FromArgb(1, 2, 3);
+            lor = RoundTrip(lor);
+            Assert.Equal(new object[] { (byte)5, LORVETIAColorModeEnum.RandomMode, Color.FromArgb(1, 2, 3).ToArgb() },
+                new object[] { lor.Region, lor.Layers[3].ColorMode, lor.Layers[3].GamingColor.ToArgb() });
+
+            MSIGEColorSettings col = new MSIGEColorSettings();
+            col.Layers[1].ColorMode = MSIGEColorColorModeEnum.msGamingMode;
+            col.Layers[1].Z3Color = Color.FromArgb(9, 8, 7);
+            col = RoundTrip(col);
+            Assert.Equal(MSIGEColorColorModeEnum.Off, col.Layers[1].ColorMode);
+            Assert.Equal(Color.FromArgb(9, 8, 7).ToArgb(), col.Layers[1].Z3Color.ToArgb());
+
+            MSIGEMonoSettings mono = new MSIGEMonoSettings();
+            Assert.Equal(100, mono.Layers[0].Z1Intensity);
+            mono.Layers[3].Z2Intensity = 40;
+            mono = RoundTrip(mono);
+            Assert.Equal(new[] { 100, 40 }, new int[] { mono.Layers[3].Z1Intensity, mono.Layers[3].Z2Intensity });
+            Assert.Equal(102, mono.Layers[3].Z2DisplayColor.R);
+
+            // IXNORIX: the sleep layer starts off (sleep combo Tag 0) and is stored with the layers.
+            IXNORIXSettings ix = new IXNORIXSettings();
+            Assert.Equal(0, (int)ix.SleepLayer.ColorMode);
+            ix.SleepLayer.ColorMode = IXNORIXColorModeEnum.Normal;
+            ix.SleepLayer.Z7Color = Color.FromArgb(200, 100, 50);
+            ix.Layers[0].ColorMode = IXNORIXColorModeEnum.Dual_Color;
+            ix = RoundTrip(new IXNORIXSettings(6, ix.Layers, ix.SleepLayer));
+            Assert.Equal(new object[] { (byte)6, IXNORIXColorModeEnum.Normal, Color.FromArgb(200, 100, 50).ToArgb(), IXNORIXColorModeEnum.Gaming2 },
+                new object[] { ix.Region, ix.SleepLayer.ColorMode, ix.SleepLayer.Z7Color.ToArgb(), ix.Layers[0].ColorMode });
+
+            ApexSettings apex = new ApexSettings();
+            Assert.Equal(4, apex.Layers.Count);
+            Assert.Equal(ApexPresets.GetPresets()[0].Z3Color.ToArgb(), apex.Layers[3].Z3Color.ToArgb());
+            apex.Region = 2;
+            apex.Layers[1] = ApexPresets.GetPresets()[4];
+            apex.Layers[1].Z5DisplayColor = Color.FromArgb(4, 5, 6);
+            apex = RoundTrip(apex);
+            Assert.Equal(2, apex.Region);
+            Assert.Equal(ApexPresets.GetPresets()[4].Z2Color.ToArgb(), apex.Layers[1].Z2Color.ToArgb());
+            Assert.Equal(Color.FromArgb(4, 5, 6).ToArgb(), apex.Layers[1].Z5DisplayColor.ToArgb());
+        }
+
+        [Fact]
+        public void UpdateChecksCompareTheFeedVersionAndFailWithoutAReadableFeed()
+        {
+            Version current = UpdateClient.CurrentVersion;
+            string engineFile = Path.Combine(feed, UpdateClient.VersionFile);
+            File.WriteAllText(engineFile, "# program feed\n" + new Version(current.Major, current.Minor + 1) + "\n");
+            Assert.True(UpdateClient.NewUpdateAvailable(true));
+            File.WriteAllText(engineFile, current.ToString());
+            Assert.False(UpdateClient.NewUpdateAvailable(false));
+            File.WriteAllText(engineFile, "<html>not found</html>");
+            Assert.Null(UpdateClient.NewUpdateAvailable(true));
+            ConfigClass.ConfData.UpdateUrl = Path.Combine(folder, "missing");
+            Assert.Null(UpdateClient.NewUpdateAvailable(true));
+            ConfigClass.ConfData.UpdateUrl = "";
+            Assert.Null(UpdateClient.NewUpdateAvailable(false));
+
+            // Data: compared with the version recorded in the data folder.
+            File.WriteAllText(Path.Combine(feed, DBUpdateClient.VersionFile), "2.0");
+            Directory.CreateDirectory(Path.Combine(ConfigClass.DataFolder, "Data"));
+            File.WriteAllText(Path.Combine(ConfigClass.DataFolder, "Data", DBUpdateClient.VersionFile), "1.5");
+            Assert.True(DBUpdateClient.NewUpdateAvailable(false));
+            File.WriteAllText(Path.Combine(ConfigClass.DataFolder, "Data", DBUpdateClient.VersionFile), "2.0");
+            Assert.False(DBUpdateClient.NewUpdateAvailable(false));
+            ConfigClass.ConfData.DBUpdateUrl = "";
+            Assert.Null(DBUpdateClient.NewUpdateAvailable(true));
+        }
+
+        /// <summary>
+        /// Feed data version and package, built from a folder of plain files.
+        /// </summary>
+        private void WritePackage(string version, params string[] pathsAndContents)
+        {
+            File.WriteAllText(Path.Combine(feed, DBUpdateClient.VersionFile), version);
+            string source = Path.Combine(folder, "package-" + version);
+            for (int i = 0; i < pathsAndContents.Length; i += 2)
+            {
+                string path = Path.Combine(source, pathsAndContents[i]);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, pathsAndContents[i + 1]);
+            }
+            string zip = Path.Combine(feed, DBUpdateClient.PackageFile);
+            File.Delete(zip);
+            ZipFile.CreateFromDirectory(source, zip);
+        }
+
+        [Fact]
+        public void DataUpdateWritesThePackageIntoTheDataFolderAndStopsWhenAsked()
+        {
+            WritePackage("3.1", "Devices.xml", "<Devices />", "Firmware/Notes.txt", "new");
+            List<DBUpdateClient.Operations> steps = new List<DBUpdateClient.Operations>();
+            Assert.True(DBUpdateClient.DownloadUpdate((p, op) => { steps.Add(op); return true; }));
+            string data = Path.Combine(ConfigClass.DataFolder, "Data");
+            Assert.Equal("<Devices />", File.ReadAllText(Path.Combine(data, "Devices.xml")));
+            Assert.Equal(Path.Combine(data, "Firmware", "Notes.txt"), ConfigClass.GetDataFile("Data/Firmware/Notes.txt"));
+            Assert.Equal(new Version(3, 1), DBUpdateClient.InstalledVersion);
+            Assert.False(DBUpdateClient.NewUpdateAvailable(false));
+            Assert.Equal(new[] { DBUpdateClient.Operations.Downloading, DBUpdateClient.Operations.Extracting, DBUpdateClient.Operations.ReadingDBfile,
+                DBUpdateClient.Operations.WritingDBfile, DBUpdateClient.Operations.Applying }, steps.Distinct().ToArray());
+
+            // Cancelled while extracting: nothing is written, the installed version stays.
+            WritePackage("3.2", "Devices.xml", "<Devices>changed</Devices>");
+            Assert.False(DBUpdateClient.DownloadUpdate((p, op) => op != DBUpdateClient.Operations.Extracting));
+            Assert.Equal("<Devices />", File.ReadAllText(Path.Combine(data, "Devices.xml")));
+            Assert.Equal(new Version(3, 1), DBUpdateClient.InstalledVersion);
+
+            // A damaged definition file refuses the package.
+            WritePackage("3.3", "Devices.xml", "<Devices>");
+            Assert.False(DBUpdateClient.DownloadUpdate(null));
+            Assert.Equal(new Version(3, 1), DBUpdateClient.InstalledVersion);
+        }
+
+        private static byte[] WriteImages(string firmwareVersion, int firmwareSize, string romVersion)
+        {
+            byte[] image = Enumerable.Range(0, firmwareSize).Select(i => (byte)(i * 7 + 3)).ToArray();
+            string dir = Path.Combine(ConfigClass.DataFolder, "Data", "Firmware");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "fw.hex"), "# test image\n" + BitConverter.ToString(image).Replace("-", ""));
+            File.WriteAllText(Path.Combine(dir, "Firmware.xml"), "<FirmwareImages><Firmware PhysicalID=\"" + ApexRaw.Replace("&", "&amp;") + "\" Version=\""
+                + firmwareVersion + "\" File=\"fw.hex\" /><Rom PhysicalID=\"" + Mouse.Replace("&", "&amp;") + "\" Version=\"" + romVersion + "\" File=\"fw.hex\" /></FirmwareImages>");
+            return image;
+        }
+
+        [Fact]
+        public void FirmwareIsOfferedForOldVersionsOrBootLoaderModeThenWrittenAndVerified()
+        {
+            byte[] image = WriteImages("1.10", 200, "0.5");
+            StandInDevice keyboard = StandInDevices.Find(ApexRaw);
+            keyboard.FirmwareVersion = "1.9";
+            List<object> raised = new List<object>();
+            EventHandler onCheck = (s, e) => raised.Add(s);
+            FlasherUtils.OnCheckFirmware += onCheck;
+            try
+            {
+                Assert.True(FlasherUtils.CheckConnectedDevices());
+                Assert.Equal(new object[] { ApexRaw }, raised);
+
+                // Verification failure: the device memory changes after writing; flashing reports it and the device stays
+                // in its boot loader, which the next check offers again.
+                List<FlasherUtils.Operations> ops = new List<FlasherUtils.Operations>();
+                Assert.False(FlasherUtils.FlashFirmware((p, op, m) =>
+                {
+                    if (op == FlasherUtils.Operations.Verifying && !ops.Contains(op))
+                    {
+                        keyboard.Firmware[150] ^= 0xFF;
+                    }
+                    ops.Add(op);
+                    return true;
+                }, null));
+                Assert.Equal(FlasherUtils.Operations.Message, ops.Last());
+                Assert.True(keyboard.BootLoaderMode);
+                keyboard.FirmwareVersion = "1.10";
+                Assert.True(FlasherUtils.CheckConnectedDevices());
+
+                Assert.True(FlasherUtils.FlashFirmwareBootMode((p, op, m) => true, null));
+                Assert.Equal(image, keyboard.Firmware);
+                Assert.False(keyboard.BootLoaderMode);
+                Assert.Equal("1.10", keyboard.FirmwareVersion);
+                Assert.False(FlasherUtils.CheckConnectedDevices());
+                Assert.False(FlasherUtils.FlashFirmware(null, null));
+            }
+            finally
+            {
+                FlasherUtils.OnCheckFirmware -= onCheck;
+            }
+
+            // Cover ROM of the mouse: older version -> offered, written and verified.
+            StandInDevice mouse = StandInDevices.Find(Mouse);
+            mouse.RomVersion = "0.4";
+            Assert.True(RomFlasherUtils.CheckConnectedDevices());
+            List<RomFlasherUtils.Operations> romOps = new List<RomFlasherUtils.Operations>();
+            Assert.True(RomFlasherUtils.FlashFirmware((p, op, m) => { romOps.Add(op); return true; }, null));
+            Assert.Equal(image, mouse.Rom);
+            Assert.Equal("0.5", mouse.RomVersion);
+            Assert.Contains(RomFlasherUtils.Operations.Writing, romOps);
+            Assert.Contains(RomFlasherUtils.Operations.Verify, romOps);
+            Assert.False(RomFlasherUtils.CheckConnectedDevices());
+        }
+    }
+}
