@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows.Threading;
 using DeviceStandIn;
 using IxreRia.FirmwareFlasher;
@@ -41,17 +40,7 @@ namespace IxreRia.CoverFlasher
         /// <returns>true when the event was raised</returns>
         public static bool CheckConnectedDevices()
         {
-            StandInDevice device = FindDevice();
-            if (device == null)
-            {
-                return false;
-            }
-            EventHandler handler = OnCheckFirmware;
-            if (handler != null)
-            {
-                handler(device.PhysicalID, EventArgs.Empty);
-            }
-            return true;
+            return FirmwareImages.Offer(FindDevice(), OnCheckFirmware);
         }
 
         /// <summary>
@@ -64,28 +53,13 @@ namespace IxreRia.CoverFlasher
         {
             Func<double, FirmwareImages.Step, string, bool> progress = (p, step, message) => onProgress == null ||
                 onProgress(p, step == FirmwareImages.Step.Writing ? Operations.Writing : step == FirmwareImages.Step.Verifying ? Operations.Verify : Operations.Error, message);
-            StandInDevice device = FindDevice();
-            byte[] image = device == null ? null : FirmwareImages.Load(Kind, device.PhysicalID);
-            if (image == null)
-            {
-                progress(0, FirmwareImages.Step.Error, device == null ? "no cover needs an update" : "the ROM image cannot be read");
-                return false;
-            }
-            if (!FirmwareImages.WriteAndVerify(image, device.EraseRom, device.WriteRomBlock, device.ReadRom, progress))
-            {
-                return false;
-            }
-            device.FinishRom(FirmwareImages.FindVersion(Kind, device.PhysicalID));
-            return true;
+            return FirmwareImages.Flash(Kind, FindDevice(), progress, "no cover needs an update", "the ROM image cannot be read",
+                d => d.EraseRom, d => d.WriteRomBlock, d => d.ReadRom, d => d.FinishRom);
         }
 
         private static StandInDevice FindDevice()
         {
-            return StandInDevices.Connected.FirstOrDefault(d =>
-            {
-                string version = FirmwareImages.FindVersion(Kind, d.PhysicalID);
-                return version != null && FirmwareImages.IsOlder(d.RomVersion, version);
-            });
+            return FirmwareImages.FindDevice(Kind, (d, version) => FirmwareImages.IsOlder(d.RomVersion, version));
         }
     }
 }

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Windows;
-using System.Xml.Serialization;
 
 namespace IxreRia.Devices
 {
     /// <summary>
     /// Settings of the DALMERA keyboard (GS key colours), stored in Profile.Settings: the keyboard region and per layer the lighting effect and the zone colours.
     /// </summary>
-    public class DALMERASettings
+    public class DALMERASettings : LayeredSettings<IxreRia.Devices.DALMERALayer>
     {
         static DALMERASettings()
         {
@@ -21,37 +20,13 @@ namespace IxreRia.Devices
         /// </summary>
         public DALMERASettings()
         {
-            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.DALMERALayer());
         }
 
         /// <summary>
         /// Settings with the given region and layers (the layers are kept, not copied).
         /// </summary>
-        public DALMERASettings(byte region, Dictionary<uint, IxreRia.Devices.DALMERALayer> layers)
+        public DALMERASettings(byte region, Dictionary<uint, IxreRia.Devices.DALMERALayer> layers) : base(region, layers)
         {
-            Region = region;
-            Layers = layers ?? SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.DALMERALayer());
-        }
-
-        /// <summary>
-        /// Keyboard region (layout) id; 0 = not set.
-        /// </summary>
-        public byte Region { get; set; }
-
-        /// <summary>
-        /// The layers by number (0..3).
-        /// </summary>
-        [XmlIgnore]
-        public Dictionary<uint, IxreRia.Devices.DALMERALayer> Layers { get; set; }
-
-        /// <summary>
-        /// <see cref="Layers"/> as stored in a profile.
-        /// </summary>
-        [XmlArray("Layers"), XmlArrayItem("Layer")]
-        public LayerEntry<IxreRia.Devices.DALMERALayer>[] LayerEntries
-        {
-            get { return LayerEntry<IxreRia.Devices.DALMERALayer>.FromDictionary(Layers); }
-            set { Layers = LayerEntry<IxreRia.Devices.DALMERALayer>.ToDictionary(value); }
         }
 
         /// <summary>

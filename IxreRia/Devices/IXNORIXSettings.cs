@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Windows;
-using System.Xml.Serialization;
 
 namespace IxreRia.Devices
 {
     /// <summary>
     /// Settings of the IXNORIX keyboard (GT72 key colours), stored in Profile.Settings: the keyboard region and per layer (and for the sleep layer, used while the computer sleeps) the lighting effect and the zone colours.
     /// </summary>
-    public class IXNORIXSettings
+    public class IXNORIXSettings : LayeredSettings<IxreRia.Devices.IXNORIXLayer>
     {
         static IXNORIXSettings()
         {
@@ -27,39 +26,15 @@ namespace IxreRia.Devices
         /// </summary>
         public IXNORIXSettings()
         {
-            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.IXNORIXLayer());
-            SleepLayer = new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
+            SleepLayer = NewSleepLayer();
         }
 
         /// <summary>
         /// Settings with the given region and layers (the layers are kept, not copied).
         /// </summary>
-        public IXNORIXSettings(byte region, Dictionary<uint, IxreRia.Devices.IXNORIXLayer> layers, IxreRia.Devices.IXNORIXLayer sleepLayer)
+        public IXNORIXSettings(byte region, Dictionary<uint, IxreRia.Devices.IXNORIXLayer> layers, IxreRia.Devices.IXNORIXLayer sleepLayer) : base(region, layers)
         {
-            Region = region;
-            Layers = layers ?? SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.IXNORIXLayer());
-            SleepLayer = sleepLayer ?? new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
-        }
-
-        /// <summary>
-        /// Keyboard region (layout) id; 0 = not set.
-        /// </summary>
-        public byte Region { get; set; }
-
-        /// <summary>
-        /// The layers by number (0..3).
-        /// </summary>
-        [XmlIgnore]
-        public Dictionary<uint, IxreRia.Devices.IXNORIXLayer> Layers { get; set; }
-
-        /// <summary>
-        /// <see cref="Layers"/> as stored in a profile.
-        /// </summary>
-        [XmlArray("Layers"), XmlArrayItem("Layer")]
-        public LayerEntry<IxreRia.Devices.IXNORIXLayer>[] LayerEntries
-        {
-            get { return LayerEntry<IxreRia.Devices.IXNORIXLayer>.FromDictionary(Layers); }
-            set { Layers = LayerEntry<IxreRia.Devices.IXNORIXLayer>.ToDictionary(value); }
+            SleepLayer = sleepLayer ?? NewSleepLayer();
         }
 
         /// <summary>
@@ -81,5 +56,13 @@ namespace IxreRia.Devices
         /// Outlines of the two Dual Color zones in the panel's zone list.
         /// </summary>
         public static List<List<Point>> SmallDualZones { get; set; }
+
+        /// <summary>
+        /// The factory sleep layer: lighting off.
+        /// </summary>
+        private static IxreRia.Devices.IXNORIXLayer NewSleepLayer()
+        {
+            return new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
+        }
     }
 }

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Windows;
-using System.Xml.Serialization;
 
 namespace IxreRia.Devices
 {
     /// <summary>
     /// Settings of the LORVETIA keyboard (GT70 key colours), stored in Profile.Settings: the keyboard region and per layer the lighting effect and the zone colours.
     /// </summary>
-    public class LORVETIASettings
+    public class LORVETIASettings : LayeredSettings<IxreRia.Devices.LORVETIALayer>
     {
         static LORVETIASettings()
         {
@@ -21,37 +20,13 @@ namespace IxreRia.Devices
         /// </summary>
         public LORVETIASettings()
         {
-            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.LORVETIALayer());
         }
 
         /// <summary>
         /// Settings with the given region and layers (the layers are kept, not copied).
         /// </summary>
-        public LORVETIASettings(byte region, Dictionary<uint, IxreRia.Devices.LORVETIALayer> layers)
+        public LORVETIASettings(byte region, Dictionary<uint, IxreRia.Devices.LORVETIALayer> layers) : base(region, layers)
         {
-            Region = region;
-            Layers = layers ?? SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.LORVETIALayer());
-        }
-
-        /// <summary>
-        /// Keyboard region (layout) id; 0 = not set.
-        /// </summary>
-        public byte Region { get; set; }
-
-        /// <summary>
-        /// The layers by number (0..3).
-        /// </summary>
-        [XmlIgnore]
-        public Dictionary<uint, IxreRia.Devices.LORVETIALayer> Layers { get; set; }
-
-        /// <summary>
-        /// <see cref="Layers"/> as stored in a profile.
-        /// </summary>
-        [XmlArray("Layers"), XmlArrayItem("Layer")]
-        public LayerEntry<IxreRia.Devices.LORVETIALayer>[] LayerEntries
-        {
-            get { return LayerEntry<IxreRia.Devices.LORVETIALayer>.FromDictionary(Layers); }
-            set { Layers = LayerEntry<IxreRia.Devices.LORVETIALayer>.ToDictionary(value); }
         }
 
         /// <summary>

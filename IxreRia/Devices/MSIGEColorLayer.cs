@@ -5,7 +5,7 @@ namespace IxreRia.Devices
     /// <summary>
     /// One colour layer of a MSIGEColor keyboard: its lighting effect and the colours of its zones.
     /// </summary>
-    public class MSIGEColorLayer
+    public class MSIGEColorLayer : ThreeZoneColorLayer
     {
         /// <summary>
         /// The factory layer: Normal effect, zones red, green and blue, dual colours red and blue, gaming colour red.
@@ -13,12 +13,6 @@ namespace IxreRia.Devices
         public MSIGEColorLayer()
         {
             ColorMode = IxreRia.Devices.MSIGEColorColorModeEnum.Normal;
-            Z1Color = System.Drawing.Color.FromArgb(255, 0, 0);
-            Z2Color = System.Drawing.Color.FromArgb(0, 255, 0);
-            Z3Color = System.Drawing.Color.FromArgb(0, 0, 255);
-            DualModeColor1 = System.Drawing.Color.FromArgb(255, 0, 0);
-            DualModeColor2 = System.Drawing.Color.FromArgb(0, 0, 255);
-            GamingColor = System.Drawing.Color.FromArgb(255, 0, 0);
         }
 
         /// <summary>
@@ -32,77 +26,5 @@ namespace IxreRia.Devices
         /// </summary>
         [XmlElement("ColorMode")]
         public int ColorModeValue { get { return (int)ColorMode; } set { ColorMode = (IxreRia.Devices.MSIGEColorColorModeEnum)value; } }
-
-        /// <summary>
-        /// Colour of zone 1 (left part of the keyboard).
-        /// </summary>
-        [XmlIgnore]
-        public System.Drawing.Color Z1Color { get; set; }
-
-        /// <summary>
-        /// <see cref="Z1Color"/> as stored in a profile ("AARRGGBB").
-        /// </summary>
-        [XmlElement("Z1Color")]
-        public string Z1ColorText { get { return SettingsXml.ToText(Z1Color); } set { Z1Color = SettingsXml.FromText(value); } }
-
-        /// <summary>
-        /// Colour of zone 2 (middle part).
-        /// </summary>
-        [XmlIgnore]
-        public System.Drawing.Color Z2Color { get; set; }
-
-        /// <summary>
-        /// <see cref="Z2Color"/> as stored in a profile ("AARRGGBB").
-        /// </summary>
-        [XmlElement("Z2Color")]
-        public string Z2ColorText { get { return SettingsXml.ToText(Z2Color); } set { Z2Color = SettingsXml.FromText(value); } }
-
-        /// <summary>
-        /// Colour of zone 3 (right part).
-        /// </summary>
-        [XmlIgnore]
-        public System.Drawing.Color Z3Color { get; set; }
-
-        /// <summary>
-        /// <see cref="Z3Color"/> as stored in a profile ("AARRGGBB").
-        /// </summary>
-        [XmlElement("Z3Color")]
-        public string Z3ColorText { get { return SettingsXml.ToText(Z3Color); } set { Z3Color = SettingsXml.FromText(value); } }
-
-        /// <summary>
-        /// First colour of the Dual Color effect.
-        /// </summary>
-        [XmlIgnore]
-        public System.Drawing.Color DualModeColor1 { get; set; }
-
-        /// <summary>
-        /// <see cref="DualModeColor1"/> as stored in a profile ("AARRGGBB").
-        /// </summary>
-        [XmlElement("DualModeColor1")]
-        public string DualModeColor1Text { get { return SettingsXml.ToText(DualModeColor1); } set { DualModeColor1 = SettingsXml.FromText(value); } }
-
-        /// <summary>
-        /// Second colour of the Dual Color effect.
-        /// </summary>
-        [XmlIgnore]
-        public System.Drawing.Color DualModeColor2 { get; set; }
-
-        /// <summary>
-        /// <see cref="DualModeColor2"/> as stored in a profile ("AARRGGBB").
-        /// </summary>
-        [XmlElement("DualModeColor2")]
-        public string DualModeColor2Text { get { return SettingsXml.ToText(DualModeColor2); } set { DualModeColor2 = SettingsXml.FromText(value); } }
-
-        /// <summary>
-        /// Colour of the Gaming effect.
-        /// </summary>
-        [XmlIgnore]
-        public System.Drawing.Color GamingColor { get; set; }
-
-        /// <summary>
-        /// <see cref="GamingColor"/> as stored in a profile ("AARRGGBB").
-        /// </summary>
-        [XmlElement("GamingColor")]
-        public string GamingColorText { get { return SettingsXml.ToText(GamingColor); } set { GamingColor = SettingsXml.FromText(value); } }
     }
 }

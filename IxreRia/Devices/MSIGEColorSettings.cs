@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Windows;
-using System.Xml.Serialization;
 
 namespace IxreRia.Devices
 {
     /// <summary>
     /// Settings of the MSIGEColor keyboard, stored in Profile.Settings: the keyboard region and per layer the lighting effect and the zone colours.
     /// </summary>
-    public class MSIGEColorSettings
+    public class MSIGEColorSettings : LayeredSettings<IxreRia.Devices.MSIGEColorLayer>
     {
         static MSIGEColorSettings()
         {
@@ -21,37 +20,13 @@ namespace IxreRia.Devices
         /// </summary>
         public MSIGEColorSettings()
         {
-            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.MSIGEColorLayer());
         }
 
         /// <summary>
         /// Settings with the given region and layers (the layers are kept, not copied).
         /// </summary>
-        public MSIGEColorSettings(byte region, Dictionary<uint, IxreRia.Devices.MSIGEColorLayer> layers)
+        public MSIGEColorSettings(byte region, Dictionary<uint, IxreRia.Devices.MSIGEColorLayer> layers) : base(region, layers)
         {
-            Region = region;
-            Layers = layers ?? SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.MSIGEColorLayer());
-        }
-
-        /// <summary>
-        /// Keyboard region (layout) id; 0 = not set.
-        /// </summary>
-        public byte Region { get; set; }
-
-        /// <summary>
-        /// The layers by number (0..3).
-        /// </summary>
-        [XmlIgnore]
-        public Dictionary<uint, IxreRia.Devices.MSIGEColorLayer> Layers { get; set; }
-
-        /// <summary>
-        /// <see cref="Layers"/> as stored in a profile.
-        /// </summary>
-        [XmlArray("Layers"), XmlArrayItem("Layer")]
-        public LayerEntry<IxreRia.Devices.MSIGEColorLayer>[] LayerEntries
-        {
-            get { return LayerEntry<IxreRia.Devices.MSIGEColorLayer>.FromDictionary(Layers); }
-            set { Layers = LayerEntry<IxreRia.Devices.MSIGEColorLayer>.ToDictionary(value); }
         }
 
         /// <summary>

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Windows;
-using System.Xml.Serialization;
 
 namespace IxreRia.Devices
 {
     /// <summary>
     /// Settings of the MSIGEMono keyboard (single colour), stored in Profile.Settings: the keyboard region and per layer the brightness of its two zones.
     /// </summary>
-    public class MSIGEMonoSettings
+    public class MSIGEMonoSettings : LayeredSettings<IxreRia.Devices.MSIGEMonoLayer>
     {
         static MSIGEMonoSettings()
         {
@@ -19,37 +18,13 @@ namespace IxreRia.Devices
         /// </summary>
         public MSIGEMonoSettings()
         {
-            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.MSIGEMonoLayer());
         }
 
         /// <summary>
         /// Settings with the given region and layers (the layers are kept, not copied).
         /// </summary>
-        public MSIGEMonoSettings(byte region, Dictionary<uint, IxreRia.Devices.MSIGEMonoLayer> layers)
+        public MSIGEMonoSettings(byte region, Dictionary<uint, IxreRia.Devices.MSIGEMonoLayer> layers) : base(region, layers)
         {
-            Region = region;
-            Layers = layers ?? SettingsXml.NewLayers(SettingsXml.LayerCount, () => new IxreRia.Devices.MSIGEMonoLayer());
-        }
-
-        /// <summary>
-        /// Keyboard region (layout) id; 0 = not set.
-        /// </summary>
-        public byte Region { get; set; }
-
-        /// <summary>
-        /// The layers by number (0..3).
-        /// </summary>
-        [XmlIgnore]
-        public Dictionary<uint, IxreRia.Devices.MSIGEMonoLayer> Layers { get; set; }
-
-        /// <summary>
-        /// <see cref="Layers"/> as stored in a profile.
-        /// </summary>
-        [XmlArray("Layers"), XmlArrayItem("Layer")]
-        public LayerEntry<IxreRia.Devices.MSIGEMonoLayer>[] LayerEntries
-        {
-            get { return LayerEntry<IxreRia.Devices.MSIGEMonoLayer>.FromDictionary(Layers); }
-            set { Layers = LayerEntry<IxreRia.Devices.MSIGEMonoLayer>.ToDictionary(value); }
         }
 
         /// <summary>

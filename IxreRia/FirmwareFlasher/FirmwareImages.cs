@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using DeviceStandIn;
 using IxreRia.Utils;
 using Utilities;
 
@@ -11,7 +12,7 @@ namespace IxreRia.FirmwareFlasher
 {
     /// <summary>
     /// The firmware and cover-ROM images of the devices (Data/Firmware/Firmware.xml, read through
-    /// ConfigClass.GetDataFile) and the write-and-verify routine both flashers use.
+    /// ConfigClass.GetDataFile) and the check and flash routines both flashers use.
     /// </summary>
     internal static class FirmwareImages
     {
@@ -80,6 +81,61 @@ namespace IxreRia.FirmwareFlasher
                 return device < image;
             }
             return string.CompareOrdinal(deviceVersion ?? "", imageVersion ?? "") < 0;
+        }
+
+        /// <summary>
+        /// A connected device with an image of <paramref name="kind"/> listed for which <paramref name="needsImage"/>
+        /// (device, listed version) holds, or null.
+        /// </summary>
+        internal static StandInDevice FindDevice(string kind, Func<StandInDevice, string, bool> needsImage)
+        {
+            return StandInDevices.Connected.FirstOrDefault(d =>
+            {
+                string version = FindVersion(kind, d.PhysicalID);
+                return version != null && needsImage(d, version);
+            });
+        }
+
+        /// <summary>
+        /// Raises <paramref name="handler"/> (sender: the device's PhysicalID) when there is a device.
+        /// </summary>
+        /// <returns>true when there is a device</returns>
+        internal static bool Offer(StandInDevice device, EventHandler handler)
+        {
+            if (device == null)
+            {
+                return false;
+            }
+            if (handler != null)
+            {
+                handler(device.PhysicalID, EventArgs.Empty);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Flashes the image of <paramref name="kind"/> listed for <paramref name="device"/> into the memory that
+        /// <paramref name="erase"/>, <paramref name="write"/> and <paramref name="read"/> pick of it, then lets
+        /// <paramref name="finish"/> set the listed version. A missing device or image is reported as <see cref="Step.Error"/>
+        /// with the given message; after a failed write the old version stays, so the next check offers flashing again.
+        /// </summary>
+        /// <returns>true when the image was written and verified</returns>
+        internal static bool Flash(string kind, StandInDevice device, Func<double, Step, string, bool> progress, string noDeviceMessage,
+                                   string noImageMessage, Func<StandInDevice, Action<int>> erase, Func<StandInDevice, Action<int, byte[]>> write,
+                                   Func<StandInDevice, Func<int, int, byte[]>> read, Func<StandInDevice, Action<string>> finish)
+        {
+            byte[] image = device == null ? null : Load(kind, device.PhysicalID);
+            if (image == null)
+            {
+                progress(0, Step.Error, device == null ? noDeviceMessage : noImageMessage);
+                return false;
+            }
+            if (!WriteAndVerify(image, erase(device), write(device), read(device), progress))
+            {
+                return false;
+            }
+            finish(device)(FindVersion(kind, device.PhysicalID));
+            return true;
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows.Threading;
 using DeviceStandIn;
 
@@ -40,17 +39,7 @@ namespace IxreRia.FirmwareFlasher
         /// <returns>true when the event was raised</returns>
         public static bool CheckConnectedDevices()
         {
-            StandInDevice device = FindDevice(false);
-            if (device == null)
-            {
-                return false;
-            }
-            EventHandler handler = OnCheckFirmware;
-            if (handler != null)
-            {
-                handler(device.PhysicalID, EventArgs.Empty);
-            }
-            return true;
+            return FirmwareImages.Offer(FindDevice(false), OnCheckFirmware);
         }
 
         /// <summary>
@@ -78,31 +67,15 @@ namespace IxreRia.FirmwareFlasher
         /// </summary>
         private static StandInDevice FindDevice(bool bootModeOnly)
         {
-            return StandInDevices.Connected.FirstOrDefault(d =>
-            {
-                string version = FirmwareImages.FindVersion(Kind, d.PhysicalID);
-                return version != null && (d.BootLoaderMode || (!bootModeOnly && FirmwareImages.IsOlder(d.FirmwareVersion, version)));
-            });
+            return FirmwareImages.FindDevice(Kind, (d, version) => d.BootLoaderMode || (!bootModeOnly && FirmwareImages.IsOlder(d.FirmwareVersion, version)));
         }
 
         private static bool Flash(OnProgress onProgress, bool bootMode)
         {
             Func<double, FirmwareImages.Step, string, bool> progress = (p, step, message) => onProgress == null ||
                 onProgress(p, step == FirmwareImages.Step.Writing ? Operations.Writing : step == FirmwareImages.Step.Verifying ? Operations.Verifying : Operations.Message, message);
-            StandInDevice device = FindDevice(bootMode);
-            byte[] image = device == null ? null : FirmwareImages.Load(Kind, device.PhysicalID);
-            if (image == null)
-            {
-                progress(0, FirmwareImages.Step.Error, device == null ? "no device needs a firmware update" : "the firmware image cannot be read");
-                return false;
-            }
-            if (!FirmwareImages.WriteAndVerify(image, device.EraseFirmware, device.WriteFirmwareBlock, device.ReadFirmware, progress))
-            {
-                // the device stays in its boot loader: the next check offers flashing again
-                return false;
-            }
-            device.FinishFirmware(FirmwareImages.FindVersion(Kind, device.PhysicalID));
-            return true;
+            return FirmwareImages.Flash(Kind, FindDevice(bootMode), progress, "no device needs a firmware update", "the firmware image cannot be read",
+                d => d.EraseFirmware, d => d.WriteFirmwareBlock, d => d.ReadFirmware, d => d.FinishFirmware);
         }
     }
 }

@@ -27,12 +27,8 @@ namespace BrateNix.Tests
 
         public DeviceLayerTests()
         {
-            folder = Path.Combine(Path.GetTempPath(), "bnx-devices-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ConfigClass.DataFolder = Path.Combine(folder, "data");
-            string list = Path.Combine(folder, "ConnectedDevices.txt");
-            File.WriteAllLines(list, new[] { "# test devices", ApexRaw + " keyboard", Apex, DALMERA, WoWMouse, Free });
-            StandInDevices.ListFile = list;
+            folder = TestDataFolder.Create("devices");
+            TestDataFolder.Connect(folder, "# test devices", ApexRaw + " keyboard", Apex, DALMERA, WoWMouse, Free);
             coms = new Coms();
             BLManager.ComsManager = coms;
         }

@@ -49,9 +49,7 @@ namespace BrateNix.Tests
 
         public FacadeTests()
         {
-            folder = Path.Combine(Path.GetTempPath(), "bnx-facade-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ConfigClass.DataFolder = Path.Combine(folder, "data");
+            folder = TestDataFolder.Create("facade");
         }
 
         public void Dispose()
@@ -66,9 +64,7 @@ namespace BrateNix.Tests
         /// </summary>
         private void InitWith(params string[] physicalIDs)
         {
-            string list = Path.Combine(folder, "ConnectedDevices.txt");
-            File.WriteAllLines(list, physicalIDs);
-            StandInDevices.ListFile = list;
+            TestDataFolder.Connect(folder, physicalIDs);
             BLManager.Init();
         }
 

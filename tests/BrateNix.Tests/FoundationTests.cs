@@ -33,8 +33,7 @@ namespace BrateNix.Tests
 
         public FoundationTests()
         {
-            folder = Path.Combine(Path.GetTempPath(), "bnx-foundation-" + Guid.NewGuid().ToString("N"));
-            ConfigClass.DataFolder = folder;
+            folder = Path.Combine(TestDataFolder.Create("foundation"), "data");
         }
 
         public void Dispose()

@@ -26,12 +26,8 @@ namespace BrateNix.Tests
 
         public ProfileTests()
         {
-            folder = Path.Combine(Path.GetTempPath(), "bnx-profiles-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ConfigClass.DataFolder = Path.Combine(folder, "data");
-            string list = Path.Combine(folder, "ConnectedDevices.txt");
-            File.WriteAllLines(list, new[] { Sensei, D3Mouse, Apex });
-            StandInDevices.ListFile = list;
+            folder = TestDataFolder.Create("profiles");
+            TestDataFolder.Connect(folder, Sensei, D3Mouse, Apex);
             BLManager.ComsManager = null;
             BLManager.ConnectedDevices = new[] { Sensei, D3Mouse, Apex }.Select(p => Dev(p))
                 .Select(d => new DeviceInfoStruct { ID = d.ID, PhysicalID = d.PhysicalID, DeviceType = d.DeviceType }).ToList();

@@ -26,15 +26,12 @@ namespace BrateNix.Tests
 
         public SettingsAndUpdateTests()
         {
-            folder = Path.Combine(Path.GetTempPath(), "bnx-upd-" + Guid.NewGuid().ToString("N"));
+            folder = TestDataFolder.Create("upd");
             feed = Path.Combine(folder, "feed");
             Directory.CreateDirectory(feed);
-            ConfigClass.DataFolder = Path.Combine(folder, "data");
             ConfigClass.ConfData.UpdateUrl = feed;
             ConfigClass.ConfData.DBUpdateUrl = new Uri(feed).AbsoluteUri;
-            string list = Path.Combine(folder, "ConnectedDevices.txt");
-            File.WriteAllLines(list, new[] { ApexRaw, Mouse });
-            StandInDevices.ListFile = list;
+            TestDataFolder.Connect(folder, ApexRaw, Mouse);
         }
 
         public void Dispose()

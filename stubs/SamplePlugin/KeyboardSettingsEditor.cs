@@ -1,5 +1,5 @@
-// Stand-in for a device plug-in's settings editor (ISSPlugin.ISSSettingsEditor): the Sensei mouse's sensitivity
-// and polling rate, kept in the profile as the text "CPI=800;PollingRate=1000".
+// Stand-in for a device plug-in's settings editor (ISSPlugin.ISSSettingsEditor): the keyboard's brightness
+// and polling rate, kept in the profile as the text "Brightness=100;PollingRate=1000".
 using System;
 using System.Globalization;
 using System.Windows;
@@ -8,13 +8,13 @@ using System.Windows.Controls;
 namespace SamplePlugin
 {
     /// <summary>
-    /// Settings panel of the Sensei mouse: sensitivity (CPI) and polling rate.
+    /// Settings panel of the keyboard: backlight brightness and polling rate.
     /// </summary>
-    public class MouseSettingsEditor : UserControl, ISSPlugin.ISSSettingsEditor
+    public class KeyboardSettingsEditor : UserControl, ISSPlugin.ISSSettingsEditor
     {
-        private static readonly int[] CpiValues = { 400, 800, 1600, 3200, 5700 };
+        private static readonly int[] BrightnessValues = { 0, 25, 50, 75, 100 };
         private static readonly int[] PollingRates = { 125, 250, 500, 1000 };
-        private readonly ComboBox cmbCpi = new ComboBox { Margin = new Thickness(0, 0, 0, 8), Width = 160, HorizontalAlignment = HorizontalAlignment.Left };
+        private readonly ComboBox cmbBrightness = new ComboBox { Margin = new Thickness(0, 0, 0, 8), Width = 160, HorizontalAlignment = HorizontalAlignment.Left };
         private readonly ComboBox cmbRate = new ComboBox { Width = 160, HorizontalAlignment = HorizontalAlignment.Left };
         private bool isLoading;
         private bool isEdited;
@@ -22,21 +22,21 @@ namespace SamplePlugin
         /// <summary>
         /// Builds the panel.
         /// </summary>
-        public MouseSettingsEditor()
+        public KeyboardSettingsEditor()
         {
-            foreach (int cpi in CpiValues)
+            foreach (int brightness in BrightnessValues)
             {
-                cmbCpi.Items.Add(new ComboBoxItem { Content = cpi + " CPI", Tag = cpi });
+                cmbBrightness.Items.Add(new ComboBoxItem { Content = brightness + " %", Tag = brightness });
             }
             foreach (int rate in PollingRates)
             {
                 cmbRate.Items.Add(new ComboBoxItem { Content = rate + " Hz", Tag = rate });
             }
-            cmbCpi.SelectionChanged += Combo_SelectionChanged;
+            cmbBrightness.SelectionChanged += Combo_SelectionChanged;
             cmbRate.SelectionChanged += Combo_SelectionChanged;
             var panel = new StackPanel { Margin = new Thickness(10) };
-            panel.Children.Add(new TextBlock { Text = "SENSITIVITY" });
-            panel.Children.Add(cmbCpi);
+            panel.Children.Add(new TextBlock { Text = "BRIGHTNESS" });
+            panel.Children.Add(cmbBrightness);
             panel.Children.Add(new TextBlock { Text = "POLLING RATE" });
             panel.Children.Add(cmbRate);
             Content = panel;
@@ -49,12 +49,12 @@ namespace SamplePlugin
         public event EventHandler OnStateChange;
 
         /// <summary>
-        /// Shows the settings of a profile; anything but the settings text gives 800 CPI and 1000 Hz.
+        /// Shows the settings of a profile; anything but the settings text gives 100 % and 1000 Hz.
         /// </summary>
         public void Load(object settings)
         {
             isLoading = true;
-            Select(cmbCpi, ReadValue(settings as string, "CPI", 800));
+            Select(cmbBrightness, ReadValue(settings as string, "Brightness", 100));
             Select(cmbRate, ReadValue(settings as string, "PollingRate", 1000));
             isEdited = false;
             isLoading = false;
@@ -65,8 +65,8 @@ namespace SamplePlugin
         /// </summary>
         public object Save()
         {
-            return string.Format(CultureInfo.InvariantCulture, "CPI={0};PollingRate={1}",
-                ((ComboBoxItem)cmbCpi.SelectedItem).Tag, ((ComboBoxItem)cmbRate.SelectedItem).Tag);
+            return string.Format(CultureInfo.InvariantCulture, "Brightness={0};PollingRate={1}",
+                ((ComboBoxItem)cmbBrightness.SelectedItem).Tag, ((ComboBoxItem)cmbRate.SelectedItem).Tag);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace SamplePlugin
         /// </summary>
         public bool IsValidSaveState()
         {
-            return cmbCpi.SelectedItem != null && cmbRate.SelectedItem != null;
+            return cmbBrightness.SelectedItem != null && cmbRate.SelectedItem != null;
         }
 
         private void Combo_SelectionChanged(object sender, SelectionChangedEventArgs e)

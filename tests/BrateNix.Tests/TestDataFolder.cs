@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using DeviceStandIn;
+using IxreRia.Utils;
+
+namespace BrateNix.Tests
+{
+    /// <summary>
+    /// The fresh temp folder the engine tests run in: its "data" subfolder is the data folder, its device list says
+    /// which stand-in devices are plugged in.
+    /// </summary>
+    internal static class TestDataFolder
+    {
+        /// <summary>
+        /// Creates a fresh temp folder ("bnx-<paramref name="name"/>-...") and sets ConfigClass.DataFolder to its "data" subfolder.
+        /// </summary>
+        /// <returns>the temp folder</returns>
+        internal static string Create(string name)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "bnx-" + name + "-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            ConfigClass.DataFolder = Path.Combine(folder, "data");
+            return folder;
+        }
+
+        /// <summary>
+        /// Plugs in the stand-in devices of <paramref name="lines"/>: writes them as the device list in
+        /// <paramref name="folder"/> and points StandInDevices.ListFile at it.
+        /// </summary>
+        internal static void Connect(string folder, params string[] lines)
+        {
+            string list = Path.Combine(folder, "ConnectedDevices.txt");
+            File.WriteAllLines(list, lines);
+            StandInDevices.ListFile = list;
+        }
+    }
+}
