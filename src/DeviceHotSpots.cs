@@ -89,6 +89,10 @@ namespace BrateNix
 
         protected override void ClearItems()
         {
+            foreach (HotSpot spot in this)
+            {
+                spot.Detach();
+            }
             base.ClearItems();
             isLeftHand = false;
         }

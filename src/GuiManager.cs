@@ -194,7 +194,7 @@ namespace BrateNix
                 newDeviceCount++;
                 requestedSkin = SkinRequestEnum.D3;
                 BLManager.GetHighestPriorityConnectedDevice(DeviceFamilyEnum.D3);
-                mainGui.ShowClassScreen();
+                mainGui.Dispatcher.BeginInvoke(new System.Action(mainGui.ShowClassScreen), DispatcherPriority.Background);
                 // Set only in memory here. ApplySkin1 calls Settings.Save, which also persists
                 // these flags whenever a skin is applied.
                 Properties.Settings.Default.D3device = true;

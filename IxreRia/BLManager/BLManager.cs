@@ -262,7 +262,8 @@ namespace IxreRia.BLManager
         public static event Action<bool> OnReloadMappingsEvent;
 
         /// <summary>
-        /// Asks the GUI to reload the profile list. (No engine cause raises it here.)
+        /// Asks the GUI to reload the profile list (and select UserSettings.LastSelectedProfile): raised when
+        /// <see cref="ActivationWatcher"/> switched the profile.
         /// </summary>
         public static event Action OnReloadProfileCategoriesPanelEvent;
 
@@ -287,14 +288,22 @@ namespace IxreRia.BLManager
         public static event Func<string, IxreRia.Utils.WPFMessageBoxButtons, IxreRia.Utils.WPFMessageBoxImage, IxreRia.Utils.WPFMessageBoxResult> OnShowResultMessageBoxFromOtherThreadEvent2;
 #pragma warning restore 67
 
+        /// <summary>
+        /// Raises <see cref="OnReloadProfileCategoriesPanelEvent"/>.
+        /// </summary>
+        internal static void ReloadProfileCategoriesPanel()
+        {
+            OnReloadProfileCategoriesPanelEvent?.Invoke();
+        }
+
         #endregion
 
         #region Initialisation
 
         /// <summary>
         /// Starts the engine: reads the config, loads the device definitions and the plug-ins, creates the
-        /// communications manager, reads the connected devices, watches the device bus and selects the last
-        /// used profile. Calling it again starts over.
+        /// communications manager, reads the connected devices, watches the device bus, selects the last used
+        /// profile and starts watching the programs linked to profiles. Calling it again starts over.
         /// </summary>
         public static void Init()
         {
@@ -326,6 +335,7 @@ namespace IxreRia.BLManager
             RefreshConnectedDevices();
             SelectUserProfile();
             CheckFirmwares();
+            ActivationWatcher.Start();
         }
 
         /// <summary>
@@ -410,7 +420,8 @@ namespace IxreRia.BLManager
 
         /// <summary>
         /// Makes the connected device of that family with the highest priority (wireless before wired) the first
-        /// connected device and the one the GUI selects (UserSettings.LastSelectedDevice).
+        /// connected device and the one the GUI selects (UserSettings.LastSelectedDevice); when the GUI had another one
+        /// selected, OnReloadDeviceListEvent makes it reload the list and select this one.
         /// </summary>
         public static void GetHighestPriorityConnectedDevice(IxreRia.BLManager.DeviceFamilyEnum family)
         {
@@ -423,7 +434,11 @@ namespace IxreRia.BLManager
                     DeviceInfoStruct device = ConnectedDevices[index];
                     ConnectedDevices.RemoveAt(index);
                     ConnectedDevices.Insert(0, device);
-                    UserSettings.LastSelectedDevice = device.ID;
+                    if (UserSettings.LastSelectedDevice != device.ID)
+                    {
+                        UserSettings.LastSelectedDevice = device.ID;
+                        OnReloadDeviceListEvent?.Invoke();
+                    }
                     return;
                 }
             }

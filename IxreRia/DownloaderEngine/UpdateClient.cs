@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using IxreRia.Utils;
 using Utilities;
@@ -31,9 +32,10 @@ namespace IxreRia.DownloaderEngine
         /// <summary>
         /// Reads the newest version from the update feed and compares it with the running program.
         /// </summary>
-        /// <param name="manual">true when the user asked for the check (only changes what is logged)</param>
-        /// <returns>true when the feed offers a newer version, false when not, null when the check failed (no address,
-        /// feed unreachable, no version in the file)</returns>
+        /// <param name="manual">true when the user asked for the check: a failed check then throws, so that the caller
+        /// reports the error rather than "up-to-date"</param>
+        /// <returns>true when the feed offers a newer version, false when not, null when an automatic check failed (no
+        /// address, feed unreachable, no version in the file)</returns>
         public static bool? NewUpdateAvailable(bool manual)
         {
             try
@@ -41,14 +43,17 @@ namespace IxreRia.DownloaderEngine
                 Version latest = UpdateFeed.ParseVersion(UpdateFeed.Read(ConfigClass.ConfData.UpdateUrl, VersionFile, null));
                 if (latest == null)
                 {
-                    LogWriter.LogSystem("Update check: " + VersionFile + " holds no version.");
-                    return null;
+                    throw new InvalidDataException(VersionFile + " holds no version.");
                 }
                 return latest > CurrentVersion;
             }
             catch (Exception ex)
             {
                 LogWriter.LogSystem((manual ? "Update check (manual) failed: " : "Update check failed: ") + ex.Message);
+                if (manual)
+                {
+                    throw;
+                }
                 return null;
             }
         }

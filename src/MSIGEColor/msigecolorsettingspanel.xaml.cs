@@ -246,8 +246,8 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 			{
 				byte pelraVelRegionID = global::IxreRia.BLManager.BLManager.ComsManager.GetPELRAVELRegionID();
 				pelravelGEColorSettings.Region = pelraVelRegionID;
-				SetRegionCombo(pelraVelRegionID);
 			}
+			SetRegionCombo(pelravelGEColorSettings.Region);
 			// A different profile rebuilds the layer controls; the same profile only refreshes the
 			// existing ones.
 			if (pID != parent.CurrentProfile.Profile.ID)

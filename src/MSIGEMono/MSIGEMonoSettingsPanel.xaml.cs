@@ -138,8 +138,8 @@ namespace BrateNix.MSIGEMono {
                 if (pelravelGEMonoSettings.Region == 0) {
                     byte r = BLManager.ComsManager.GetPELRAVELRegionID();
                     pelravelGEMonoSettings.Region = r;
-                    SetRegionCombo(r);
                 }
+                SetRegionCombo(pelravelGEMonoSettings.Region);
 
                 // The sliders are rebuilt when the profile changes. For the same profile, only
                 // their values are refreshed.

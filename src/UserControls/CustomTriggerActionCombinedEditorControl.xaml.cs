@@ -91,7 +91,7 @@ namespace BrateNix.UserControls
 
             actionsEditor = combinedActionEditorControl1;
             triggerEditor.Load(trigger);
-            actionsEditor.ShowActionList(actions, null, false);
+            actionsEditor.ShowActionList(actions, new ActionList(), false);
 
             // Removing before adding keeps exactly one handler on repeated loads, such as after
             // Apply. Removing a handler that is not attached does nothing.
@@ -215,15 +215,15 @@ namespace BrateNix.UserControls
         }
 
         /// <summary>
-        /// Only the first list returned by actionsEditor.Save is stored in the mapping; the second
-        /// is discarded.
+        /// The two lists returned by actionsEditor.Save are joined into the mapping's single list,
+        /// so a recorded macro keeps the releases that follow its last key press.
         /// </summary>
         public void SaveData()
         {
             ActionList irl1, irl2;
 
             actionsEditor.Save(out irl1, out irl2);
-            mapping.Action = irl1;
+            mapping.Action = ActionList.Combine(irl1, irl2);
             mapping.TriggerData = triggerEditor.Save();
             mapping.Name = triggerName.Text;
 

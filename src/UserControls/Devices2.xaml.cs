@@ -117,7 +117,7 @@ namespace BrateNix.UserControls
                 DataType = NodeType.Child;
                 IsHeader = false; 
                 IsAction = true;
-                if(a.State==ActionStateEnum.Edited)
+                if(a.State==ActionStateEnum.Edited || a.State==ActionStateEnum.ProfileAction)
                     IsDefault = false;
                 action = a;
                 // The action is kept so the handler can read changed values. Each call adds

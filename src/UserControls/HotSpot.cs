@@ -34,6 +34,8 @@ namespace BrateNix.UserControls
 
         #endregion
 
+        private Action shownAction;
+
         /// <summary>
         /// A spot for the key of mapping; ID is the mapping's HotspotID and stays with the spot when
         /// another mapping is put on it.
@@ -149,8 +151,10 @@ namespace BrateNix.UserControls
         internal Guid MirrorID { get; set; }
 
         /// <summary>
-        /// Shows action on the key: its name as label and its colours. A null action leaves
-        /// the key as it is.
+        /// Puts action on the key: it becomes the action of the key's mapping (the key editor's
+        /// first edit of a library key hands its new custom action over this way), and its name
+        /// and colours are shown, and follow the key editor's later edits of it. A null action
+        /// leaves the key as it is.
         /// </summary>
         public void AplyNewValues(Action action)
         {
@@ -158,12 +162,47 @@ namespace BrateNix.UserControls
             {
                 return;
             }
+            if (shownAction != action)
+            {
+                Detach();
+                shownAction = action;
+                action.PropertyChanged += ShownAction_PropertyChanged;
+            }
+            ShowAction(action);
+
+            Mapping m = MappingObj;
+            if (m != null)
+            {
+                m.Action = action;
+            }
+            IsChanged = !RestoreMappToOriginal && m != null && (!m.IsOriginal || m.IsDirty);
+        }
+
+        /// <summary>
+        /// Stops following the shown action (DeviceHotSpots calls it when it drops its keys).
+        /// </summary>
+        internal void Detach()
+        {
+            if (shownAction != null)
+            {
+                shownAction.PropertyChanged -= ShownAction_PropertyChanged;
+                shownAction = null;
+            }
+        }
+
+        private void ShownAction_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (sender == shownAction)
+            {
+                ShowAction(shownAction);
+            }
+        }
+
+        private void ShowAction(Action action)
+        {
             HLabel = action.Name ?? string.Empty;
             BackgroundColor = action.BackgroundColor;
             ForegroundColor = action.ForeColor;
-
-            Mapping m = MappingObj;
-            IsChanged = !RestoreMappToOriginal && m != null && (!m.IsOriginal || m.IsDirty);
         }
     }
 }

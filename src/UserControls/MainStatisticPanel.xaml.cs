@@ -165,7 +165,7 @@ namespace BrateNix.UserControls
 		/// </summary>
 		private void btnSwich_Click(object sender, RoutedEventArgs e)
 		{
-			MStatDataDock.Children.Clear();
+			MStatDataDock.Children.Remove(currentView == 0 ? (UIElement)statisticDevicePanel : statisticListViewPanel);
 			if (currentView == 0)
 			{
 				MStatDataDock.Children.Add(statisticListViewPanel);

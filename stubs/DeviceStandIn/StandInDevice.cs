@@ -21,7 +21,8 @@ namespace DeviceStandIn
         {
             PhysicalID = physicalID;
             Name = name ?? physicalID;
-            Region = -1;
+            // Notebook keyboards (PID_03xx) leave the factory with region 3 (US); the others have none until it is set.
+            Region = physicalID != null && physicalID.ToUpperInvariant().Contains("PID_03") ? 3 : -1;
             SlotNames = new Dictionary<int, string>();
             Slots = new Dictionary<int, byte[]>();
             FirmwareVersion = "1.00";
@@ -40,7 +41,7 @@ namespace DeviceStandIn
         /// <summary>Description from the list file.</summary>
         public string Name { get; private set; }
 
-        /// <summary>Keyboard layout region stored in the keyboard; -1 = none set yet.</summary>
+        /// <summary>Keyboard layout region stored in the keyboard; -1 = none set yet (3 for a new notebook keyboard).</summary>
         public int Region { get; set; }
 
         /// <summary>Layer (colour/mapping layer) the device is using now.</summary>

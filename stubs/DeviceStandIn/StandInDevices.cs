@@ -1,5 +1,7 @@
 // Stand-in for the USB/HID device bus: the set of connected devices. The devices reported as connected are
-// the ones named in a plain list file (ConnectedDevices.txt next to the program, see ListFile).
+// the ones named in a plain list file (ConnectedDevices.txt next to the program, see ListFile). On Windows, the keys
+// pressed on this computer's keyboard and the mouse buttons clicked are the key reports of the first connected device
+// (the first line of the list file) only, so that no report is duplicated (see HostInput).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +60,7 @@ namespace DeviceStandIn
             {
                 lock (sync)
                 {
+                    HostInput.Start();
                     return new List<StandInDevice>(Load());
                 }
             }
@@ -108,8 +111,10 @@ namespace DeviceStandIn
             {
                 return false;
             }
+            int index;
             lock (sync)
             {
+                index = connected.IndexOf(device);
                 connected.Remove(device);
             }
             DeviceDisconnected?.Invoke(device);
@@ -117,7 +122,8 @@ namespace DeviceStandIn
             {
                 if (FindIn(Load(), device.PhysicalID) == null)
                 {
-                    connected.Add(device);
+                    // It keeps its place in the list (the first device reports this computer's keys).
+                    connected.Insert(index < 0 || index > connected.Count ? connected.Count : index, device);
                 }
             }
             DeviceConnected?.Invoke(device);

@@ -79,8 +79,20 @@ namespace BrateNix.Tests
             Assert.True(BLManager.IsShiftBaseConnected());
             Assert.False(BLManager.IsZboardBaseConnected());
 
-            // J1: the family's device becomes the first one and the one the GUI selects.
-            BLManager.GetHighestPriorityConnectedDevice(DeviceFamilyEnum.D3);
+            // J1/J43: the family's device becomes the first one and the one the GUI selects; the GUI reloads its list once.
+            int reloads = 0;
+            Action onReload = () => reloads++;
+            BLManager.OnReloadDeviceListEvent += onReload;
+            try
+            {
+                BLManager.GetHighestPriorityConnectedDevice(DeviceFamilyEnum.D3);
+                BLManager.GetHighestPriorityConnectedDevice(DeviceFamilyEnum.D3);
+            }
+            finally
+            {
+                BLManager.OnReloadDeviceListEvent -= onReload;
+            }
+            Assert.Equal(1, reloads);
             Assert.Equal(D3Mouse, BLManager.ConnectedDevices[0].PhysicalID);
             Assert.Equal(BLManager.ConnectedDevices[0].ID, UserSettings.LastSelectedDevice);
         }

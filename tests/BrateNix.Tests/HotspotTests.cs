@@ -88,6 +88,14 @@ namespace BrateNix.Tests
             spot.RestoreMappToOriginal = true;
             spot.AplyNewValues(m.Action);
             Assert.False(spot.IsChanged);
+
+            // J10: the key editor's first edit of a library key hands its new custom action to the key's mapping.
+            Action custom = new Action { Name = "Macro" };
+            spot.AplyNewValues(custom);
+            Assert.Same(custom, m.Action);
+            // Its label follows the later edits of the action's name.
+            custom.Name = "Fire";
+            Assert.Equal("Fire", spot.HLabel);
         }
 
         [Fact]
@@ -133,6 +141,12 @@ namespace BrateNix.Tests
             modes.FreeDeviceTabSet = FreeDeviceTabMode.RightJoy;
             modes.FreeLeftJoyModeSet = FreeConstants.DirectionalAdjustmentModeEnum.Mouse;
             Assert.Equal(new[] { "FreeLeftJoyModeSet:RightJoy/RJoy8" }, raised);
+
+            // MainDevicePanel.SetDeviceImage shows the gamepad picture numbered (int)FreeBtnTypeSet.
+            TestDataFolder.Create("free");
+            Device gamepad = Device.GetAllDevices().First(d => d.PhysicalID == FreeConstants.PhysicalID);
+            var pictures = (List<string>)typeof(DevicePicture).GetProperty("Files", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gamepad.DevicePicture, null);
+            Assert.True(pictures.Count > (int)FreeBtnType.RJoy8);
         }
     }
 }

@@ -97,7 +97,9 @@ namespace BrateNix.Tests
         public void CreateRenameCopyAndDeleteAProfile()
         {
             MasterProfile profile = NewProfile(Sensei, "Mine");
-            Assert.Contains(MasterProfile.GetMasterProfilesForConnectedDevices(), p => p.ID == profile.ID && p.State == ProfileStateEnum.Profile && p.Name == "Mine");
+            // The GUI files it under custom profiles (State Profile) and gives it the user menu (State User).
+            Assert.Contains(MasterProfile.GetMasterProfilesForConnectedDevices(), p => p.ID == profile.ID && p.State == ProfileStateEnum.Profile
+                && p.State == ProfileStateEnum.User && p.Name == "Mine");
 
             Profile.RenameProfile(profile.ID, "Aim");
             Assert.Equal("Aim", new MasterProfile(profile.ID, Dev(Sensei).ID).Name);
@@ -150,6 +152,41 @@ namespace BrateNix.Tests
             ApexSettings backSettings = (ApexSettings)back.Profile.Settings;
             Assert.Equal(3, backSettings.Region);
             Assert.Equal(System.Drawing.Color.FromArgb(255, 1, 2, 3).ToArgb(), backSettings.Layers[1].Z2Color.ToArgb());
+        }
+
+        [Fact]
+        public void AMasterProfileHoldsOnePartPerDeviceUnderOneName()
+        {
+            MasterProfile onMouse = NewProfile(Sensei, "Both");
+            Key(onMouse, "Button 4").Action = onMouse.Profile.GetSingleKeyKeyboardActions().First(a => a.Name == "Z");
+            Assert.True(onMouse.Save());
+
+            // The GUI selects the same profile with the keyboard: the keyboard's part, its defaults until saved.
+            MasterProfile onKeyboard = new MasterProfile(onMouse.ID, Dev(Apex).ID);
+            Assert.Equal(Dev(Apex).ID, onKeyboard.Profile.DeviceID);
+            Assert.True(Key(onKeyboard, "Q").IsOriginal);
+            Key(onKeyboard, "Q").Action = onKeyboard.Profile.GetSingleKeyKeyboardActions().First(a => a.Name == "Z");
+            onKeyboard.Name = "Shared";
+            Assert.True(onKeyboard.Save());
+
+            MasterProfile back = new MasterProfile(onMouse.ID, Dev(Sensei).ID);
+            Assert.Equal("Shared", back.Name);
+            Assert.Equal("Z", Key(back, "Button 4").Action.Name);
+            Assert.Equal("Z", Key(new MasterProfile(onMouse.ID, Dev(Apex).ID), "Q").Action.Name);
+            Assert.Single(MasterProfile.GetMasterProfilesForConnectedDevices(), p => p.ID == onMouse.ID);
+
+            // Export, import and copy carry every part.
+            Guid imported;
+            Assert.True(MasterProfile.Import(MasterProfile.Export(onMouse.ID), out imported));
+            string name = "Copy";
+            Guid copy = MasterProfile.CreateCopy(imported, Dev(Sensei).ID, ref name);
+            Assert.Equal("Z", Key(new MasterProfile(copy, Dev(Apex).ID), "Q").Action.Name);
+
+            // A default profile with another device gives that device's default content under the default's name.
+            MasterProfile wizard = new MasterProfile(new Guid("555217a0-a204-40da-928c-67f20645d455"), Dev(Apex).ID);
+            Assert.Equal("Wizard", wizard.Name);
+            Assert.Equal(ProfileStateEnum.Default, wizard.State);
+            Assert.True(Key(wizard, "Q").IsOriginal);
         }
 
         [Fact]
@@ -217,6 +254,11 @@ namespace BrateNix.Tests
             Assert.Equal(7, FirstKey(Key(imported, "Right Button").Action));
             Assert.Equal(profile.Profile.Layers[0].Select(m => m.Action.ID), imported.Profile.Layers[0].Select(m => m.Action.ID));
 
+            // A file of the older one-device form imports as a master profile with that part.
+            string old = "<Profile ID=\"" + Guid.NewGuid() + "\" Name=\"Old\" DeviceID=\"" + Dev(Sensei).ID + "\" State=\"Profile\" />";
+            Assert.True(MasterProfile.Import(System.Text.Encoding.UTF8.GetBytes(old), out id));
+            Assert.Equal("Old", new MasterProfile(id, Dev(Sensei).ID).Name);
+
             Assert.False(MasterProfile.Import(new byte[] { 1, 2, 3 }, out id));
             Assert.Equal(Guid.Empty, id);
         }
@@ -257,6 +299,14 @@ namespace BrateNix.Tests
             MasterProfile back = new MasterProfile(profile.ID, Guid.Empty);
             Assert.Empty(back.Profile.Actions);
             Assert.True(Key(back, "Button 4").IsOriginal);
+
+            // The GUI unbinds a hot key's deleted action by setting it to null: the key runs its default.
+            mapping = Key(back, "Button 4");
+            mapping.Action = null;
+            Assert.Same(mapping.DefaultAction, mapping.Action);
+            // "Create Copy" of a library action casts the copy to ProfileAction.
+            Assert.IsType<ProfileAction>(back.Profile.GetMacroActions()[0].Clone());
+            Assert.IsType<ProfileAction>(back.Profile.GetSingleKeyKeyboardActions()[0].Clone());
         }
 
         [Fact]

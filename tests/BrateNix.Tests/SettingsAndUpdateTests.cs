@@ -134,10 +134,12 @@ namespace BrateNix.Tests
             Assert.True(UpdateClient.NewUpdateAvailable(true));
             File.WriteAllText(engineFile, current.ToString());
             Assert.False(UpdateClient.NewUpdateAvailable(false));
+            // A failed manual check throws (the GUI then reports the error, not "up-to-date"); an automatic one gives null.
             File.WriteAllText(engineFile, "<html>not found</html>");
-            Assert.Null(UpdateClient.NewUpdateAvailable(true));
+            Assert.ThrowsAny<Exception>(() => UpdateClient.NewUpdateAvailable(true));
+            Assert.Null(UpdateClient.NewUpdateAvailable(false));
             ConfigClass.ConfData.UpdateUrl = Path.Combine(folder, "missing");
-            Assert.Null(UpdateClient.NewUpdateAvailable(true));
+            Assert.ThrowsAny<Exception>(() => UpdateClient.NewUpdateAvailable(true));
             ConfigClass.ConfData.UpdateUrl = "";
             Assert.Null(UpdateClient.NewUpdateAvailable(false));
 

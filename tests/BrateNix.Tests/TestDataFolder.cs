@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using DeviceStandIn;
 using IxreRia.Utils;
+using Xunit;
+
+// The engine keeps its data folder, devices and settings in statics, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BrateNix.Tests
 {

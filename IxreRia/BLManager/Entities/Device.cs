@@ -198,7 +198,8 @@ namespace IxreRia.BLManager.Entities
                 device.CanBeLeftHanded = (bool?)element.Attribute("LeftHanded") ?? false;
                 device.CanBeInGameMode = (bool?)element.Attribute("GameMode") ?? false;
                 XElement pictureSource = template ?? element;
-                device.DevicePicture.Files.Add((string)pictureSource.Attribute("Picture") ?? "Blank.png");
+                // Picture may list several files (comma separated): the gamepad's views, by FreeBtnType number.
+                device.DevicePicture.Files.AddRange(((string)pictureSource.Attribute("Picture") ?? "Blank.png").Split(',').Select(f => f.Trim()));
                 device.DevicePicture.Width = (int?)pictureSource.Attribute("Width") ?? 800;
                 device.DevicePicture.Height = (int?)pictureSource.Attribute("Height") ?? 320;
                 IEnumerable<XElement> parts = template != null ? template.Elements().Concat(element.Elements()) : element.Elements();

@@ -10,9 +10,9 @@ namespace IxreRia.BLManager.Entities
     public class Hotspot
     {
         /// <summary>
-        /// Outline of the region on the picture.
+        /// Outline of the region on the picture (empty for a hotspot that has no region, e.g. a custom trigger's).
         /// </summary>
-        public IEnumerable<Point> Coordinates { get; set; }
+        public IEnumerable<Point> Coordinates { get; set; } = new Point[0];
 
         /// <summary>
         /// ID of the hotspot (mappings refer to it).

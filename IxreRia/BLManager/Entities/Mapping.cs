@@ -10,10 +10,17 @@ namespace IxreRia.BLManager.Entities
     /// </summary>
     public class Mapping
     {
+        private IxreRia.BLManager.Entities.Action action;
+
         /// <summary>
-        /// The action the key runs.
+        /// The action the key runs. Set to null (the GUI does so when it deletes a hot key's action), the key runs
+        /// its <see cref="DefaultAction"/>.
         /// </summary>
-        public IxreRia.BLManager.Entities.Action Action { get; set; }
+        public IxreRia.BLManager.Entities.Action Action
+        {
+            get { return action ?? DefaultAction; }
+            set { action = value; }
+        }
 
         /// <summary>
         /// Layer (alternator) the mapping belongs to; for a hot key, its hot-key layer.
@@ -101,7 +108,7 @@ namespace IxreRia.BLManager.Entities
             {
                 return;
             }
-            ProfileStore.Update(Parent.ID, file =>
+            ProfileStore.Update(Parent.ID, Parent.DeviceID, file =>
             {
                 LayerData layer = file.GetLayer(Alternator, IsHotKey);
                 layer.Mappings.RemoveAll(m => m.HotspotID == HotspotID);

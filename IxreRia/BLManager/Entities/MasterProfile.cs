@@ -7,33 +7,42 @@ using Utilities;
 namespace IxreRia.BLManager.Entities
 {
     /// <summary>
-    /// A profile of one device as the user sees it: name, state (default or user profile), the programs that
-    /// activate it and its content (<see cref="Profile"/>). User profiles are stored in ConfigClass.DataFolder/Profiles/;
-    /// default profiles come from the device definitions and are read-only.
+    /// A profile as the user sees it: one name, state (default or user profile) and set of programs that activate it,
+    /// over every device, with one part per device; <see cref="Profile"/> is the part of the device it was loaded for.
+    /// User profiles are stored in ConfigClass.DataFolder/Profiles/ (one file per master profile); default profiles
+    /// come from the device definitions and are read-only.
     /// </summary>
     public class MasterProfile
     {
         /// <summary>
-        /// Loads a profile: the stored user profile with that ID, else the default profile with that ID; an unknown ID
-        /// gives a new (unsaved) user profile of <paramref name="deviceId"/> with that ID.
+        /// Stored master profile this one was copied from (its parts go into the copy when it is first saved).
+        /// </summary>
+        private Guid copiedFrom;
+
+        /// <summary>
+        /// Loads the part of a device of a profile: the stored master profile with that ID, else the default profile
+        /// with that ID; a master without a part for the device gets one with the device's default content (stored
+        /// by Save). An unknown ID gives a new (unsaved) user profile of <paramref name="deviceId"/> with that ID.
         /// </summary>
         /// <param name="profileId">ID of the profile</param>
-        /// <param name="deviceId">ID of the device (a stored or default profile keeps its own device)</param>
+        /// <param name="deviceId">ID of the device (Guid.Empty or an unknown device: a stored profile's first part, a
+        /// default profile's own device)</param>
         /// <exception cref="ArgumentException">the profile is unknown and so is the device</exception>
         public MasterProfile(Guid profileId, Guid deviceId)
         {
-            ProfileFile file = ProfileStore.Read(profileId) ?? DefaultProfile(profileId, deviceId);
-            if (file == null)
+            Device device = Device.Find(deviceId) != null ? new Device(deviceId) : null;
+            MasterProfileFile master = ProfileStore.Read(profileId) ?? DefaultMaster(profileId, device);
+            if (master == null)
             {
-                file = NewProfile(new Device(deviceId));
-                file.ID = profileId;
+                master = NewMaster(new Device(deviceId));
+                master.ID = profileId;
             }
-            Load(file);
+            Load(master, device != null ? device.ID : Guid.Empty);
         }
 
-        private MasterProfile(ProfileFile file)
+        private MasterProfile(MasterProfileFile master, Guid deviceId)
         {
-            Load(file);
+            Load(master, deviceId);
         }
 
         /// <summary>
@@ -72,30 +81,36 @@ namespace IxreRia.BLManager.Entities
         #region Store
 
         /// <summary>
-        /// A new user profile (not stored yet) of a device: the device's default keys and settings, named "New Profile".
+        /// A new user profile (not stored yet) with a part for a device: the device's default keys and settings,
+        /// named "New Profile".
         /// </summary>
         public static IxreRia.BLManager.Entities.MasterProfile CreateMasterProfile(Guid deviceId)
         {
-            return new MasterProfile(NewProfile(new Device(deviceId)));
+            return new MasterProfile(NewMaster(new Device(deviceId)), deviceId);
         }
 
         /// <summary>
-        /// Makes this profile a new user profile: a new ID and a name no other profile of the device has. Save stores it.
+        /// Makes this profile a new user profile: a new ID and a name no other profile has. Save stores it with the
+        /// parts of every device of the profile it was copied from.
         /// </summary>
         public void CreateCopy()
         {
+            if (State != ProfileStateEnum.Default && ProfileStore.Exists(ID))
+            {
+                copiedFrom = ID;
+            }
             ID = Guid.NewGuid();
             Profile.ID = ID;
-            Name = UniqueName(Name, Profile.DeviceID, ID);
+            Name = UniqueName(Name, ID);
             State = ProfileStateEnum.Profile;
         }
 
         /// <summary>
-        /// Stores a copy of a profile under a new ID.
+        /// Stores a copy of a profile (every part) under a new ID.
         /// </summary>
         /// <param name="profileId">profile to copy</param>
-        /// <param name="deviceId">its device</param>
-        /// <param name="name">name wanted for the copy; gets the stored name (made unique among the device's profiles)</param>
+        /// <param name="deviceId">the device selected</param>
+        /// <param name="name">name wanted for the copy; gets the stored name (made unique among the profiles)</param>
         /// <returns>ID of the copy</returns>
         public static Guid CreateCopy(Guid profileId, Guid deviceId, ref string name)
         {
@@ -111,39 +126,37 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Deletes a stored user profile; false for a default or unknown profile.
+        /// Deletes a stored user profile with the parts of every device; false for a default or unknown profile.
         /// </summary>
         public static bool Delete(Guid id)
         {
-            ProfileFile file = ProfileStore.Read(id);
-            if (file == null || !ProfileStore.Delete(id))
+            if (!ProfileStore.Delete(id))
             {
                 return false;
             }
-            if (ProfileStore.GetActive(file.DeviceID) == id)
-            {
-                ProfileStore.SetActive(file.DeviceID, Guid.Empty);
-            }
+            ProfileStore.ForgetActive(id);
             return true;
         }
 
         /// <summary>
-        /// The bytes of a profile file (.ssf) of a stored or default profile.
+        /// The bytes of a profile file (.ssf) of a stored profile (every part) or a default profile (the part of its
+        /// device).
         /// </summary>
         /// <exception cref="ArgumentException">no such profile</exception>
         public static byte[] Export(Guid id)
         {
-            ProfileFile file = ProfileStore.Read(id) ?? DefaultProfile(id, Guid.Empty);
-            if (file == null)
+            MasterProfileFile master = ProfileStore.Read(id) ?? DefaultMaster(id, null);
+            if (master == null)
             {
                 throw new ArgumentException("No profile " + id, "id");
             }
-            return ProfileStore.Serialize(file);
+            return ProfileStore.SerializeMaster(master);
         }
 
         /// <summary>
         /// Stores an exported profile as a user profile: under a new ID when its ID is taken, with a name no other
-        /// profile of its device has. False when the bytes are no profile file or its device is unknown.
+        /// profile has. The parts of unknown devices are left out. False when the bytes are no profile file or no
+        /// part is of a known device.
         /// </summary>
         /// <param name="data">bytes of a profile file (.ssf)</param>
         /// <param name="id">ID of the stored profile</param>
@@ -152,19 +165,20 @@ namespace IxreRia.BLManager.Entities
             id = Guid.Empty;
             try
             {
-                ProfileFile file = ProfileStore.Deserialize(data);
-                if (Device.Find(file.DeviceID) == null)
+                MasterProfileFile master = ProfileStore.DeserializeMaster(data);
+                master.Parts.RemoveAll(p => Device.Find(p.DeviceID) == null);
+                if (master.Parts.Count == 0)
                 {
                     return false;
                 }
-                if (file.ID == Guid.Empty || ProfileStore.Exists(file.ID) || Device.FindByDefaultProfile(file.ID) != null)
+                if (master.ID == Guid.Empty || ProfileStore.Exists(master.ID) || Device.FindByDefaultProfile(master.ID) != null)
                 {
-                    file.ID = Guid.NewGuid();
+                    master.ID = Guid.NewGuid();
                 }
-                file.Name = UniqueName(file.Name, file.DeviceID, file.ID);
-                file.State = ProfileStateEnum.Profile;
-                ProfileStore.Write(file);
-                id = file.ID;
+                master.Name = UniqueName(master.Name, master.ID);
+                master.State = ProfileStateEnum.Profile;
+                ProfileStore.Write(master);
+                id = master.ID;
                 return true;
             }
             catch (Exception ex)
@@ -175,7 +189,8 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// The default and stored user profiles of every connected device (BLManager.ConnectedDevices).
+        /// The default profiles of the connected devices (BLManager.ConnectedDevices) and every stored user profile,
+        /// each once; empty while no device is known.
         /// </summary>
         public static List<IxreRia.BLManager.ProfileInfoStruct> GetMasterProfilesForConnectedDevices()
         {
@@ -185,16 +200,16 @@ namespace IxreRia.BLManager.Entities
             {
                 return profiles;
             }
-            List<ProfileFile> stored = ProfileStore.ReadHeaders();
             foreach (Guid deviceId in connected.Select(d => d.ID).Distinct())
             {
                 Device device = Device.Find(deviceId);
                 if (device != null)
                 {
-                    profiles.AddRange(device.DefaultProfiles.Select(p => new ProfileInfoStruct { ID = p.ID, Name = p.Name, State = ProfileStateEnum.Default }));
+                    profiles.AddRange(device.DefaultProfiles.Where(p => !profiles.Any(i => i.ID == p.ID))
+                        .Select(p => new ProfileInfoStruct { ID = p.ID, Name = p.Name, State = ProfileStateEnum.Default }).ToList());
                 }
-                profiles.AddRange(stored.Where(s => s.DeviceID == deviceId).Select(s => new ProfileInfoStruct { ID = s.ID, Name = s.Name, State = ProfileStateEnum.Profile }));
             }
+            profiles.AddRange(ProfileStore.ReadHeaders().Select(s => new ProfileInfoStruct { ID = s.ID, Name = s.Name, State = ProfileStateEnum.Profile }));
             return profiles;
         }
 
@@ -207,9 +222,9 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Stores the profile (name, programs, mappings of every layer and hot-key layer, custom actions, custom
-        /// triggers, settings, modes). A default profile is read-only: false (CreateCopy first). False also when it
-        /// cannot be written (logged).
+        /// Stores the part of this device (mappings of every layer and hot-key layer, custom actions, custom triggers,
+        /// settings, modes) and the name and programs of the master profile, keeping the parts of the other devices.
+        /// A default profile is read-only: false (CreateCopy first). False also when it cannot be written (logged).
         /// </summary>
         public bool Save()
         {
@@ -220,7 +235,17 @@ namespace IxreRia.BLManager.Entities
             try
             {
                 State = ProfileStateEnum.Profile;
-                Profile.MarkSaved(ProfileStore.Write(Profile.ToFile()));
+                MasterProfileFile master = ProfileStore.Read(ID) ?? (copiedFrom != Guid.Empty ? ProfileStore.Read(copiedFrom) : null) ?? new MasterProfileFile();
+                master.ID = ID;
+                master.Name = Name;
+                master.State = State;
+                master.ActivationApps = ActivationApps != null ? new List<string>(ActivationApps) : new List<string>();
+                ProfileFile part = Profile.ToFile();
+                byte[] data = ProfileStore.Serialize(part);
+                master.SetPart(part);
+                ProfileStore.Write(master);
+                copiedFrom = Guid.Empty;
+                Profile.MarkSaved(data);
                 return true;
             }
             catch (Exception ex)
@@ -231,8 +256,8 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Makes this the active profile of its device: records it (and as the last selected profile) and, while the
-        /// engine talks to the devices, sends its settings to the device.
+        /// Makes this the active profile of the device of its part: records it (and as the last selected profile)
+        /// and, while the engine talks to the devices, sends the part's settings to the device.
         /// </summary>
         /// <param name="userInteraction">true when the user chose the profile</param>
         public void SetActive(bool userInteraction = false)
@@ -247,72 +272,99 @@ namespace IxreRia.BLManager.Entities
 
         #endregion
 
-        private void Load(ProfileFile file)
+        /// <summary>
+        /// Takes the name, state and programs of <paramref name="master"/> and its part of a device (of Guid.Empty: its
+        /// first part); a missing part is made of the device's default content.
+        /// </summary>
+        private void Load(MasterProfileFile master, Guid deviceId)
         {
-            Device device = new Device(file.DeviceID);
-            ID = file.ID;
-            Name = file.Name ?? string.Empty;
-            State = file.State == ProfileStateEnum.Default ? ProfileStateEnum.Default : ProfileStateEnum.Profile;
-            ActivationApps = file.ActivationApps ?? new List<string>();
-            Profile = new Profile(device, file) { Master = this };
+            ProfileFile part = master.Part(deviceId);
+            if (part == null)
+            {
+                part = DefaultContent(new Device(deviceId));
+                part.ID = master.ID;
+            }
+            ID = master.ID;
+            Name = master.Name ?? string.Empty;
+            State = master.State == ProfileStateEnum.Default ? ProfileStateEnum.Default : ProfileStateEnum.Profile;
+            ActivationApps = master.ActivationApps != null ? new List<string>(master.ActivationApps) : new List<string>();
+            Profile = new Profile(new Device(part.DeviceID), part) { Master = this };
         }
 
         /// <summary>
-        /// The file of a default profile (of <paramref name="deviceId"/>, else of any device), or null.
+        /// A default profile of the device definitions as a master profile with the part of <paramref name="device"/>
+        /// (null: of the definition's own device): the definition's keys on its own device, the device's default
+        /// content on another. Null when no definition has that default profile.
         /// </summary>
-        private static ProfileFile DefaultProfile(Guid profileId, Guid deviceId)
+        private static MasterProfileFile DefaultMaster(Guid profileId, Device device)
         {
-            Device device = null;
-            try
-            {
-                device = deviceId != Guid.Empty && Device.Find(deviceId) != null ? new Device(deviceId) : null;
-            }
-            catch (ArgumentException)
-            {
-            }
-            if (device == null || !device.DefaultProfiles.Any(p => p.ID == profileId))
-            {
-                device = Device.FindByDefaultProfile(profileId);
-            }
-            if (device == null)
+            Device owner = Device.FindByDefaultProfile(profileId);
+            if (owner == null)
             {
                 return null;
             }
-            DefaultProfileDefinition definition = device.DefaultProfiles.First(p => p.ID == profileId);
-            ProfileFile file = NewProfile(device);
-            file.ID = profileId;
-            file.Name = definition.Name;
-            file.State = ProfileStateEnum.Default;
-            Profile.AddDefaultKeys(file, device, definition);
-            return file;
+            DefaultProfileDefinition definition = owner.DefaultProfiles.First(p => p.ID == profileId);
+            device = device ?? owner;
+            DefaultProfileDefinition own = device.DefaultProfiles.FirstOrDefault(p => p.ID == profileId);
+            ProfileFile part = own != null ? NewPart(device) : DefaultContent(device);
+            if (own != null)
+            {
+                Profile.AddDefaultKeys(part, device, own);
+            }
+            MasterProfileFile master = new MasterProfileFile { ID = profileId, Name = definition.Name, State = ProfileStateEnum.Default };
+            master.Parts.Add(part);
+            return master;
         }
 
         /// <summary>
-        /// A new user profile of a device with its default keys and settings.
+        /// A new user profile with a part of a device made of its default content.
         /// </summary>
-        private static ProfileFile NewProfile(Device device)
+        private static MasterProfileFile NewMaster(Device device)
         {
-            ProfileFile file = new ProfileFile
+            MasterProfileFile master = new MasterProfileFile
             {
                 ID = Guid.NewGuid(),
-                DeviceID = device.ID,
                 Name = new global::Localization.LString("{b1202b78-be95-4563-9323-6337c77c16c5}", "New Profile").Translated,
                 State = ProfileStateEnum.Profile
             };
-            Type settingsType = device.SettingsType != null ? typeof(MasterProfile).Assembly.GetType(device.SettingsType) : null;
-            if (settingsType != null)
-            {
-                file.Settings = ObjectData.From(Activator.CreateInstance(settingsType));
-            }
-            return file;
+            master.Parts.Add(DefaultContent(device));
+            return master;
         }
 
         /// <summary>
-        /// The name made unique among the profiles of a device other than <paramref name="profileId"/>.
+        /// The default content of a device: its default settings and the keys of its first default profile.
         /// </summary>
-        private static string UniqueName(string name, Guid deviceId, Guid profileId)
+        private static ProfileFile DefaultContent(Device device)
         {
-            return ProfileStore.UniqueName(name, ProfileStore.ProfileNames(deviceId).Where(n => n.Key != profileId).Select(n => n.Value), 100);
+            ProfileFile part = NewPart(device);
+            DefaultProfileDefinition definition = device.DefaultProfiles.FirstOrDefault();
+            if (definition != null)
+            {
+                Profile.AddDefaultKeys(part, device, definition);
+            }
+            return part;
+        }
+
+        /// <summary>
+        /// A part of a device with its default settings and its keys' default keys.
+        /// </summary>
+        private static ProfileFile NewPart(Device device)
+        {
+            ProfileFile part = new ProfileFile { DeviceID = device.ID };
+            Type settingsType = device.SettingsType != null ? typeof(MasterProfile).Assembly.GetType(device.SettingsType) : null;
+            if (settingsType != null)
+            {
+                part.Settings = ObjectData.From(Activator.CreateInstance(settingsType));
+            }
+            return part;
+        }
+
+        /// <summary>
+        /// The name made unique among the profiles the GUI lists other than <paramref name="profileId"/>.
+        /// </summary>
+        private static string UniqueName(string name, Guid profileId)
+        {
+            return ProfileStore.UniqueName(name, ProfileStore.ProfileNames().Where(n => n.Key != profileId).Select(n => n.Value), 100);
         }
     }
 }

@@ -86,11 +86,11 @@ namespace IxreRia.BLManager.Entities
         #region Store
 
         /// <summary>
-        /// Renames a stored user profile (a default profile cannot be renamed).
+        /// Renames a stored master profile (for every device; a default profile cannot be renamed).
         /// </summary>
         public static void RenameProfile(Guid id, string name)
         {
-            ProfileStore.Update(id, file => file.Name = name);
+            ProfileStore.UpdateMaster(id, master => master.Name = name);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace IxreRia.BLManager.Entities
         public void ReloadProfile()
         {
             Guid id = ID;
-            ProfileFile file = ProfileStore.Read(id);
+            ProfileFile file = ProfileStore.ReadPart(id, DeviceID);
             Restore(file != null ? ProfileStore.Serialize(file) : stored);
             ID = id;
         }
@@ -306,7 +306,8 @@ namespace IxreRia.BLManager.Entities
 
         /// <summary>
         /// The library actions (single keys and macros) and the default actions of the keys, shared by the mappings of
-        /// this profile (State Action: the GUI edits a copy).
+        /// this profile (State Action: the GUI edits a copy). Library actions are ProfileAction objects, as the GUI's
+        /// "Create Copy" of a library action casts its copy to ProfileAction.
         /// </summary>
         private void BuildLibrary()
         {
@@ -322,7 +323,7 @@ namespace IxreRia.BLManager.Entities
                 KeyNames.TryGetKey(shortcut[1], out page, out usage);
                 ActionList press = new ActionList { Key(KeyNames.KeyboardPage, 224, true, "Left Ctrl"), Key(page, usage, true, shortcut[1]) };
                 ActionList release = new ActionList { Key(page, usage, false, shortcut[1]), Key(KeyNames.KeyboardPage, 224, false, "Left Ctrl") };
-                macros.Add(Share(new Action { ID = KeyNames.StableGuid("macro/" + shortcut[0]), Name = shortcut[0], ActionLists = Action.NewLists(press, release) }));
+                macros.Add(Share(new ProfileAction { ID = KeyNames.StableGuid("macro/" + shortcut[0]), Name = shortcut[0], ActionLists = Action.NewLists(press, release) }));
             }
         }
 
@@ -330,7 +331,7 @@ namespace IxreRia.BLManager.Entities
         {
             ActionList press = new ActionList { Key(page, usage, true, name) };
             ActionList release = new ActionList { Key(page, usage, false, name) };
-            return Share(new Action { ID = KeyNames.StableGuid("key/" + page + ":" + usage), Name = name, ActionLists = Action.NewLists(press, release) });
+            return Share(new ProfileAction { ID = KeyNames.StableGuid("key/" + page + ":" + usage), Name = name, ActionLists = Action.NewLists(press, release) });
         }
 
         private static KeyboardAction Key(int page, int usage, bool press, string name)
@@ -341,6 +342,7 @@ namespace IxreRia.BLManager.Entities
         private Action Share(Action action)
         {
             action.State = ActionStateEnum.Action;
+            action.IsFresh = false;
             shared[action.ID] = action;
             return action;
         }
@@ -771,7 +773,7 @@ namespace IxreRia.BLManager.Entities
             {
                 if (device.SlotNames.TryGetValue((int)onBoardProfileId, out slotName) && !string.IsNullOrEmpty(slotName))
                 {
-                    Master.Name = ProfileStore.UniqueName(slotName, ProfileStore.ProfileNames(DeviceID).Where(n => n.Key != ID).Select(n => n.Value), 100);
+                    Master.Name = ProfileStore.UniqueName(slotName, ProfileStore.ProfileNames().Where(n => n.Key != ID).Select(n => n.Value), 100);
                 }
                 Master.Save();
             }

@@ -10,7 +10,71 @@ using Utilities;
 namespace IxreRia.BLManager.Entities
 {
     /// <summary>
-    /// A profile as stored in the data folder (Profiles/&lt;id&gt;.xml), exported (.ssf) and written to an on-board slot.
+    /// A master profile as stored in the data folder (Profiles/&lt;id&gt;.xml) and exported (.ssf): its ID, name, state
+    /// and programs, and one part (a <see cref="ProfileFile"/>) per device it was saved with.
+    /// </summary>
+    [XmlRoot("MasterProfile")]
+    public class MasterProfileFile
+    {
+        /// <summary>
+        /// An empty master profile file.
+        /// </summary>
+        public MasterProfileFile()
+        {
+            ActivationApps = new List<string>();
+            Parts = new List<ProfileFile>();
+        }
+
+        /// <summary>ID of the master profile.</summary>
+        [XmlAttribute]
+        public Guid ID { get; set; }
+
+        /// <summary>Name of the master profile.</summary>
+        [XmlAttribute]
+        public string Name { get; set; }
+
+        /// <summary>Default or Profile.</summary>
+        [XmlAttribute]
+        public ProfileStateEnum State { get; set; }
+
+        /// <summary>Programs that activate the profile.</summary>
+        [XmlArrayItem("App")]
+        public List<string> ActivationApps { get; set; }
+
+        /// <summary>The part of each device (name, state and programs are those of the master).</summary>
+        [XmlElement("Profile")]
+        public List<ProfileFile> Parts { get; set; }
+
+        /// <summary>
+        /// The part of a device (of Guid.Empty: the first part), filled with the master's ID, name, state and
+        /// programs; null when there is none.
+        /// </summary>
+        internal ProfileFile Part(Guid deviceId)
+        {
+            ProfileFile part = deviceId == Guid.Empty ? Parts.FirstOrDefault() : Parts.FirstOrDefault(p => p.DeviceID == deviceId);
+            if (part != null)
+            {
+                part.ID = ID;
+                part.Name = Name;
+                part.State = State;
+                part.ActivationApps = new List<string>(ActivationApps ?? new List<string>());
+            }
+            return part;
+        }
+
+        /// <summary>
+        /// Puts <paramref name="part"/> in place of the part of its device.
+        /// </summary>
+        internal void SetPart(ProfileFile part)
+        {
+            Parts.RemoveAll(p => p.DeviceID == part.DeviceID);
+            Parts.Add(part);
+        }
+    }
+
+    /// <summary>
+    /// The part of a master profile for one device (its mappings, actions, custom triggers, settings and modes), also
+    /// written alone to an on-board slot.
     /// </summary>
     [XmlRoot("Profile")]
     public class ProfileFile

@@ -11,13 +11,14 @@ using Utilities;
 namespace IxreRia.BLManager.Entities
 {
     /// <summary>
-    /// The profile store: one XML file per user profile in ConfigClass.DataFolder/Profiles/, plus the record of the
-    /// active profile of each device (Active.xml).
+    /// The profile store: one XML file per master profile (a <see cref="MasterProfileFile"/> holding a part per device)
+    /// in ConfigClass.DataFolder/Profiles/, plus the record of the active profile of each device (Active.xml).
     /// </summary>
     internal static class ProfileStore
     {
         private const string ActiveFileName = "Active.xml";
         private static readonly XmlSerializer serializer = new XmlSerializer(typeof(ProfileFile));
+        private static readonly XmlSerializer masterSerializer = new XmlSerializer(typeof(MasterProfileFile));
         private static readonly XmlSerializer activeSerializer = new XmlSerializer(typeof(List<ActiveProfile>));
 
         /// <summary>
@@ -29,7 +30,7 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// File of a stored profile.
+        /// File of a stored master profile.
         /// </summary>
         internal static string PathOf(Guid id)
         {
@@ -37,7 +38,7 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// True when a user profile with that ID is stored.
+        /// True when a master profile with that ID is stored.
         /// </summary>
         internal static bool Exists(Guid id)
         {
@@ -45,9 +46,9 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// The stored profile, or null when there is none (or it cannot be read, which is logged).
+        /// The stored master profile, or null when there is none (or it cannot be read, which is logged).
         /// </summary>
-        internal static ProfileFile Read(Guid id)
+        internal static MasterProfileFile Read(Guid id)
         {
             string path = PathOf(id);
             if (!File.Exists(path))
@@ -56,7 +57,7 @@ namespace IxreRia.BLManager.Entities
             }
             try
             {
-                return Deserialize(File.ReadAllBytes(path));
+                return DeserializeMaster(File.ReadAllBytes(path));
             }
             catch (Exception ex)
             {
@@ -66,18 +67,26 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Stores a profile (its file is named after its ID) and returns the bytes written.
+        /// The stored part of a device (of Guid.Empty: the first part) of a master profile, or null.
         /// </summary>
-        internal static byte[] Write(ProfileFile file)
+        internal static ProfileFile ReadPart(Guid id, Guid deviceId)
         {
-            byte[] data = Serialize(file);
-            Directory.CreateDirectory(Folder);
-            File.WriteAllBytes(PathOf(file.ID), data);
-            return data;
+            MasterProfileFile master = Read(id);
+            return master != null ? master.Part(deviceId) : null;
         }
 
         /// <summary>
-        /// Deletes a stored profile; false when none is stored.
+        /// Stores a master profile (its file is named after its ID).
+        /// </summary>
+        internal static void Write(MasterProfileFile master)
+        {
+            byte[] data = SerializeMaster(master);
+            Directory.CreateDirectory(Folder);
+            File.WriteAllBytes(PathOf(master.ID), data);
+        }
+
+        /// <summary>
+        /// Deletes a stored master profile; false when none is stored.
         /// </summary>
         internal static bool Delete(Guid id)
         {
@@ -91,20 +100,45 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Changes a stored profile (nothing happens when none is stored).
+        /// Changes a stored master profile (nothing happens when none is stored).
         /// </summary>
-        internal static void Update(Guid id, Action<ProfileFile> change)
+        internal static void UpdateMaster(Guid id, Action<MasterProfileFile> change)
         {
-            ProfileFile file = Read(id);
-            if (file != null)
+            MasterProfileFile master = Read(id);
+            if (master != null)
             {
-                change(file);
-                Write(file);
+                change(master);
+                Write(master);
             }
         }
 
         /// <summary>
-        /// The XML bytes of a profile file.
+        /// Changes the stored part of a device (of Guid.Empty: the first part) of a master profile (nothing happens
+        /// when that part is not stored).
+        /// </summary>
+        internal static void Update(Guid id, Guid deviceId, Action<ProfileFile> change)
+        {
+            MasterProfileFile master = Read(id);
+            ProfileFile part = master != null ? master.Part(deviceId) : null;
+            if (part != null)
+            {
+                change(part);
+                Write(master);
+            }
+        }
+
+        /// <summary>
+        /// Changes the stored part of the device of BLManager.UserProfile when that is this master profile, else its
+        /// first part (nothing happens when it is not stored).
+        /// </summary>
+        internal static void Update(Guid id, Action<ProfileFile> change)
+        {
+            MasterProfile user = IxreRia.BLManager.BLManager.UserProfile;
+            Update(id, user != null && user.ID == id && user.Profile != null ? user.Profile.DeviceID : Guid.Empty, change);
+        }
+
+        /// <summary>
+        /// The XML bytes of a part.
         /// </summary>
         internal static byte[] Serialize(ProfileFile file)
         {
@@ -116,9 +150,9 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// The profile file of XML bytes.
+        /// The part of XML bytes.
         /// </summary>
-        /// <exception cref="InvalidOperationException">the bytes are not a profile file</exception>
+        /// <exception cref="InvalidOperationException">the bytes are not a part</exception>
         internal static ProfileFile Deserialize(byte[] data)
         {
             using (MemoryStream stream = new MemoryStream(data))
@@ -128,11 +162,50 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// ID, name, device and state of every stored profile, read from the root of each file only.
+        /// The XML bytes of a master profile; its parts are written without the master's name and programs.
         /// </summary>
-        internal static List<ProfileFile> ReadHeaders()
+        internal static byte[] SerializeMaster(MasterProfileFile master)
         {
-            List<ProfileFile> headers = new List<ProfileFile>();
+            foreach (ProfileFile part in master.Parts)
+            {
+                part.ID = master.ID;
+                part.State = master.State;
+                part.Name = null;
+                part.ActivationApps = new List<string>();
+            }
+            using (MemoryStream stream = new MemoryStream())
+            {
+                masterSerializer.Serialize(stream, master);
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The master profile of XML bytes; a file of one device's profile (the older form) gives a master profile
+        /// with that one part.
+        /// </summary>
+        /// <exception cref="InvalidOperationException">the bytes are no profile</exception>
+        internal static MasterProfileFile DeserializeMaster(byte[] data)
+        {
+            using (XmlReader reader = XmlReader.Create(new MemoryStream(data)))
+            {
+                if (masterSerializer.CanDeserialize(reader))
+                {
+                    return (MasterProfileFile)masterSerializer.Deserialize(reader);
+                }
+                ProfileFile part = (ProfileFile)serializer.Deserialize(reader);
+                MasterProfileFile master = new MasterProfileFile { ID = part.ID, Name = part.Name, State = part.State, ActivationApps = part.ActivationApps ?? new List<string>() };
+                master.Parts.Add(part);
+                return master;
+            }
+        }
+
+        /// <summary>
+        /// ID, name and programs of every stored master profile, read from the start of each file only.
+        /// </summary>
+        internal static List<MasterProfileFile> ReadHeaders()
+        {
+            List<MasterProfileFile> headers = new List<MasterProfileFile>();
             if (!Directory.Exists(Folder))
             {
                 return headers;
@@ -148,12 +221,21 @@ namespace IxreRia.BLManager.Entities
                     using (XmlReader reader = XmlReader.Create(path))
                     {
                         reader.MoveToContent();
-                        headers.Add(new ProfileFile
+                        MasterProfileFile header = new MasterProfileFile { ID = new Guid(reader.GetAttribute("ID")), Name = reader.GetAttribute("Name") ?? string.Empty };
+                        if (!reader.IsEmptyElement)
                         {
-                            ID = new Guid(reader.GetAttribute("ID")),
-                            Name = reader.GetAttribute("Name") ?? string.Empty,
-                            DeviceID = new Guid(reader.GetAttribute("DeviceID"))
-                        });
+                            reader.Read();
+                            reader.MoveToContent();
+                            if (reader.NodeType == XmlNodeType.Element && reader.Name == "ActivationApps" && !reader.IsEmptyElement)
+                            {
+                                XmlReader apps = reader.ReadSubtree();
+                                while (apps.ReadToFollowing("App"))
+                                {
+                                    header.ActivationApps.Add(apps.ReadElementContentAsString());
+                                }
+                            }
+                        }
+                        headers.Add(header);
                     }
                 }
                 catch (Exception ex)
@@ -165,18 +247,12 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Names of the profiles of a device: its default profiles and its stored profiles.
+        /// Names of the profiles the GUI lists: the default profiles of the connected devices and the stored master
+        /// profiles.
         /// </summary>
-        internal static List<KeyValuePair<Guid, string>> ProfileNames(Guid deviceId)
+        internal static List<KeyValuePair<Guid, string>> ProfileNames()
         {
-            List<KeyValuePair<Guid, string>> names = new List<KeyValuePair<Guid, string>>();
-            Device device = Device.Find(deviceId);
-            if (device != null)
-            {
-                names.AddRange(device.DefaultProfiles.Select(p => new KeyValuePair<Guid, string>(p.ID, p.Name)));
-            }
-            names.AddRange(ReadHeaders().Where(h => h.DeviceID == deviceId).Select(h => new KeyValuePair<Guid, string>(h.ID, h.Name)));
-            return names;
+            return MasterProfile.GetMasterProfilesForConnectedDevices().Select(p => new KeyValuePair<Guid, string>(p.ID, p.Name)).ToList();
         }
 
         /// <summary>
@@ -216,6 +292,17 @@ namespace IxreRia.BLManager.Entities
         {
             ActiveProfile entry = ReadActive().FirstOrDefault(a => a.DeviceID == deviceId);
             return entry != null ? entry.ProfileID : Guid.Empty;
+        }
+
+        /// <summary>
+        /// Forgets <paramref name="profileId"/> as the active profile of every device.
+        /// </summary>
+        internal static void ForgetActive(Guid profileId)
+        {
+            foreach (ActiveProfile entry in ReadActive().Where(a => a.ProfileID == profileId))
+            {
+                SetActive(entry.DeviceID, Guid.Empty);
+            }
         }
 
         /// <summary>
