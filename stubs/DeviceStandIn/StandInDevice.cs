@@ -1,8 +1,11 @@
 // Stand-in for one USB/HID device (mouse, keyboard or gamepad): keeps the state a real device keeps in its
 // memory (keyboard region, active layer, wireless battery, on-board profile slots, firmware image, cover ROM,
-// key-press counters, active profile and settings) and accepts the key and joystick reports it would send.
+// key-press counters, active profile and settings) and accepts the key and joystick reports it would send. The part
+// a real device keeps while unplugged or switched off lasts between runs in DeviceState.xml (see DeviceState).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 
 namespace DeviceStandIn
 {
@@ -15,19 +18,19 @@ namespace DeviceStandIn
         private int batteryChargerMode = 1;
         private int batteryStatus = 3;
         private bool romErased;
+        private int region;
 
         /// <summary>Creates a device with the given PhysicalID (e.g. VID_1038&amp;PID_1200) and description.</summary>
         public StandInDevice(string physicalID, string name)
         {
             PhysicalID = physicalID;
             Name = name ?? physicalID;
-            // Notebook keyboards (PID_03xx) leave the factory with region 3 (US); the others have none until it is set.
-            Region = physicalID != null && physicalID.ToUpperInvariant().Contains("PID_03") ? 3 : -1;
-            SlotNames = new Dictionary<int, string>();
-            Slots = new Dictionary<int, byte[]>();
-            FirmwareVersion = "1.00";
+            region = FactoryRegion(physicalID);
+            SlotNames = new SlotTable<string>(this);
+            Slots = new SlotTable<byte[]>(this);
+            FirmwareVersion = FactoryVersion;
             Firmware = new byte[0];
-            RomVersion = "1.00";
+            RomVersion = FactoryVersion;
             Rom = new byte[0];
             KeyPressCounters = new Dictionary<int, int>();
             LifetimeKeyPressCounters = new Dictionary<int, int>();
@@ -42,7 +45,15 @@ namespace DeviceStandIn
         public string Name { get; private set; }
 
         /// <summary>Keyboard layout region stored in the keyboard; -1 = none set yet (3 for a new notebook keyboard).</summary>
-        public int Region { get; set; }
+        public int Region
+        {
+            get { return region; }
+            set
+            {
+                region = value;
+                DeviceState.Save(this);
+            }
+        }
 
         /// <summary>Layer (colour/mapping layer) the device is using now.</summary>
         public uint ActiveLayer { get; private set; }
@@ -111,10 +122,10 @@ namespace DeviceStandIn
         #region On-board profiles, firmware, cover ROM
 
         /// <summary>Names of the on-board profile slots (slot number -> name).</summary>
-        public Dictionary<int, string> SlotNames { get; private set; }
+        public SlotTable<string> SlotNames { get; private set; }
 
         /// <summary>Contents of the on-board profile slots (slot number -> bytes).</summary>
-        public Dictionary<int, byte[]> Slots { get; private set; }
+        public SlotTable<byte[]> Slots { get; private set; }
 
         /// <summary>Version of the firmware in the device.</summary>
         public string FirmwareVersion { get; set; }
@@ -153,6 +164,7 @@ namespace DeviceStandIn
         {
             FirmwareVersion = version;
             BootLoaderMode = false;
+            DeviceState.Save(this);
         }
 
         /// <summary>Version of the cover ROM.</summary>
@@ -189,6 +201,7 @@ namespace DeviceStandIn
         {
             RomVersion = version;
             romErased = false;
+            DeviceState.Save(this);
         }
 
         private static byte[] Erased(int size)
@@ -334,6 +347,83 @@ namespace DeviceStandIn
             ActiveProfile = profileID;
             Settings = settings;
             ProfileApplied?.Invoke(this);
+        }
+
+        #endregion
+
+        #region Lasting state
+
+        private const string FactoryVersion = "1.00";
+
+        /// <summary>Region a new device leaves the factory with: 3 (US) for notebook keyboards (PID_03xx), else -1.</summary>
+        private static int FactoryRegion(string physicalID)
+        {
+            return physicalID != null && physicalID.ToUpperInvariant().Contains("PID_03") ? 3 : -1;
+        }
+
+        /// <summary>
+        /// The state the device keeps while unplugged, as a Device element of DeviceState.xml: only what differs from a
+        /// new device (region, slot names and contents, firmware and cover ROM version and image, lifetime counters).
+        /// </summary>
+        internal XElement ToXml()
+        {
+            var state = new XElement("Device", new XAttribute("PhysicalID", PhysicalID.Trim()));
+            if (region != FactoryRegion(PhysicalID))
+            {
+                state.Add(new XElement("Region", region));
+            }
+            state.Add(SlotNames.Where(s => s.Value != null).OrderBy(s => s.Key).Select(s => new XElement("SlotName", new XAttribute("Number", s.Key), s.Value)));
+            state.Add(Slots.Where(s => s.Value != null).OrderBy(s => s.Key).Select(s => new XElement("Slot", new XAttribute("Number", s.Key), Convert.ToBase64String(s.Value))));
+            AddUnlessFactory(state, "FirmwareVersion", FirmwareVersion, "Firmware", Firmware);
+            AddUnlessFactory(state, "RomVersion", RomVersion, "Rom", Rom);
+            lock (sync)
+            {
+                state.Add(LifetimeKeyPressCounters.OrderBy(c => c.Key).Select(c => new XElement("LifetimeKeyPressCounter", new XAttribute("Key", c.Key), c.Value)));
+            }
+            return state;
+        }
+
+        /// <summary>
+        /// Takes the state of a Device element written by <see cref="ToXml"/> (into a new device); a damaged element
+        /// throws before anything is taken.
+        /// </summary>
+        internal void Restore(XElement state)
+        {
+            int restoredRegion = (int?)state.Element("Region") ?? region;
+            Dictionary<int, string> names = state.Elements("SlotName").ToDictionary(e => (int)e.Attribute("Number"), e => e.Value);
+            Dictionary<int, byte[]> slots = state.Elements("Slot").ToDictionary(e => (int)e.Attribute("Number"), e => Convert.FromBase64String(e.Value));
+            byte[] firmware = Convert.FromBase64String((string)state.Element("Firmware") ?? string.Empty);
+            byte[] rom = Convert.FromBase64String((string)state.Element("Rom") ?? string.Empty);
+            Dictionary<int, int> counters = state.Elements("LifetimeKeyPressCounter").ToDictionary(e => (int)e.Attribute("Key"), e => (int)e);
+            region = restoredRegion;
+            foreach (KeyValuePair<int, string> name in names)
+            {
+                SlotNames.Add(name.Key, name.Value);
+            }
+            foreach (KeyValuePair<int, byte[]> slot in slots)
+            {
+                Slots.Add(slot.Key, slot.Value);
+            }
+            FirmwareVersion = (string)state.Element("FirmwareVersion") ?? FirmwareVersion;
+            Firmware = firmware;
+            RomVersion = (string)state.Element("RomVersion") ?? RomVersion;
+            Rom = rom;
+            lock (sync)
+            {
+                LifetimeKeyPressCounters = counters;
+            }
+        }
+
+        private static void AddUnlessFactory(XElement state, string versionName, string version, string imageName, byte[] image)
+        {
+            if (version != null && version != FactoryVersion)
+            {
+                state.Add(new XElement(versionName, version));
+            }
+            if (image != null && image.Length > 0)
+            {
+                state.Add(new XElement(imageName, Convert.ToBase64String(image)));
+            }
         }
 
         #endregion

@@ -1,7 +1,8 @@
 // Stand-in for the USB/HID device bus: the set of connected devices. The devices reported as connected are
 // the ones named in a plain list file (ConnectedDevices.txt next to the program, see ListFile). On Windows, the keys
 // pressed on this computer's keyboard and the mouse buttons clicked are the key reports of the first connected device
-// (the first line of the list file) only, so that no report is duplicated (see HostInput).
+// (the first line of the list file) only, so that no report is duplicated (see HostInput). The devices of the list
+// file keep their lasting state between runs in DeviceState.xml beside it (see DeviceState).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,21 @@ namespace DeviceStandIn
         private static readonly object sync = new object();
         private static List<StandInDevice> connected;
         private static string listFile;
+
+        static StandInDevices()
+        {
+            // The lifetime key counters (and anything else changed) are kept when the program ends.
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                lock (sync)
+                {
+                    if (connected != null)
+                    {
+                        DeviceState.Save(connected.ToArray());
+                    }
+                }
+            };
+        }
 
         /// <summary>Raised after a device is plugged in.</summary>
         public static event Action<StandInDevice> DeviceConnected;
@@ -66,7 +82,10 @@ namespace DeviceStandIn
             }
         }
 
-        /// <summary>Plugs in a device (or returns the one already connected with that PhysicalID).</summary>
+        /// <summary>
+        /// Plugs in a device (or returns the one already connected with that PhysicalID); a device plugged in here is
+        /// a new one, with fresh state.
+        /// </summary>
         public static StandInDevice Connect(string physicalID)
         {
             StandInDevice device;
@@ -84,7 +103,7 @@ namespace DeviceStandIn
             return device;
         }
 
-        /// <summary>Unplugs a device; nothing happens when it is not connected.</summary>
+        /// <summary>Unplugs a device, keeping its lasting state; nothing happens when it is not connected.</summary>
         public static void Disconnect(string physicalID)
         {
             StandInDevice device;
@@ -97,6 +116,7 @@ namespace DeviceStandIn
                 }
                 connected.Remove(device);
             }
+            DeviceState.Save(device);
             DeviceDisconnected?.Invoke(device);
         }
 
@@ -139,7 +159,10 @@ namespace DeviceStandIn
             }
         }
 
-        /// <summary>Forgets every device's state; the list file is read again on next use (for tests).</summary>
+        /// <summary>
+        /// Forgets the devices; the list file and DeviceState.xml beside it are read again on next use, so only the
+        /// lasting state kept there survives (for tests).
+        /// </summary>
         public static void Reset()
         {
             lock (sync)
@@ -174,6 +197,7 @@ namespace DeviceStandIn
             {
                 connected = new List<StandInDevice>();
                 string file = ListFile;
+                DeviceState.Open(file);
                 if (File.Exists(file))
                 {
                     foreach (string raw in File.ReadAllLines(file))
@@ -194,7 +218,9 @@ namespace DeviceStandIn
                         string name = space < 0 ? null : line.Substring(space + 1).Trim();
                         if (FindIn(connected, id) == null)
                         {
-                            connected.Add(new StandInDevice(id, name));
+                            var device = new StandInDevice(id, name);
+                            DeviceState.Restore(device);
+                            connected.Add(device);
                         }
                     }
                 }
