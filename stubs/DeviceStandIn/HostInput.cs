@@ -2,16 +2,18 @@
 // pressed on this computer's keyboard and the mouse buttons clicked are reported as the key reports (HID page 7 and
 // page 9) of ONE stand-in device, the first connected device (the first line of ConnectedDevices.txt), so that no
 // report is duplicated across devices. Low-level hooks watch the input; they never block or swallow it. Elsewhere
-// (Mono on Linux, where the tests run) nothing is installed.
+// (Mono on Linux, where the tests run) nothing is installed. A gamepad in measure mode reports the host's XInput sticks.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace DeviceStandIn
 {
     /// <summary>
-    /// Reports this computer's keyboard keys and mouse buttons as key reports of the first connected device.
+    /// Reports this computer's keyboard keys and mouse buttons as key reports of the first connected device, and its
+    /// game controller's sticks as joystick reports of the gamepad in measure mode.
     /// </summary>
     internal static class HostInput
     {
@@ -32,6 +34,11 @@ namespace DeviceStandIn
         private static HookProc mouseProc;
         private static bool started;
 
+        private static readonly object joystickSync = new object();
+        private static Timer joystickTimer;
+        private static int xinput; // 0 xinput1_4.dll, 1 xinput9_1_0.dll, 2 neither is there
+        private static long lastSticks;
+
         private delegate IntPtr HookProc(int code, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll")]
@@ -42,6 +49,25 @@ namespace DeviceStandIn
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
         private static extern IntPtr GetModuleHandle(string lpModuleName);
+
+        [DllImport("xinput1_4.dll", EntryPoint = "XInputGetState")]
+        private static extern int XInputGetState14(int userIndex, out XInputState state);
+
+        [DllImport("xinput9_1_0.dll", EntryPoint = "XInputGetState")]
+        private static extern int XInputGetState910(int userIndex, out XInputState state);
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct XInputState
+        {
+            public int PacketNumber;
+            public short Buttons;
+            public byte LeftTrigger;
+            public byte RightTrigger;
+            public short ThumbLX;
+            public short ThumbLY;
+            public short ThumbRX;
+            public short ThumbRY;
+        }
 
         /// <summary>
         /// Installs the hooks once, on Windows, from the first thread that reads the connected devices (the UI
@@ -124,6 +150,85 @@ namespace DeviceStandIn
                 // A hook callback must never throw; the click reaches its window all the same.
             }
             return CallNextHookEx(IntPtr.Zero, code, wParam, lParam);
+        }
+
+        /// <summary>
+        /// Starts polling the host's game controller (on Windows, about 30 times a second) when a device turns measure
+        /// mode on; the polling stops by itself once no connected device is in measure mode.
+        /// </summary>
+        internal static void StartJoystick()
+        {
+            lock (joystickSync)
+            {
+                if (joystickTimer == null && xinput < 2 && Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
+                    lastSticks = -1;
+                    joystickTimer = new Timer(PollJoystick, null, 0, 33);
+                }
+            }
+        }
+
+        /// <summary>The gamepad in measure mode reports the controller's sticks when they move (Y grows down).</summary>
+        private static void PollJoystick(object state)
+        {
+            if (!Monitor.TryEnter(joystickSync))
+            {
+                return; // the previous poll is still running
+            }
+            try
+            {
+                StandInDevice pad = StandInDevices.Connected.FirstOrDefault(d => d.MeasureMode);
+                XInputState controller;
+                if (pad == null || !ReadController(out controller))
+                {
+                    if (pad == null || xinput == 2)
+                    {
+                        joystickTimer?.Dispose();
+                        joystickTimer = null;
+                    }
+                    return;
+                }
+                // -32768..32767 -> -127..127 (truncating towards 0, so -32768 gives -127 as well).
+                int x = controller.ThumbLX * 127 / 32767, y = -(controller.ThumbLY * 127 / 32767);
+                int rx = controller.ThumbRX * 127 / 32767, ry = -(controller.ThumbRY * 127 / 32767);
+                long sticks = (((x + 128L) * 256 + y + 128) * 256 + rx + 128) * 256 + ry + 128;
+                if (sticks != lastSticks)
+                {
+                    lastSticks = sticks;
+                    pad.SendJoystick(x, y, rx, ry);
+                }
+            }
+            catch
+            {
+                // A timer callback must never throw; the next poll tries again.
+            }
+            finally
+            {
+                Monitor.Exit(joystickSync);
+            }
+        }
+
+        /// <summary>Reads the first XInput controller; false when it is not connected or XInput is missing.</summary>
+        private static bool ReadController(out XInputState controller)
+        {
+            controller = default(XInputState);
+            while (xinput < 2)
+            {
+                try
+                {
+                    int error = xinput == 0 ? XInputGetState14(0, out controller) : XInputGetState910(0, out controller);
+                    return error == 0;
+                }
+                catch (DllNotFoundException)
+                {
+                    xinput++;
+                }
+                catch (EntryPointNotFoundException)
+                {
+                    xinput++;
+                }
+            }
+            return false;
         }
 
         /// <summary>The first connected device reports the key (a repeat while held is passed on as is).</summary>

@@ -18,6 +18,7 @@ namespace DeviceStandIn
         private int batteryChargerMode = 1;
         private int batteryStatus = 3;
         private bool romErased;
+        private bool measureMode;
         private int region;
 
         /// <summary>Creates a device with the given PhysicalID (e.g. VID_1038&amp;PID_1200) and description.</summary>
@@ -315,8 +316,22 @@ namespace DeviceStandIn
             counters[key] = count + 1;
         }
 
-        /// <summary>True while the gamepad is asked to report raw joystick positions (measure mode).</summary>
-        public bool MeasureMode { get; set; }
+        /// <summary>
+        /// True while the gamepad is asked to report raw joystick positions (measure mode); on Windows the host's
+        /// game controller then drives the reports (see HostInput).
+        /// </summary>
+        public bool MeasureMode
+        {
+            get { return measureMode; }
+            set
+            {
+                measureMode = value;
+                if (value)
+                {
+                    HostInput.StartJoystick();
+                }
+            }
+        }
 
         /// <summary>Raised for each joystick report (device, x, y, rx, ry).</summary>
         public event Action<StandInDevice, int, int, int, int> JoystickReport;
