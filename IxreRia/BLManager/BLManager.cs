@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using DeviceStandIn;
 using ISSPlugin;
@@ -703,29 +702,7 @@ namespace IxreRia.BLManager
         /// </summary>
         public static string GetUniqueMasterProfileName(string name, int maxLength)
         {
-            name = (name ?? string.Empty).Trim();
-            var taken = new HashSet<string>(MasterProfile.GetMasterProfilesForConnectedDevices().Select(p => p.Name ?? string.Empty),
-                StringComparer.InvariantCultureIgnoreCase);
-            string candidate = Cut(name, maxLength);
-            if (!taken.Contains(candidate))
-            {
-                return candidate;
-            }
-            string stem = Regex.Replace(name, @"\s\(\d+\)$", string.Empty);
-            for (int number = 2; ; number++)
-            {
-                string suffix = " (" + number + ")";
-                candidate = Cut(stem, maxLength - suffix.Length).TrimEnd() + suffix;
-                if (!taken.Contains(candidate))
-                {
-                    return candidate;
-                }
-            }
-        }
-
-        private static string Cut(string text, int maxLength)
-        {
-            return text.Length > maxLength ? text.Substring(0, Math.Max(0, maxLength)) : text;
+            return ProfileStore.UniqueName(name, ProfileStore.ProfileNames().Select(p => p.Value), maxLength);
         }
 
         #endregion

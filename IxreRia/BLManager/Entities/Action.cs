@@ -29,7 +29,7 @@ namespace IxreRia.BLManager.Entities
         public Action()
         {
             ID = Guid.NewGuid();
-            ActionLists = NewLists(new ActionList(), new ActionList());
+            ActionLists = new ActionListCollection();
         }
 
         /// <summary>
@@ -240,19 +240,7 @@ namespace IxreRia.BLManager.Entities
         /// </summary>
         internal static ActionListCollection NewLists(ActionList press, ActionList release)
         {
-            ActionListCollection lists = new ActionListCollection();
-            if (lists.Collection == null)
-            {
-                lists.Collection = new Dictionary<ActionListCollection.ActionListType, ActionList>();
-            }
-            lists.Collection[ActionListCollection.ActionListType.Press] = press;
-            lists.Collection[ActionListCollection.ActionListType.Release] = release;
-            if (lists.press == null)
-            {
-                lists.press = press;
-                lists.release = release;
-            }
-            return lists;
+            return new ActionListCollection { press = press, release = release };
         }
 
         /// <summary>
@@ -272,15 +260,6 @@ namespace IxreRia.BLManager.Entities
                 {
                     copy.Collection[pair.Key] = pair.Value != null ? pair.Value.Clone() : null;
                 }
-            }
-            ActionList list;
-            if (copy.press == null && copy.Collection.TryGetValue(ActionListCollection.ActionListType.Press, out list))
-            {
-                copy.press = list;
-            }
-            if (copy.release == null && copy.Collection.TryGetValue(ActionListCollection.ActionListType.Release, out list))
-            {
-                copy.release = list;
             }
             return copy;
         }

@@ -94,21 +94,6 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// Name of a key, or "Key page:usage" for a key not in the table.
-        /// </summary>
-        internal static string GetName(int page, int usage)
-        {
-            foreach (KeyValuePair<string, int> key in keys)
-            {
-                if (key.Value == (page << 16 | usage))
-                {
-                    return key.Key;
-                }
-            }
-            return "Key " + page + ":" + usage;
-        }
-
-        /// <summary>
         /// A Guid that is always the same for the same text (the IDs of hotspots, default mappings and library actions).
         /// </summary>
         internal static Guid StableGuid(string text)

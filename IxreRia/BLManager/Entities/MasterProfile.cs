@@ -362,7 +362,7 @@ namespace IxreRia.BLManager.Entities
         /// <summary>
         /// The name made unique among the profiles the GUI lists other than <paramref name="profileId"/>.
         /// </summary>
-        private static string UniqueName(string name, Guid profileId)
+        internal static string UniqueName(string name, Guid profileId)
         {
             return ProfileStore.UniqueName(name, ProfileStore.ProfileNames().Where(n => n.Key != profileId).Select(n => n.Value), 100);
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -258,7 +257,7 @@ namespace IxreRia.BLManager.Entities
             };
             if (data == null)
             {
-                mapping.ID = KeyNames.StableGuid(hotspot.Id + "/" + layer + "/" + hotKey);
+                mapping.ID = MappingID(hotspot.Id, layer, hotKey);
                 mapping.Action = mapping.DefaultAction;
                 mapping.IsOriginal = true;
             }
@@ -331,12 +330,28 @@ namespace IxreRia.BLManager.Entities
         {
             ActionList press = new ActionList { Key(page, usage, true, name) };
             ActionList release = new ActionList { Key(page, usage, false, name) };
-            return Share(new ProfileAction { ID = KeyNames.StableGuid("key/" + page + ":" + usage), Name = name, ActionLists = Action.NewLists(press, release) });
+            return Share(new ProfileAction { ID = KeyActionID(page, usage), Name = name, ActionLists = Action.NewLists(press, release) });
         }
 
         private static KeyboardAction Key(int page, int usage, bool press, string name)
         {
             return new KeyboardAction((uint)page, (uint)usage, press, name, false);
+        }
+
+        /// <summary>
+        /// ID of the library action of a key (page, usage).
+        /// </summary>
+        private static Guid KeyActionID(int page, int usage)
+        {
+            return KeyNames.StableGuid("key/" + page + ":" + usage);
+        }
+
+        /// <summary>
+        /// ID of the mapping of a hotspot on a layer (hot-key layer) while it is not stored with an ID of its own.
+        /// </summary>
+        private static Guid MappingID(Guid hotspotId, int layer, bool hotKey)
+        {
+            return KeyNames.StableGuid(hotspotId + "/" + layer + "/" + hotKey);
         }
 
         private Action Share(Action action)
@@ -354,7 +369,7 @@ namespace IxreRia.BLManager.Entities
         {
             int page, usage;
             Action action;
-            return KeyNames.TryGetKey(name, out page, out usage) && shared.TryGetValue(KeyNames.StableGuid("key/" + page + ":" + usage), out action) ? action : null;
+            return KeyNames.TryGetKey(name, out page, out usage) && shared.TryGetValue(KeyActionID(page, usage), out action) ? action : null;
         }
 
         /// <summary>
@@ -384,9 +399,9 @@ namespace IxreRia.BLManager.Entities
                 {
                     layer.Mappings.Add(new MappingData
                     {
-                        ID = KeyNames.StableGuid(hotspot.Id + "/0/False"),
+                        ID = MappingID(hotspot.Id, 0, false),
                         HotspotID = hotspot.Id,
-                        ActionID = KeyNames.StableGuid("key/" + page + ":" + usage)
+                        ActionID = KeyActionID(page, usage)
                     });
                 }
             }
@@ -603,77 +618,83 @@ namespace IxreRia.BLManager.Entities
         /// <summary>Colour of a key of the Apex keyboard on a layer (null without Apex settings or key).</summary>
         public System.Drawing.Color? GetApexKeyColor(int layout, int page, int hid)
         {
-            int[] zoneNumbers = { 5, 1, 2, 3, 5, 4, 5 };
-            return KeyColor(Settings as ApexSettings, ApexSettings.LargeZones, layout, page, hid,
-                (layer, zone, left) => Color(layer, "Z" + (zone >= 0 && zone < zoneNumbers.Length ? zoneNumbers[zone] : 1) + "Color"));
+            ApexSettings settings = Settings as ApexSettings;
+            return KeyColor(settings != null ? settings.Layers : null, ApexSettings.LargeZones, layout, page, hid, (layer, zone, left) =>
+            {
+                System.Drawing.Color[] colors = { layer.Z5Color, layer.Z1Color, layer.Z2Color, layer.Z3Color, layer.Z5Color, layer.Z4Color, layer.Z5Color };
+                return zone >= 0 && zone < colors.Length ? colors[zone] : layer.Z1Color;
+            });
         }
 
         /// <summary>Colour of a key of the MSIGEColor keyboard on a layer.</summary>
         public System.Drawing.Color? GetGEColorKeyColor(int layout, int page, int hid)
         {
-            return ThreeZoneColor(Settings as MSIGEColorSettings, MSIGEColorSettings.LargeZones, layout, page, hid);
+            return ThreeZoneColor(Settings as MSIGEColorSettings, MSIGEColorSettings.LargeZones, layout, page, hid, layer => layer.ColorModeValue);
         }
 
         /// <summary>Colour (backlight brightness) of a key of the MSIGEMono keyboard on a layer.</summary>
         public System.Drawing.Color? GetGEMonoKeyColor(int layout, int page, int hid)
         {
-            return KeyColor(Settings as MSIGEMonoSettings, MSIGEMonoSettings.LargeZones, layout, page, hid,
-                (layer, zone, left) => Color(layer, zone == 1 ? "Z2DisplayColor" : "Z1DisplayColor"));
+            MSIGEMonoSettings settings = Settings as MSIGEMonoSettings;
+            return KeyColor(settings != null ? settings.Layers : null, MSIGEMonoSettings.LargeZones, layout, page, hid,
+                (layer, zone, left) => zone == 1 ? layer.Z2DisplayColor : layer.Z1DisplayColor);
         }
 
         /// <summary>Colour of a key of the DALMERA keyboard on a layer.</summary>
         public System.Drawing.Color? GetGSKeyColor(int layout, int page, int hid)
         {
-            return ThreeZoneColor(Settings as DALMERASettings, DALMERASettings.LargeZones, layout, page, hid);
+            return ThreeZoneColor(Settings as DALMERASettings, DALMERASettings.LargeZones, layout, page, hid, layer => layer.ColorModeValue);
         }
 
         /// <summary>Colour of a key of the LORVETIA keyboard on a layer.</summary>
         public System.Drawing.Color? GetGT70KeyColor(int layout, int page, int hid)
         {
-            return ThreeZoneColor(Settings as LORVETIASettings, LORVETIASettings.LargeZones, layout, page, hid);
+            return ThreeZoneColor(Settings as LORVETIASettings, LORVETIASettings.LargeZones, layout, page, hid, layer => layer.ColorModeValue);
         }
 
         /// <summary>Colour of a key of the IXNORIX keyboard on a layer.</summary>
         public System.Drawing.Color? GetGT72KeyColor(int layout, int page, int hid)
         {
-            string[] zones = { "Z1And4Color", "Z2Color", "Z3Color" };
-            return KeyColor(Settings as IXNORIXSettings, IXNORIXSettings.LargeZones, layout, page, hid, (layer, zone, left) =>
+            IXNORIXSettings settings = Settings as IXNORIXSettings;
+            return KeyColor(settings != null ? settings.Layers : null, IXNORIXSettings.LargeZones, layout, page, hid, (layer, zone, left) =>
             {
-                int mode = Convert.ToInt32(layer.GetType().GetProperty("ColorMode").GetValue(layer, null));
-                if (mode == (int)IXNORIXColorModeEnum.Gaming3 || mode == (int)IXNORIXColorModeEnum.Gaming)
+                if (layer.ColorMode == IXNORIXColorModeEnum.Gaming3 || layer.ColorMode == IXNORIXColorModeEnum.Gaming)
                 {
-                    return Color(layer, "GamingColor");
+                    return layer.GamingColor;
                 }
-                if (mode == (int)IXNORIXColorModeEnum.Dual_Color)
+                if (layer.ColorMode == IXNORIXColorModeEnum.Dual_Color)
                 {
-                    return Color(layer, "DualModeColor1");
+                    return layer.DualModeColor1;
                 }
-                if (mode == (int)IXNORIXColorModeEnum.Full_Color_Intro)
+                if (layer.ColorMode == IXNORIXColorModeEnum.Full_Color_Intro)
                 {
                     return System.Drawing.Color.White;
                 }
-                return Color(layer, zones[Math.Max(0, Math.Min(zone, zones.Length - 1))]);
+                System.Drawing.Color[] colors = { layer.Z1And4Color, layer.Z2Color, layer.Z3Color };
+                return colors[Math.Max(0, Math.Min(zone, colors.Length - 1))];
             });
         }
 
         /// <summary>
-        /// Colour of a key of the three-zone keyboards by the layer's mode: 2 the gaming colour, 6 the two dual colours
-        /// (left and right half), else the colour of the key's zone.
+        /// Colour of a key of the three-zone keyboards by the layer's mode (<paramref name="mode"/>): 2 the gaming colour,
+        /// 6 the two dual colours (left and right half), else the colour of the key's zone.
         /// </summary>
-        private System.Drawing.Color? ThreeZoneColor(object settings, List<List<Point>> zones, int layout, int page, int hid)
+        private System.Drawing.Color? ThreeZoneColor<TLayer>(LayeredSettings<TLayer> settings, List<List<Point>> zones, int layout, int page, int hid, Func<TLayer, int> mode)
+            where TLayer : ThreeZoneColorLayer, new()
         {
-            return KeyColor(settings, zones, layout, page, hid, (layer, zone, left) =>
+            return KeyColor(settings != null ? settings.Layers : null, zones, layout, page, hid, (layer, zone, left) =>
             {
-                int mode = Convert.ToInt32(layer.GetType().GetProperty("ColorMode").GetValue(layer, null));
-                if (mode == 2)
+                int colorMode = mode(layer);
+                if (colorMode == 2)
                 {
-                    return Color(layer, "GamingColor");
+                    return layer.GamingColor;
                 }
-                if (mode == 6)
+                if (colorMode == 6)
                 {
-                    return Color(layer, left ? "DualModeColor1" : "DualModeColor2");
+                    return left ? layer.DualModeColor1 : layer.DualModeColor2;
                 }
-                return Color(layer, "Z" + (Math.Max(0, Math.Min(zone, 2)) + 1) + "Color");
+                System.Drawing.Color[] colors = { layer.Z1Color, layer.Z2Color, layer.Z3Color };
+                return colors[Math.Max(0, Math.Min(zone, 2))];
             });
         }
 
@@ -682,16 +703,12 @@ namespace IxreRia.BLManager.Entities
         /// and the settings' layer (the layout's, else layer 0), and lets <paramref name="pick"/> choose the colour
         /// (layer, zone index, key in the left half). Null without settings, layer or hotspot.
         /// </summary>
-        private System.Drawing.Color? KeyColor(object settings, List<List<Point>> zones, int layout, int page, int hid, Func<object, int, bool, System.Drawing.Color> pick)
+        private System.Drawing.Color? KeyColor<TLayer>(Dictionary<uint, TLayer> layers, List<List<Point>> zones, int layout, int page, int hid, Func<TLayer, int, bool, System.Drawing.Color> pick)
+            where TLayer : class
         {
             Hotspot hotspot = Device.FindHotspot(page, hid);
-            IDictionary layers = settings != null ? settings.GetType().GetProperty("Layers").GetValue(settings, null) as IDictionary : null;
-            if (hotspot == null || layers == null || layers.Count == 0)
-            {
-                return null;
-            }
-            object layer = layers.Contains((uint)layout) ? layers[(uint)layout] : layers.Contains(0u) ? layers[0u] : null;
-            if (layer == null)
+            TLayer layer;
+            if (hotspot == null || layers == null || !layers.TryGetValue((uint)layout, out layer) && !layers.TryGetValue(0u, out layer) || layer == null)
             {
                 return null;
             }
@@ -721,11 +738,6 @@ namespace IxreRia.BLManager.Entities
         {
             double left = outline.Min(p => p.X), top = outline.Min(p => p.Y);
             return new Rect(left, top, outline.Max(p => p.X) - left, outline.Max(p => p.Y) - top);
-        }
-
-        private static System.Drawing.Color Color(object layer, string property)
-        {
-            return (System.Drawing.Color)layer.GetType().GetProperty(property).GetValue(layer, null);
         }
 
         #endregion
@@ -773,7 +785,7 @@ namespace IxreRia.BLManager.Entities
             {
                 if (device.SlotNames.TryGetValue((int)onBoardProfileId, out slotName) && !string.IsNullOrEmpty(slotName))
                 {
-                    Master.Name = ProfileStore.UniqueName(slotName, ProfileStore.ProfileNames().Where(n => n.Key != ID).Select(n => n.Value), 100);
+                    Master.Name = MasterProfile.UniqueName(slotName, ID);
                 }
                 Master.Save();
             }

@@ -231,7 +231,7 @@ namespace IxreRia.BLManager.Entities
             action.FontWeight = FontWeight;
             action.BackgroundColor = ColorOf(BackgroundColor, action.BackgroundColor);
             action.ForeColor = ColorOf(ForeColor, action.ForeColor);
-            action.ActionLists = ActionLists ?? Action.NewLists(new ActionList(), new ActionList());
+            action.ActionLists = ActionLists ?? new ActionListCollection();
             action.State = custom ? ActionStateEnum.Edited : ActionStateEnum.Action;
             action.IsFresh = false;
             action.IsDirty = false;
