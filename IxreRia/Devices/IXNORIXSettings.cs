@@ -24,17 +24,16 @@ namespace IxreRia.Devices
         /// <summary>
         /// The factory settings ("Restore Defaults"): region 0 (not set: the panel reads it from the keyboard) and four factory layers; the sleep layer is off.
         /// </summary>
-        public IXNORIXSettings()
+        public IXNORIXSettings() : this(0, null, null)
         {
-            SleepLayer = NewSleepLayer();
         }
 
         /// <summary>
-        /// Settings with the given region and layers (the layers are kept, not copied).
+        /// Settings with the given region and layers (the layers are kept, not copied; a null sleep layer gives one that is off).
         /// </summary>
         public IXNORIXSettings(byte region, Dictionary<uint, IxreRia.Devices.IXNORIXLayer> layers, IxreRia.Devices.IXNORIXLayer sleepLayer) : base(region, layers)
         {
-            SleepLayer = sleepLayer ?? NewSleepLayer();
+            SleepLayer = sleepLayer ?? new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
         }
 
         /// <summary>
@@ -56,13 +55,5 @@ namespace IxreRia.Devices
         /// Outlines of the two Dual Color zones in the panel's zone list.
         /// </summary>
         public static List<List<Point>> SmallDualZones { get; set; }
-
-        /// <summary>
-        /// The factory sleep layer: lighting off.
-        /// </summary>
-        private static IxreRia.Devices.IXNORIXLayer NewSleepLayer()
-        {
-            return new IxreRia.Devices.IXNORIXLayer { ColorMode = IxreRia.Devices.IXNORIXColorModeEnum.Graph_Freespin };
-        }
     }
 }

@@ -11,9 +11,8 @@ namespace IxreRia.Devices
         /// <summary>
         /// The factory settings: region 0 (not set: the panel reads it from the keyboard) and four factory layers.
         /// </summary>
-        protected LayeredSettings()
+        protected LayeredSettings() : this(0, null)
         {
-            Layers = SettingsXml.NewLayers(SettingsXml.LayerCount, () => new TLayer());
         }
 
         /// <summary>

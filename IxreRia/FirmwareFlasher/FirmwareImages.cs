@@ -36,15 +36,10 @@ namespace IxreRia.FirmwareFlasher
         }
 
         /// <summary>
-        /// The image listed for the device (hex text file beside the list), or null when none is listed or it cannot be read.
+        /// The image a list entry names (hex text file beside the list), or null when it cannot be read.
         /// </summary>
-        internal static byte[] Load(string kind, string physicalID)
+        private static byte[] Load(XElement entry, string physicalID)
         {
-            XElement entry = FindEntry(kind, physicalID);
-            if (entry == null)
-            {
-                return null;
-            }
             try
             {
                 StringBuilder hex = new StringBuilder();
@@ -124,7 +119,8 @@ namespace IxreRia.FirmwareFlasher
                                    string noImageMessage, Func<StandInDevice, Action<int>> erase, Func<StandInDevice, Action<int, byte[]>> write,
                                    Func<StandInDevice, Func<int, int, byte[]>> read, Func<StandInDevice, Action<string>> finish)
         {
-            byte[] image = device == null ? null : Load(kind, device.PhysicalID);
+            XElement entry = device == null ? null : FindEntry(kind, device.PhysicalID);
+            byte[] image = entry == null ? null : Load(entry, device.PhysicalID);
             if (image == null)
             {
                 progress(0, Step.Error, device == null ? noDeviceMessage : noImageMessage);
@@ -134,7 +130,7 @@ namespace IxreRia.FirmwareFlasher
             {
                 return false;
             }
-            finish(device)(FindVersion(kind, device.PhysicalID));
+            finish(device)((string)entry.Attribute("Version"));
             return true;
         }
 
