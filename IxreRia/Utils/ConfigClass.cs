@@ -79,22 +79,7 @@ namespace IxreRia.Utils
         /// </summary>
         public static void LoadConf()
         {
-            string file = ConfigFile;
-            ConfData loaded = null;
-            if (File.Exists(file))
-            {
-                try
-                {
-                    using (FileStream fs = File.OpenRead(file))
-                    {
-                        loaded = (ConfData)new XmlSerializer(typeof(ConfData)).Deserialize(fs);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    LogWriter.LogSystem("Config.xml could not be read, defaults used: " + ex.Message);
-                }
-            }
+            ConfData loaded = ReadXmlFile<ConfData>(ConfigFile);
             confData = loaded ?? new ConfData();
             if (loaded == null)
             {
@@ -107,17 +92,50 @@ namespace IxreRia.Utils
         /// </summary>
         public static void SaveConf()
         {
+            WriteXmlFile(ConfigFile, ConfData);
+        }
+
+        /// <summary>
+        /// Reads the object XmlSerializer wrote to <paramref name="file"/>; null when the file is missing or
+        /// cannot be read (logged: the caller uses its defaults).
+        /// </summary>
+        internal static T ReadXmlFile<T>(string file) where T : class
+        {
+            if (!File.Exists(file))
+            {
+                return null;
+            }
             try
             {
-                Directory.CreateDirectory(DataFolder);
-                using (FileStream fs = File.Create(ConfigFile))
+                using (FileStream fs = File.OpenRead(file))
                 {
-                    new XmlSerializer(typeof(ConfData)).Serialize(fs, ConfData);
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(fs);
                 }
             }
             catch (Exception ex)
             {
-                LogWriter.LogSystem("Config.xml could not be written: " + ex.Message);
+                LogWriter.LogSystem(Path.GetFileName(file) + " could not be read, defaults used: " + ex.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Writes <paramref name="value"/> with XmlSerializer to <paramref name="file"/>, creating its folder;
+        /// a failure is logged.
+        /// </summary>
+        internal static void WriteXmlFile<T>(string file, T value)
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                using (FileStream fs = File.Create(file))
+                {
+                    new XmlSerializer(typeof(T)).Serialize(fs, value);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogWriter.LogSystem(Path.GetFileName(file) + " could not be written: " + ex.Message);
             }
         }
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Xml.Serialization;
-using Utilities;
 
 namespace IxreRia.Utils
 {
@@ -68,24 +66,7 @@ namespace IxreRia.Utils
             {
                 if (values == null)
                 {
-                    try
-                    {
-                        if (File.Exists(FilePath))
-                        {
-                            using (FileStream fs = File.OpenRead(FilePath))
-                            {
-                                values = (Values)new XmlSerializer(typeof(Values)).Deserialize(fs);
-                            }
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        LogWriter.LogSystem(FileName + " could not be read, defaults used: " + ex.Message);
-                    }
-                    if (values == null)
-                    {
-                        values = new Values();
-                    }
+                    values = ConfigClass.ReadXmlFile<Values>(FilePath) ?? new Values();
                 }
                 return values;
             }
@@ -93,18 +74,7 @@ namespace IxreRia.Utils
 
         private static void Save()
         {
-            try
-            {
-                Directory.CreateDirectory(ConfigClass.DataFolder);
-                using (FileStream fs = File.Create(FilePath))
-                {
-                    new XmlSerializer(typeof(Values)).Serialize(fs, values);
-                }
-            }
-            catch (Exception ex)
-            {
-                LogWriter.LogSystem(FileName + " could not be written: " + ex.Message);
-            }
+            ConfigClass.WriteXmlFile(FilePath, values);
         }
     }
 }
