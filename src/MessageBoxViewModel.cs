@@ -20,7 +20,6 @@ namespace BrateNix
         private readonly WPFMessageBox owner;
         private readonly WPFMessageBoxButtons buttonOption;
         private readonly WPFMessageBoxImage image;
-        private bool isChecked;
 
         #endregion
 
@@ -56,17 +55,12 @@ namespace BrateNix
         public string CheckBoxText { get; private set; }
 
         /// <summary>
-        /// State of the check box; also stored in the owner's CheckBoxResult.
+        /// State of the check box, kept in the owner's CheckBoxResult.
         /// </summary>
         public bool IsChecked
         {
-            get { return isChecked; }
-            set
-            {
-                isChecked = value;
-                if (owner != null)
-                    owner.CheckBoxResult = value;
-            }
+            get { return owner.CheckBoxResult; }
+            set { owner.CheckBoxResult = value; }
         }
 
         public Visibility DetailsVisibility
@@ -152,11 +146,8 @@ namespace BrateNix
 
         private void Choose(WPFMessageBoxResult result)
         {
-            if (owner != null)
-            {
-                owner.Result = result;
-                owner.Close();
-            }
+            owner.Result = result;
+            owner.Close();
         }
 
         #endregion

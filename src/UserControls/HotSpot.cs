@@ -7,7 +7,7 @@ namespace BrateNix.UserControls
 {
     /// <summary>
     /// One key of the device picture in MainDevicePanel (an item of DeviceHotSpots). It shows the
-    /// mapping it holds: the label and colours come from the mapping's action. The values the item
+    /// mapping it holds: the label comes from the mapping's action. The values the item
     /// templates bind (MappingObj, HLabel, HLabelW, UserMouseOver, FreeAutoCorner) are dependency
     /// properties, so the lists follow their changes. Only WindowsBase types are kept, so the class
     /// also loads where PresentationCore is missing.
@@ -25,10 +25,6 @@ namespace BrateNix.UserControls
         public static readonly DependencyProperty UserMouseOverProperty = DependencyProperty.Register("UserMouseOver", typeof(bool), typeof(HotSpot), new PropertyMetadata(false));
 
         public static readonly DependencyProperty FreeAutoCornerProperty = DependencyProperty.Register("FreeAutoCorner", typeof(bool), typeof(HotSpot), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty BackgroundColorProperty = DependencyProperty.Register("BackgroundColor", typeof(System.Drawing.Color), typeof(HotSpot), new PropertyMetadata(System.Drawing.Color.Empty));
-
-        public static readonly DependencyProperty ForegroundColorProperty = DependencyProperty.Register("ForegroundColor", typeof(System.Drawing.Color), typeof(HotSpot), new PropertyMetadata(System.Drawing.Color.Empty));
 
         public static readonly DependencyProperty IsChangedProperty = DependencyProperty.Register("IsChanged", typeof(bool), typeof(HotSpot), new PropertyMetadata(false));
 
@@ -101,24 +97,6 @@ namespace BrateNix.UserControls
         }
 
         /// <summary>
-        /// Key colour of the action.
-        /// </summary>
-        public System.Drawing.Color BackgroundColor
-        {
-            get { return (System.Drawing.Color)GetValue(BackgroundColorProperty); }
-            set { SetValue(BackgroundColorProperty, value); }
-        }
-
-        /// <summary>
-        /// Text colour of the action.
-        /// </summary>
-        public System.Drawing.Color ForegroundColor
-        {
-            get { return (System.Drawing.Color)GetValue(ForegroundColorProperty); }
-            set { SetValue(ForegroundColorProperty, value); }
-        }
-
-        /// <summary>
         /// True while the key no longer has its original assignment: its mapping is an override or
         /// has unsaved changes. An AplyNewValues run with RestoreMappToOriginal set clears it.
         /// </summary>
@@ -153,7 +131,7 @@ namespace BrateNix.UserControls
         /// <summary>
         /// Puts action on the key: it becomes the action of the key's mapping (the key editor's
         /// first edit of a library key hands its new custom action over this way), and its name
-        /// and colours are shown, and follow the key editor's later edits of it. A null action
+        /// is shown, and follows the key editor's later edits of it. A null action
         /// leaves the key as it is.
         /// </summary>
         public void AplyNewValues(Action action)
@@ -201,8 +179,6 @@ namespace BrateNix.UserControls
         private void ShowAction(Action action)
         {
             HLabel = action.Name ?? string.Empty;
-            BackgroundColor = action.BackgroundColor;
-            ForegroundColor = action.ForeColor;
         }
     }
 }
