@@ -1,6 +1,5 @@
 // Part of the stand-ins for the third-party colour pickers (CustomWPFColorPicker, Microsoft.Samples.CustomControls):
 // the colour editor they share (red, green and blue sliders, a hex box and a preview).
-using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
@@ -19,11 +18,6 @@ namespace CustomWPFColorPicker
         private readonly TextBox hex;
         private readonly Border preview;
         private bool updating;
-
-        /// <summary>
-        /// Raised when the user changes the colour.
-        /// </summary>
-        public event EventHandler ColorChanged;
 
         public ColorSliders()
         {
@@ -69,7 +63,6 @@ namespace CustomWPFColorPicker
                 if (!updating)
                 {
                     Show();
-                    Raise();
                 }
             };
             row.Children.Add(slider);
@@ -84,7 +77,6 @@ namespace CustomWPFColorPicker
             if (text.Length == 6 && int.TryParse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
             {
                 Color = Color.FromRgb((byte)(value >> 16), (byte)(value >> 8), (byte)value);
-                Raise();
             }
             else
             {
@@ -97,15 +89,6 @@ namespace CustomWPFColorPicker
             Color color = Color;
             preview.Background = new SolidColorBrush(color);
             hex.Text = string.Format("#{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B);
-        }
-
-        private void Raise()
-        {
-            EventHandler handler = ColorChanged;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
         }
     }
 }

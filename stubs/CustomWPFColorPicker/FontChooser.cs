@@ -153,10 +153,6 @@ namespace FontDialogWPF
 
         private void ShowPreview()
         {
-            if (preview == null)
-            {
-                return;
-            }
             if (SelectedFontFamily != null)
             {
                 preview.FontFamily = SelectedFontFamily;

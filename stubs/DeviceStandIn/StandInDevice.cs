@@ -15,17 +15,18 @@ namespace DeviceStandIn
     public class StandInDevice
     {
         private readonly object sync = new object();
+        private readonly Dictionary<int, int> keyPressCounters = new Dictionary<int, int>();
+        private Dictionary<int, int> lifetimeKeyPressCounters = new Dictionary<int, int>();
         private int batteryChargerMode = 1;
         private int batteryStatus = 3;
         private bool romErased;
         private bool measureMode;
         private int region;
 
-        /// <summary>Creates a device with the given PhysicalID (e.g. VID_1038&amp;PID_1200) and description.</summary>
-        public StandInDevice(string physicalID, string name)
+        /// <summary>Creates a device with the given PhysicalID (e.g. VID_1038&amp;PID_1200).</summary>
+        public StandInDevice(string physicalID)
         {
             PhysicalID = physicalID;
-            Name = name ?? physicalID;
             region = FactoryRegion(physicalID);
             SlotNames = new SlotTable<string>(this);
             Slots = new SlotTable<byte[]>(this);
@@ -33,17 +34,12 @@ namespace DeviceStandIn
             Firmware = new byte[0];
             RomVersion = FactoryVersion;
             Rom = new byte[0];
-            KeyPressCounters = new Dictionary<int, int>();
-            LifetimeKeyPressCounters = new Dictionary<int, int>();
         }
 
         #region Identity and keyboard state
 
         /// <summary>USB identity, e.g. VID_1038&amp;PID_1200.</summary>
         public string PhysicalID { get; private set; }
-
-        /// <summary>Description from the list file.</summary>
-        public string Name { get; private set; }
 
         /// <summary>Keyboard layout region stored in the keyboard; -1 = none set yet (3 for a new notebook keyboard).</summary>
         public int Region
@@ -59,9 +55,6 @@ namespace DeviceStandIn
         /// <summary>Layer (colour/mapping layer) the device is using now.</summary>
         public uint ActiveLayer { get; private set; }
 
-        /// <summary>Raised when the device switches its active layer.</summary>
-        public event Action<StandInDevice> LayerChanged;
-
         /// <summary>Switches the active layer (as the layer key on the keyboard does).</summary>
         public void SwitchLayer(uint layer)
         {
@@ -70,16 +63,12 @@ namespace DeviceStandIn
                 return;
             }
             ActiveLayer = layer;
-            LayerChanged?.Invoke(this);
             StandInDevices.RaiseLayerChanged(this);
         }
 
         #endregion
 
         #region Wireless battery
-
-        /// <summary>Raised when the battery mode or status changes.</summary>
-        public event Action<StandInDevice> BatteryChanged;
 
         /// <summary>
         /// Charger mode reported by a wireless mouse: 0 unknown state, 1 on pad, 2 not on pad,
@@ -114,7 +103,6 @@ namespace DeviceStandIn
 
         private void OnBatteryChanged()
         {
-            BatteryChanged?.Invoke(this);
             StandInDevices.RaiseBatteryChanged(this);
         }
 
@@ -242,17 +230,8 @@ namespace DeviceStandIn
         /// <summary>HID usage page of keyboard keys.</summary>
         public const int KeyboardPage = 0x07;
 
-        /// <summary>True while the device counts key presses into <see cref="KeyPressCounters"/>.</summary>
+        /// <summary>True while the device counts key presses into the session counters (see <see cref="ReadCounters"/>).</summary>
         public bool Counting { get; set; }
-
-        /// <summary>
-        /// Key presses counted while <see cref="Counting"/> (key -> count); the key is the usage id for
-        /// keyboard keys (page 7) and <see cref="CounterKey"/> for other pages.
-        /// </summary>
-        public Dictionary<int, int> KeyPressCounters { get; private set; }
-
-        /// <summary>Lifetime key presses kept in the device (same keys as <see cref="KeyPressCounters"/>).</summary>
-        public Dictionary<int, int> LifetimeKeyPressCounters { get; private set; }
 
         /// <summary>Counter key of a usage: the usage for page 7, (page &lt;&lt; 16) | usage for other pages.</summary>
         public static int CounterKey(int page, int usage)
@@ -265,30 +244,30 @@ namespace DeviceStandIn
         {
             lock (sync)
             {
-                KeyPressCounters.Clear();
+                keyPressCounters.Clear();
             }
         }
 
-        /// <summary>A copy of the session key-press counters.</summary>
+        /// <summary>
+        /// A copy of the session key-press counters, counted while <see cref="Counting"/> (key -> count); the key is
+        /// <see cref="CounterKey"/> of the usage.
+        /// </summary>
         public Dictionary<int, int> ReadCounters()
         {
             lock (sync)
             {
-                return new Dictionary<int, int>(KeyPressCounters);
+                return new Dictionary<int, int>(keyPressCounters);
             }
         }
 
-        /// <summary>A copy of the lifetime key-press counters.</summary>
+        /// <summary>A copy of the lifetime key-press counters kept in the device (same keys as <see cref="ReadCounters"/>).</summary>
         public Dictionary<int, int> ReadLifetimeCounters()
         {
             lock (sync)
             {
-                return new Dictionary<int, int>(LifetimeKeyPressCounters);
+                return new Dictionary<int, int>(lifetimeKeyPressCounters);
             }
         }
-
-        /// <summary>Raised for each key report (device, page, usage, pressed).</summary>
-        public event Action<StandInDevice, int, int, bool> KeyReport;
 
         /// <summary>The device reports a key or button press or release (HID page and usage).</summary>
         public void SendKey(int page, int usage, bool pressed)
@@ -298,14 +277,13 @@ namespace DeviceStandIn
                 int key = CounterKey(page, usage);
                 lock (sync)
                 {
-                    Increment(LifetimeKeyPressCounters, key);
+                    Increment(lifetimeKeyPressCounters, key);
                     if (Counting)
                     {
-                        Increment(KeyPressCounters, key);
+                        Increment(keyPressCounters, key);
                     }
                 }
             }
-            KeyReport?.Invoke(this, page, usage, pressed);
             StandInDevices.RaiseKeyReport(this, page, usage, pressed);
         }
 
@@ -333,13 +311,9 @@ namespace DeviceStandIn
             }
         }
 
-        /// <summary>Raised for each joystick report (device, x, y, rx, ry).</summary>
-        public event Action<StandInDevice, int, int, int, int> JoystickReport;
-
         /// <summary>The gamepad reports its two joysticks (left x/y, right rx/ry).</summary>
         public void SendJoystick(int x, int y, int rx, int ry)
         {
-            JoystickReport?.Invoke(this, x, y, rx, ry);
             StandInDevices.RaiseJoystickReport(this, x, y, rx, ry);
         }
 
@@ -353,15 +327,11 @@ namespace DeviceStandIn
         /// <summary>Settings of the active profile as sent to the device.</summary>
         public object Settings { get; private set; }
 
-        /// <summary>Raised after a profile is applied.</summary>
-        public event Action<StandInDevice> ProfileApplied;
-
         /// <summary>Makes the device run a profile with the given settings.</summary>
         public void ApplyProfile(Guid profileID, object settings)
         {
             ActiveProfile = profileID;
             Settings = settings;
-            ProfileApplied?.Invoke(this);
         }
 
         #endregion
@@ -393,7 +363,7 @@ namespace DeviceStandIn
             AddUnlessFactory(state, "RomVersion", RomVersion, "Rom", Rom);
             lock (sync)
             {
-                state.Add(LifetimeKeyPressCounters.OrderBy(c => c.Key).Select(c => new XElement("LifetimeKeyPressCounter", new XAttribute("Key", c.Key), c.Value)));
+                state.Add(lifetimeKeyPressCounters.OrderBy(c => c.Key).Select(c => new XElement("LifetimeKeyPressCounter", new XAttribute("Key", c.Key), c.Value)));
             }
             return state;
         }
@@ -425,7 +395,7 @@ namespace DeviceStandIn
             Rom = rom;
             lock (sync)
             {
-                LifetimeKeyPressCounters = counters;
+                lifetimeKeyPressCounters = counters;
             }
         }
 

@@ -96,7 +96,7 @@ namespace DeviceStandIn
                 {
                     return device;
                 }
-                device = new StandInDevice(physicalID, null);
+                device = new StandInDevice(physicalID);
                 connected.Add(device);
             }
             DeviceConnected?.Invoke(device);
@@ -215,10 +215,9 @@ namespace DeviceStandIn
                         }
                         int space = line.IndexOfAny(new[] { ' ', '\t' });
                         string id = space < 0 ? line : line.Substring(0, space);
-                        string name = space < 0 ? null : line.Substring(space + 1).Trim();
                         if (FindIn(connected, id) == null)
                         {
-                            var device = new StandInDevice(id, name);
+                            var device = new StandInDevice(id);
                             DeviceState.Restore(device);
                             connected.Add(device);
                         }
