@@ -17,16 +17,13 @@ namespace BrateNix.Tests
         private const string Sensei = "VID_1038&PID_1361";
         private const string Apex = "VID_1038&PID_1202";
         private readonly string folder;
-        private readonly List<Device> devices = Device.GetAllDevices();
+        private readonly List<Device> devices;
 
         public ActivationWatcherTests()
         {
             ActivationWatcher.Stop();
             folder = TestDataFolder.Create("watcher");
-            TestDataFolder.Connect(folder, Sensei, Apex);
-            BLManager.ComsManager = null;
-            BLManager.ConnectedDevices = devices.Where(d => d.PhysicalID == Sensei || d.PhysicalID == Apex)
-                .Select(d => new DeviceInfoStruct { ID = d.ID, PhysicalID = d.PhysicalID, DeviceType = d.DeviceType }).ToList();
+            devices = TestDataFolder.ConnectWithoutEngine(folder, Sensei, Apex);
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DeviceStandIn;
 using IxreRia.Actions;
@@ -8,7 +7,6 @@ using IxreRia.BLManager;
 using IxreRia.BLManager.Entities;
 using IxreRia.CommunicationsManager;
 using IxreRia.Devices;
-using IxreRia.Utils;
 using Xunit;
 using Coms = IxreRia.CommunicationsManager.CommunicationsManager.CommunicationsManager;
 
@@ -22,13 +20,11 @@ namespace BrateNix.Tests
         private const string DALMERA = "VID_1038&PID_0309";
         private const string WoWMouse = "VID_1038&PID_1330";
         private const string Free = "VID_21038&PID_1412";
-        private readonly string folder;
         private readonly Coms coms;
 
         public DeviceLayerTests()
         {
-            folder = TestDataFolder.Create("devices");
-            TestDataFolder.Connect(folder, "# test devices", ApexRaw + " keyboard", Apex, DALMERA, WoWMouse, Free);
+            TestDataFolder.Connect(TestDataFolder.Create("devices"), "# test devices", ApexRaw + " keyboard", Apex, DALMERA, WoWMouse, Free);
             coms = new Coms();
             BLManager.ComsManager = coms;
         }

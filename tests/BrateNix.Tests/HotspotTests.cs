@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BrateNix;
 using BrateNix.UserControls;
 using IxreRia.BLManager.Entities;
 using IxreRia.Devices;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DeviceStandIn;
 using IxreRia.Actions;
@@ -21,16 +20,11 @@ namespace BrateNix.Tests
         private const string Apex = "VID_1038&PID_1202";
         private const string GT70 = "VID_1038&PID_0303";
         private const string Free = "VID_21038&PID_1412";
-        private readonly string folder;
-        private readonly List<Device> devices = Device.GetAllDevices();
+        private readonly List<Device> devices;
 
         public ProfileTests()
         {
-            folder = TestDataFolder.Create("profiles");
-            TestDataFolder.Connect(folder, Sensei, D3Mouse, Apex);
-            BLManager.ComsManager = null;
-            BLManager.ConnectedDevices = new[] { Sensei, D3Mouse, Apex }.Select(p => Dev(p))
-                .Select(d => new DeviceInfoStruct { ID = d.ID, PhysicalID = d.PhysicalID, DeviceType = d.DeviceType }).ToList();
+            devices = TestDataFolder.ConnectWithoutEngine(TestDataFolder.Create("profiles"), Sensei, D3Mouse, Apex);
         }
 
         public void Dispose()

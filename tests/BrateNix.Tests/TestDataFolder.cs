@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DeviceStandIn;
+using IxreRia.BLManager;
+using IxreRia.BLManager.Entities;
 using IxreRia.Utils;
 using Xunit;
 
@@ -36,6 +40,21 @@ namespace BrateNix.Tests
             string list = Path.Combine(folder, "ConnectedDevices.txt");
             File.WriteAllLines(list, lines);
             StandInDevices.ListFile = list;
+        }
+
+        /// <summary>
+        /// Plugs in the stand-in devices of <paramref name="physicalIDs"/> (see <see cref="Connect"/>) and lists them,
+        /// from their definitions, as BLManager's connected devices without starting the engine (no ComsManager).
+        /// </summary>
+        /// <returns>the definitions of all devices</returns>
+        internal static List<Device> ConnectWithoutEngine(string folder, params string[] physicalIDs)
+        {
+            Connect(folder, physicalIDs);
+            List<Device> devices = Device.GetAllDevices();
+            BLManager.ComsManager = null;
+            BLManager.ConnectedDevices = physicalIDs.Select(p => devices.Single(d => d.PhysicalID == p))
+                .Select(d => new DeviceInfoStruct { ID = d.ID, PhysicalID = d.PhysicalID, DeviceType = d.DeviceType }).ToList();
+            return devices;
         }
     }
 }
