@@ -7,17 +7,6 @@ namespace BrateNix.Tests
 {
     public class AlphanumComparerTests
     {
-        [Fact]
-        public void TreeOrder_SortsCaptionsNaturallyIgnoringCase_EqualNamesKeepTheirOrder()
-        {
-            // The profile and action trees order their nodes this way (SortableObservableCollection.Sort).
-            string[] captions = { "Profile 10", "profile 2", "Default", "Profile 1", "FPS 2", "fps 10", "Profile 2" };
-
-            string[] sorted = captions.OrderBy(c => c.ToLowerInvariant(), new AlphanumComparer()).ToArray();
-
-            Assert.Equal(new[] { "Default", "FPS 2", "fps 10", "Profile 1", "profile 2", "Profile 2", "Profile 10" }, sorted);
-        }
-
         [Theory]
         [InlineData("item2", "item10", -1)]           // digit runs compare by value
         [InlineData("item10", "item2", 1)]

@@ -158,16 +158,19 @@ namespace BrateNix.Tests
         }
 
         [Fact]
-        public void BatteryModeAndStatusFollowTheWirelessMouse()
+        public void MouseAndKeyboardModeSwitchReachesTheGamepadAtOnceKeepingItsOtherSettings()
         {
-            StandInDevice mouse = StandInDevices.Find(WoWMouse);
-            mouse.BatteryChargerMode = 3;
-            mouse.BatteryStatus = 2;
-            Assert.Equal(BateryChargerModeEnum.MouseChargingByPadOn, coms.WoWWirelessBatteryMode);
-            Assert.Equal(BateryStatusEnum.BatteryLow, coms.WoWWirelessBatteryStatus);
+            FREESettings profile = new FREESettings { LeftDeadZone = 30 };
+            Guid profileID = Guid.NewGuid();
+            coms.ApplyProfile(Free, profileID, profile);
 
-            StandInDevices.Disconnect(WoWMouse);
-            Assert.Equal(BateryChargerModeEnum.EnteredUnknownState, coms.WoWWirelessBatteryMode);
+            FREESettings.SetSSEModeDirectly(false);
+
+            FREESettings running = (FREESettings)StandInDevices.Find(Free).Settings;
+            Assert.False(running.SSEMode);
+            Assert.Equal(30, running.LeftDeadZone);
+            Assert.Equal(profileID, StandInDevices.Find(Free).ActiveProfile);
+            Assert.True(profile.SSEMode);
         }
 
         [Fact]

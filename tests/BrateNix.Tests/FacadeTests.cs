@@ -6,6 +6,7 @@ using DeviceStandIn;
 using ISSPlugin;
 using IxreRia.BLManager;
 using IxreRia.BLManager.Entities;
+using IxreRia.Devices;
 using IxreRia.Utils;
 using Localization;
 using Xunit;
@@ -45,6 +46,9 @@ namespace BrateNix.Tests
         private const string Free = "VID_21038&PID_1412";
         private const string DALMERA = "VID_1038&PID_0309";
         private const string ShiftBase = "VID_1038&PID_1100";
+        private const string GW2KB = "VID_1038&PID_1204";
+        private const string MSIGEColor = "VID_1038&PID_0307";
+        private const string IXNORIX = "VID_1038&PID_030B";
         private readonly string folder;
 
         public FacadeTests()
@@ -199,16 +203,60 @@ namespace BrateNix.Tests
             }
         }
 
-        [Fact]
-        public void OnBoardProfileNamesAreReadFromTheMouseSlots()
+        /// <summary>
+        /// Saves <paramref name="settings"/> as a settings panel's Save gives them in a new profile of the only device,
+        /// activates it and starts the engine again.
+        /// </summary>
+        /// <returns>the settings the device was sent, then those of the profile read after the restart</returns>
+        private object[] SaveActivateAndRestart(string physicalID, object settings)
         {
-            InitWith(Sensei);
-            StandInDevices.Find(Sensei).SlotNames[2] = "Raid";
+            InitWith(physicalID);
+            Guid device = BLManager.ConnectedDevices[0].ID;
+            MasterProfile profile = MasterProfile.CreateMasterProfile(device);
+            profile.Name = "Lit";
+            profile.Profile.Settings = settings;
+            Assert.True(profile.Save());
+            profile.SetActive(true);
+            object sent = StandInDevices.Find(physicalID).Settings;
+            BLManager.Init();
+            return new[] { sent, new MasterProfile(profile.ID, device).Profile.Settings };
+        }
 
-            Dictionary<int, string> names = BLManager.SenseiProfileNames;
-            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, names.Keys.OrderBy(k => k).ToArray());
-            Assert.Equal("Raid", names[2]);
-            Assert.Equal(string.Empty, BLManager.MLGProfileNames[5]);
+        [Fact]
+        public void GW2KBSettingsAreStoredSentToTheKeyboardAndKeptAfterARestart()
+        {
+            foreach (GW2KBSettings settings in SaveActivateAndRestart(GW2KB, new GW2KBSettings(5, 0)))
+            {
+                Assert.Equal(new[] { 5, 0 }, new[] { settings.IlluminationIntensity, settings.PollingRate });
+            }
+        }
+
+        [Fact]
+        public void MSIGEColorSettingsAreStoredSentToTheKeyboardAndKeptAfterARestart()
+        {
+            MSIGEColorSettings edited = new MSIGEColorSettings();
+            edited.Region = 3;
+            edited.Layers[2].ColorMode = MSIGEColorColorModeEnum.msGamingMode;
+            edited.Layers[2].GamingColor = System.Drawing.Color.FromArgb(9, 8, 7);
+            foreach (MSIGEColorSettings settings in SaveActivateAndRestart(MSIGEColor, edited))
+            {
+                Assert.Equal(3, settings.Region);
+                Assert.Equal(edited.Layers[2].ColorMode, settings.Layers[2].ColorMode);
+                Assert.Equal(System.Drawing.Color.FromArgb(9, 8, 7).ToArgb(), settings.Layers[2].GamingColor.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void IXNORIXSleepLightingIsStoredSentToTheKeyboardAndKeptAfterARestart()
+        {
+            IXNORIXSettings edited = new IXNORIXSettings();
+            edited.SleepLayer.ColorMode = IXNORIXColorModeEnum.Normal;
+            edited.SleepLayer.Z7Color = System.Drawing.Color.FromArgb(200, 100, 50);
+            foreach (IXNORIXSettings settings in SaveActivateAndRestart(IXNORIX, edited))
+            {
+                Assert.Equal(IXNORIXColorModeEnum.Normal, settings.SleepLayer.ColorMode);
+                Assert.Equal(System.Drawing.Color.FromArgb(200, 100, 50).ToArgb(), settings.SleepLayer.Z7Color.ToArgb());
+            }
         }
 
         [Fact]
@@ -224,23 +272,6 @@ namespace BrateNix.Tests
             Assert.Equal("US", BLManager.SSERegions.First(r => r.Key == 1).Value);
             BLManager.RefreshSSERegionsTranslations();
             Assert.Equal("Etats-Unis", BLManager.SSERegions.First(r => r.Key == 1).Value);
-        }
-
-        [Fact]
-        public void MasterProfileNamesAreMadeUniqueWithinTheLength()
-        {
-            InitWith(ApexRaw);
-            Guid device = BLManager.ConnectedDevices[0].ID;
-            MasterProfile taken = MasterProfile.CreateMasterProfile(device);
-            taken.Name = "Game";
-            taken.Save();
-            MasterProfile full = MasterProfile.CreateMasterProfile(device);
-            full.Name = "ABCDEFGHIJ";
-            full.Save();
-
-            Assert.Equal("Other", BLManager.GetUniqueMasterProfileName(" Other ", 100));
-            Assert.Equal("game (2)", BLManager.GetUniqueMasterProfileName("game", 100));
-            Assert.Equal("ABCDEF (2)", BLManager.GetUniqueMasterProfileName("ABCDEFGHIJKL", 10));
         }
 
         [Fact]

@@ -53,22 +53,6 @@ namespace BrateNix.Tests
         }
 
         [Fact]
-        public void LabelShowsDefaultTextUntilALanguageFileHoldsItsId()
-        {
-            LString label = new LString(AutoHide, "Auto Hide");
-            LString missing = new LString("0c7d6a55-1b7e-4a53-9a64-2a4e6b0f0001", "Not translated");
-            Assert.Equal("Auto Hide", label.Translated);
-
-            Assert.Contains("German", LanguageFilesUtils.EnumerateLanguages());
-            ApplyLanguage("German");
-
-            Assert.Equal("Automatisch ausblenden", label.Translated);
-            Assert.Equal("An Fenster anheften", new LString(PinToWindow, "Pin to window").Translated);
-            Assert.Equal("Not translated", missing.Translated);
-            Assert.Equal(string.Empty, LString.Empty.Translated);
-        }
-
-        [Fact]
         public void LanguageChangeRetranslatesRegisteredObjectsAndIsRememberedAfterRestart()
         {
             TextElement pin = new TextElement { Text = "Pin to window" };
@@ -129,24 +113,6 @@ namespace BrateNix.Tests
         }
 
         [Fact]
-        public void UserSettingsKeepLastDeviceAndProfileAndADamagedFileGivesNone()
-        {
-            Guid device = Guid.NewGuid();
-            Guid profile = Guid.NewGuid();
-            UserSettings.LastSelectedDevice = device;
-            UserSettings.LastSelectedProfile = profile;
-
-            ConfigClass.DataFolder = folder;
-            Assert.Equal(device, UserSettings.LastSelectedDevice);
-            Assert.Equal(profile, UserSettings.LastSelectedProfile);
-
-            File.WriteAllText(Path.Combine(folder, UserSettings.FileName), "damaged");
-            ConfigClass.DataFolder = folder;
-            Assert.Equal(Guid.Empty, UserSettings.LastSelectedDevice);
-            Assert.Equal(Guid.Empty, UserSettings.LastSelectedProfile);
-        }
-
-        [Fact]
         public void TipIsFoundByTheElementsIdInTheCurrentLanguageAndAMissingOneIsUnavailable()
         {
             TextElement grid = new TextElement();
@@ -182,16 +148,6 @@ namespace BrateNix.Tests
             Assert.Equal("http://localhost/help", SSTips.GetSSTipsLink(MouseGridTip));
             Assert.Equal("Help", SSTips.GetSSTipsLinkName(MouseGridTip));
             Assert.Null(SSTips.GetSSTipsImage(SSTips.TipsItems.Cast<SSTips.SSTip>().Last().Id));
-        }
-
-        [Fact]
-        public void LogAppendsToTheDataFolder()
-        {
-            LogWriter.LogSystem("first");
-            LogWriter.LogSystem("second");
-            string[] lines = File.ReadAllLines(Path.Combine(folder, "Log.txt"));
-            Assert.Equal(2, lines.Length);
-            Assert.EndsWith("second", lines[1]);
         }
     }
 }

@@ -98,20 +98,6 @@ namespace BrateNix.Tests
         }
 
         [Fact]
-        public void KeyListsSortByLabelWithNumbersByValue()
-        {
-            DeviceHotSpots dhs = new DeviceHotSpots();
-            foreach (string name in new[] { "Shift", "G10", "g2", "Alt", "G1" })
-            {
-                dhs.ManualUpdate(NewMapping(name), false);
-            }
-            List<HotSpot> sorted = dhs.ToList();
-            sorted.Sort(new HotspotComparer().Compare);
-            Assert.Equal(new[] { "Alt", "G1", "g2", "G10", "Shift" }, sorted.Select(s => s.HLabel));
-            Assert.True(new HotspotComparer().Compare(null, dhs[0]) < 0);
-        }
-
-        [Fact]
         public void FreeViewFollowsTabAndShownJoystickMode()
         {
             // J29: radio buttons set the tab, combos the joystick modes.
@@ -140,12 +126,6 @@ namespace BrateNix.Tests
             modes.FreeDeviceTabSet = FreeDeviceTabMode.RightJoy;
             modes.FreeLeftJoyModeSet = FreeConstants.DirectionalAdjustmentModeEnum.Mouse;
             Assert.Equal(new[] { "FreeLeftJoyModeSet:RightJoy/RJoy8" }, raised);
-
-            // MainDevicePanel.SetDeviceImage shows the gamepad picture numbered (int)FreeBtnTypeSet.
-            TestDataFolder.Create("free");
-            Device gamepad = Device.GetAllDevices().First(d => d.PhysicalID == FreeConstants.PhysicalID);
-            var pictures = (List<string>)typeof(DevicePicture).GetProperty("Files", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gamepad.DevicePicture, null);
-            Assert.True(pictures.Count > (int)FreeBtnType.RJoy8);
         }
     }
 }

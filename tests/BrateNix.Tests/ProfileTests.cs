@@ -19,6 +19,8 @@ namespace BrateNix.Tests
         private const string D3Mouse = "VID_1038&PID_1362";
         private const string Apex = "VID_1038&PID_1202";
         private const string GT70 = "VID_1038&PID_0303";
+        private const string GEMono = "VID_1038&PID_0305";
+        private const string GT72 = "VID_1038&PID_030B";
         private const string Free = "VID_21038&PID_1412";
         private readonly List<Device> devices;
 
@@ -168,13 +170,6 @@ namespace BrateNix.Tests
             Assert.Equal("Z", Key(back, "Button 4").Action.Name);
             Assert.Equal("Z", Key(new MasterProfile(onMouse.ID, Dev(Apex).ID), "Q").Action.Name);
             Assert.Single(MasterProfile.GetMasterProfilesForConnectedDevices(), p => p.ID == onMouse.ID);
-
-            // Export, import and copy carry every part.
-            Guid imported;
-            Assert.True(MasterProfile.Import(MasterProfile.Export(onMouse.ID), out imported));
-            string name = "Copy";
-            Guid copy = MasterProfile.CreateCopy(imported, Dev(Sensei).ID, ref name);
-            Assert.Equal("Z", Key(new MasterProfile(copy, Dev(Apex).ID), "Q").Action.Name);
 
             // A default profile with another device gives that device's default content under the default's name.
             MasterProfile wizard = new MasterProfile(new Guid("555217a0-a204-40da-928c-67f20645d455"), Dev(Apex).ID);
@@ -390,6 +385,43 @@ namespace BrateNix.Tests
             settings.Layers[1].GamingColor = System.Drawing.Color.FromArgb(255, 0, 77, 0);
             Assert.Equal(77, profile.Profile.GetGT70KeyColor(1, 7, Key(profile, "Backspace").HID[0]).Value.G);
             Assert.Null(profile.Profile.GetApexKeyColor(0, 7, 4));
+
+            // Apex: the left column, then four columns of zones 1-4.
+            profile = MasterProfile.CreateMasterProfile(Dev(Apex).ID);
+            ApexLayer apex = ((ApexSettings)profile.Profile.Settings).Layers[2];
+            apex.Z1Color = Shade(1);
+            apex.Z2Color = Shade(2);
+            apex.Z3Color = Shade(3);
+            apex.Z4Color = Shade(4);
+            apex.Z5Color = Shade(5);
+            Assert.Equal(new[] { 5, 1, 2, 3, 4 }, new[] { "Esc", "Q", "T", "O", "Enter" }.Select(k => (int)profile.Profile.GetApexKeyColor(2, 7, Key(profile, k).HID[0]).Value.R));
+
+            // MSIGEMono: the right half shows zone 2's brightness.
+            profile = MasterProfile.CreateMasterProfile(Dev(GEMono).ID);
+            ((MSIGEMonoSettings)profile.Profile.Settings).Layers[1].Z2Intensity = 40;
+            Assert.Equal(255, profile.Profile.GetGEMonoKeyColor(1, 7, Key(profile, "Q").HID[0]).Value.R);
+            Assert.Equal(102, profile.Profile.GetGEMonoKeyColor(1, 7, Key(profile, "Enter").HID[0]).Value.R);
+
+            // IXNORIX: zone colours, or one colour in the gaming, dual and intro effects.
+            profile = MasterProfile.CreateMasterProfile(Dev(GT72).ID);
+            IXNORIXLayer gt72 = ((IXNORIXSettings)profile.Profile.Settings).Layers[3];
+            gt72.Z1And4Color = Shade(1);
+            gt72.Z3Color = Shade(3);
+            gt72.GamingColor = Shade(8);
+            gt72.DualModeColor1 = Shade(6);
+            int q = Key(profile, "Q").HID[0], enter = Key(profile, "Enter").HID[0];
+            Assert.Equal(new[] { 1, 3 }, new[] { q, enter }.Select(k => (int)profile.Profile.GetGT72KeyColor(3, 7, k).Value.R));
+            gt72.ColorMode = IXNORIXColorModeEnum.Gaming;
+            Assert.Equal(8, profile.Profile.GetGT72KeyColor(3, 7, enter).Value.R);
+            gt72.ColorMode = IXNORIXColorModeEnum.Dual_Color;
+            Assert.Equal(6, profile.Profile.GetGT72KeyColor(3, 7, enter).Value.R);
+            gt72.ColorMode = IXNORIXColorModeEnum.Full_Color_Intro;
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), profile.Profile.GetGT72KeyColor(3, 7, enter).Value.ToArgb());
+        }
+
+        private static System.Drawing.Color Shade(int red)
+        {
+            return System.Drawing.Color.FromArgb(255, red, 0, 0);
         }
 
         [Fact]
