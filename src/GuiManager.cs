@@ -548,6 +548,7 @@ namespace BrateNix
                 mainStatisticPanel.lblmax.Content = maxCount.ToString();
                 mainStatisticPanel.statisticDevicePanel.listboxsas.Items.Refresh();
                 mainStatisticPanel.statisticDevicePanel.listboxsas1.Items.Refresh();
+                mainStatisticPanel.statisticListViewPanel.listboxsas.Items.Refresh();
             }
         }
 

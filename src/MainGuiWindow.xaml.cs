@@ -687,7 +687,7 @@ namespace BrateNix {
             if(CurrentProfile != null) {
                 if(CurrentProfile.Profile.CustomTriggers == null)
                     CurrentProfile.Profile.CustomTriggers = new List<CustomTrigger>();
-                CurrentProfile.Profile.CustomTriggers.Add(new CustomTrigger { ID = Guid.NewGuid(), Name = "NewCustomTrigger", Action = new ActionList() });
+                CurrentProfile.Profile.CustomTriggers.Add(new CustomTrigger { ID = Guid.NewGuid(), Name = new LString("eaff0ef4-4af5-4011-b6f5-5453385cb4de", "NewCustomTrigger").Translated, Action = new ActionList() });
                 IsEdited = true;
                 LoadCustomAction(2);
                 ManageGuiButtons();

@@ -209,10 +209,12 @@ namespace BrateNix.ApexRaw
 		}
 
 		/// <summary>
-		/// A region must be selected, and its tag must parse as a byte.
+		/// No selection gives 0, which Load treats as unset. A selected tag must parse as a byte.
 		/// </summary>
 		private byte GetRegionComboValue()
 		{
+			if (cmbRegion.SelectedItem == null)
+				return 0;
 			return byte.Parse((cmbRegion.SelectedItem as ComboBoxItem).Tag as string);
 		}
 

@@ -1,8 +1,8 @@
-using System.Windows.Data;
 namespace BrateNix.DALMERA {
     using System;
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Data;
     using System.Windows.Media;
     using System.Windows.Input;
     using CustomWPFColorPicker;

@@ -1,4 +1,3 @@
-using System.Windows.Data;
 namespace BrateNix.UserControls
 {
 	using System;
@@ -7,6 +6,7 @@ namespace BrateNix.UserControls
 	
 	using System.Windows;
 	using System.Windows.Controls;
+	using System.Windows.Data;
 	using IxreRia.BLManager.Entities;
 	using Utilities;
 	using System.Windows.Resources;
@@ -14,7 +14,7 @@ namespace BrateNix.UserControls
 	
 	public partial class StatisticListViewPanel : UserControl
 	{
-	    internal ObjectDataProvider StatDeviceHotSpotList => (ObjectDataProvider)Resources["StatDeviceHotSpotList"];
+		internal ObjectDataProvider StatDeviceHotSpotList => (ObjectDataProvider)Resources["StatDeviceHotSpotList"];
 
 		public event EventHandler OnHotSpotSelected;
 		public StatisticListViewPanel()
