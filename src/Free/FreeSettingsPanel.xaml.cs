@@ -249,6 +249,9 @@ namespace BrateNix.Free
 			if (profileSetting != null)
 			{
 				_currentProfileSettings = profileSetting;
+				// Modes first, inside the loading window, so the values below are set under the flags
+				// of the profile's modes and no later flag change re-coerces them.
+				SetJoystickModes(profileSetting.LeftJoystickType, profileSetting.RightJoystickType);
 				LeftJoystickControl.DeadZoneRadius = profileSetting.LeftDeadZone;
 				LeftJoystickControl.SpeedLowerValue = profileSetting.LeftSpeedMin;
 				LeftJoystickControl.SpeedUpperValue = profileSetting.LeftSpeedMax;
@@ -263,9 +266,6 @@ namespace BrateNix.Free
 				RightJoystickControl.IsYInverted = profileSetting.RightYInvert;
 				RightJoystickControl.AccelerationMode = (IxreRia.Devices.FreeConstants.MouseAccelerationMode)profileSetting.RightAccelerationMode;
 
-				// Modes are applied after the values and still inside the loading window, so any
-				// state changes they cause are ignored.
-				SetJoystickModes(profileSetting.LeftJoystickType, profileSetting.RightJoystickType);
 				// A freshly loaded profile counts as unedited.
 				_isEdited = false;
 			}
