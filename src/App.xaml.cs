@@ -17,7 +17,6 @@ namespace BrateNix
     {
         private GuiManager guiManager;
         private NotifyIcon trayIcon;
-        private bool exiting;
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {
@@ -28,15 +27,6 @@ namespace BrateNix
             BLManager.Init();
             guiManager = new GuiManager();
             guiManager.OnStatisticsStatusChange += active => trayIcon.Text = active ? "ENGINE - recording statistics" : "ENGINE";
-            GuiManager.OnCloseWindow += (s, a) =>
-            {
-                // Closing the window to the tray is remembered; closing it on Exit is not.
-                if (!exiting)
-                {
-                    ConfigClass.ConfData.GuiState = -1;
-                    ConfigClass.SaveConf();
-                }
-            };
             GuiManager.UpdateContextMenuStatus += (s, a) => Dispatcher.BeginInvoke(new Action(() =>
             {
                 foreach (ToolStripItem item in trayIcon.ContextMenuStrip.Items)
@@ -50,7 +40,7 @@ namespace BrateNix
             // The update closes this window before restarting; with the main window closed, an unshown one stands in.
             menu.Items.Add("Update device data", null, (s, a) => GuiManager.RunCheckForDBUpdate(true, guiManager.MainGui ?? new Window()));
             // The window is closed first, so its close path offers to save before the application shuts down.
-            menu.Items.Add("Exit", null, (s, a) => { exiting = true; guiManager.MainGui?.Close(); trayIcon.Dispose(); Shutdown(); });
+            menu.Items.Add("Exit", null, (s, a) => { guiManager.MainGui?.Close(); trayIcon.Dispose(); Shutdown(); });
             trayIcon = new NotifyIcon { Text = "ENGINE", ContextMenuStrip = menu, Visible = true };
             trayIcon.Icon = new System.Drawing.Icon(GetResourceStream(new Uri("pack://application:,,,/BrateNix;component/Themes/Images/good.ico")).Stream);
             trayIcon.DoubleClick += (s, a) => guiManager.MainGuiShow();

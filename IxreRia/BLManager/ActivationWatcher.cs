@@ -14,8 +14,9 @@ namespace IxreRia.BLManager
     /// Switches profiles by the programs linked to them (MasterProfile.ActivationApps): every few seconds it looks at
     /// the running processes. When a program linked to a stored profile starts and that profile is not the one in use
     /// (UserSettings.LastSelectedProfile), it activates the profile on every connected device; when the program exits,
-    /// it goes back to the profile in use before. After a switch it asks the GUI to reload its profile list
-    /// (BLManager.OnReloadProfileCategoriesPanelEvent), on the thread that started it.
+    /// it goes back to the profile in use before. Before a switch it asks the GUI to offer saving its edits
+    /// (BLManager.OnOfferToSaveEvent), after it to reload its profile list (BLManager.OnReloadProfileCategoriesPanelEvent),
+    /// both on the thread that started it.
     /// </summary>
     public static class ActivationWatcher
     {
@@ -135,10 +136,19 @@ namespace IxreRia.BLManager
         }
 
         /// <summary>
-        /// Activates a profile on every connected device, records it as the last selected profile and tells the GUI.
+        /// Lets the GUI offer to save its edits first (and waits for it), then activates a profile on every connected
+        /// device, records it as the last selected profile and tells the GUI.
         /// </summary>
         private static void Activate(Guid profileId)
         {
+            if (context != null)
+            {
+                context.Send(state => BLManager.OfferToSave(), null);
+            }
+            else
+            {
+                BLManager.OfferToSave();
+            }
             foreach (Guid deviceId in BLManager.ConnectedDevices.Select(d => d.ID).Distinct().ToList())
             {
                 new MasterProfile(profileId, deviceId).SetActive(false);

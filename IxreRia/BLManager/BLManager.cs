@@ -251,7 +251,7 @@ namespace IxreRia.BLManager
         // The GUI listens to the events below too; no cause in the engine raises them.
 #pragma warning disable 67
         /// <summary>
-        /// Asks the GUI to offer saving the edited profile. (No engine cause raises it here.)
+        /// Asks the GUI to offer saving the edited profile: raised before <see cref="ActivationWatcher"/> switches the profile.
         /// </summary>
         public static event Action OnOfferToSaveEvent;
 
@@ -295,14 +295,23 @@ namespace IxreRia.BLManager
             OnReloadProfileCategoriesPanelEvent?.Invoke();
         }
 
+        /// <summary>
+        /// Raises <see cref="OnOfferToSaveEvent"/>.
+        /// </summary>
+        internal static void OfferToSave()
+        {
+            OnOfferToSaveEvent?.Invoke();
+        }
+
         #endregion
 
         #region Initialisation
 
         /// <summary>
         /// Starts the engine: reads the config, loads the device definitions and the plug-ins, creates the
-        /// communications manager, reads the connected devices, watches the device bus, selects the last used
-        /// profile and starts watching the programs linked to profiles. Calling it again starts over.
+        /// communications manager, reads the connected devices and applies their active profiles, watches the device
+        /// bus, selects the last used profile and starts watching the programs linked to profiles. Calling it again
+        /// starts over.
         /// </summary>
         public static void Init()
         {
@@ -332,6 +341,7 @@ namespace IxreRia.BLManager
                 subscribed = true;
             }
             RefreshConnectedDevices();
+            ApplyActiveProfiles();
             SelectUserProfile();
             CheckFirmwares();
             ActivationWatcher.Start();
@@ -389,6 +399,21 @@ namespace IxreRia.BLManager
                 }
             }
             Plugins = plugins;
+        }
+
+        /// <summary>
+        /// Makes each connected device run its recorded active profile (MasterProfile.GetActiveProfileID), if any.
+        /// </summary>
+        private static void ApplyActiveProfiles()
+        {
+            foreach (DeviceInfoStruct device in ConnectedDevices)
+            {
+                Guid profile = MasterProfile.GetActiveProfileID(device.ID);
+                if (profile != Guid.Empty)
+                {
+                    ComsManager.ApplyProfile(device.PhysicalID, profile, new MasterProfile(profile, device.ID).Profile.Settings);
+                }
+            }
         }
 
         /// <summary>
@@ -493,6 +518,7 @@ namespace IxreRia.BLManager
         private static void StandInDevices_DeviceConnected(StandInDevice device)
         {
             RefreshConnectedDevices();
+            ApplyActiveProfiles();
             OnReloadDeviceListEvent?.Invoke();
             if (HasPid(device.PhysicalID, D3Pids))
             {

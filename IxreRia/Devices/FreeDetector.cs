@@ -21,14 +21,6 @@ namespace IxreRia.Devices
         public static event Action<uint, int, int, int, int> FreeJoystickMoved;
 
         /// <summary>
-        /// True while measure mode is on.
-        /// </summary>
-        public static bool MeasureMode
-        {
-            get { return measuring; }
-        }
-
-        /// <summary>
         /// Turns measure mode (raw joystick reporting) of the connected FREE pads on or off.
         /// </summary>
         public static void SetMesureMode(bool on)

@@ -79,7 +79,7 @@ namespace IxreRia.FirmwareFlasher
         }
 
         /// <summary>
-        /// A connected device with an image of <paramref name="kind"/> listed for which <paramref name="needsImage"/>
+        /// A connected device with a readable image of <paramref name="kind"/> listed for which <paramref name="needsImage"/>
         /// (device, listed version) holds, or null.
         /// </summary>
         internal static StandInDevice FindDevice(string kind, Func<StandInDevice, string, bool> needsImage)
@@ -87,7 +87,7 @@ namespace IxreRia.FirmwareFlasher
             return StandInDevices.Connected.FirstOrDefault(d =>
             {
                 string version = FindVersion(kind, d.PhysicalID);
-                return version != null && needsImage(d, version);
+                return version != null && needsImage(d, version) && Load(FindEntry(kind, d.PhysicalID), d.PhysicalID) != null;
             });
         }
 

@@ -62,7 +62,7 @@ namespace IxreRia.FirmwareFlasher
         }
 
         /// <summary>
-        /// A connected device with an image listed: in boot-loader mode, or (unless <paramref name="bootModeOnly"/>)
+        /// A connected device with a readable image listed: in boot-loader mode, or (unless <paramref name="bootModeOnly"/>)
         /// with older firmware.
         /// </summary>
         private static StandInDevice FindDevice(bool bootModeOnly)

@@ -159,18 +159,6 @@ namespace DeviceStandIn
             }
         }
 
-        /// <summary>
-        /// Forgets the devices; the list file and DeviceState.xml beside it are read again on next use, so only the
-        /// lasting state kept there survives (for tests).
-        /// </summary>
-        public static void Reset()
-        {
-            lock (sync)
-            {
-                connected = null;
-            }
-        }
-
         internal static void RaiseLayerChanged(StandInDevice device)
         {
             LayerChanged?.Invoke(device);

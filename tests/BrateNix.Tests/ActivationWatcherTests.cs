@@ -93,5 +93,27 @@ namespace BrateNix.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ALinkedProgramsSwitchFirstOffersToSaveTheEditedProfile()
+        {
+            MasterProfile before = Stored(Sensei, "Desktop");
+            before.SetActive(true);
+            // The test's own process stands for the linked game, already running.
+            MasterProfile game = Stored(Sensei, "Game", Process.GetCurrentProcess().ProcessName + ".exe");
+            Guid activeWhenOffered = Guid.Empty;
+            System.Action onOffer = () => activeWhenOffered = MasterProfile.GetActiveProfileID(Dev(Sensei));
+            BLManager.OnOfferToSaveEvent += onOffer;
+            try
+            {
+                ActivationWatcher.Check();
+            }
+            finally
+            {
+                BLManager.OnOfferToSaveEvent -= onOffer;
+            }
+            Assert.Equal(before.ID, activeWhenOffered);
+            Assert.Equal(game.ID, MasterProfile.GetActiveProfileID(Dev(Sensei)));
+        }
     }
 }

@@ -257,5 +257,24 @@ namespace BrateNix.Tests
             Assert.IsType<FacadeTestPlugin>(BLManager.Plugins["vid_1038&pid_1361"]);
             Assert.Single(BLManager.Plugins);
         }
+
+        [Fact]
+        public void DevicesRunTheirRecordedActiveProfileFromTheStartAndWhenPluggedIn()
+        {
+            InitWith(Apex, Sensei);
+            Guid[] active = BLManager.ConnectedDevices.Select(d =>
+            {
+                MasterProfile profile = MasterProfile.CreateMasterProfile(d.ID);
+                Assert.True(profile.Save());
+                profile.SetActive(true);
+                return profile.ID;
+            }).ToArray();
+
+            // Started again with fresh devices, the mouse unplugged, then plugged in.
+            InitWith(Apex);
+            Assert.Equal(active[0], StandInDevices.Find(Apex).ActiveProfile);
+            StandInDevices.Connect(Sensei);
+            Assert.Equal(active[1], StandInDevices.Find(Sensei).ActiveProfile);
+        }
     }
 }

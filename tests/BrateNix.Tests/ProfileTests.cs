@@ -248,11 +248,6 @@ namespace BrateNix.Tests
             Assert.Equal(7, FirstKey(Key(imported, "Right Button").Action));
             Assert.Equal(profile.Profile.Layers[0].Select(m => m.Action.ID), imported.Profile.Layers[0].Select(m => m.Action.ID));
 
-            // A file of the older one-device form imports as a master profile with that part.
-            string old = "<Profile ID=\"" + Guid.NewGuid() + "\" Name=\"Old\" DeviceID=\"" + Dev(Sensei).ID + "\" State=\"Profile\" />";
-            Assert.True(MasterProfile.Import(System.Text.Encoding.UTF8.GetBytes(old), out id));
-            Assert.Equal("Old", new MasterProfile(id, Dev(Sensei).ID).Name);
-
             Assert.False(MasterProfile.Import(new byte[] { 1, 2, 3 }, out id));
             Assert.Equal(Guid.Empty, id);
         }
@@ -403,6 +398,16 @@ namespace BrateNix.Tests
             FREEPresets.RemapByPreset(profile.Profile, 0);
             Assert.True(Key(profile, "LS Up").IsOriginal);
             Assert.Equal("W", Key(profile, "LS Up").Action.Name);
+        }
+
+        [Fact]
+        public void StoredMacrosReloadAsCustomActionsThatTheMacroLimitCounts()
+        {
+            MasterProfile profile = NewProfile(Sensei, "Count");
+            profile.Profile.Actions.Add(Macro("Macro", 5));
+            Assert.True(profile.Save());
+            // MainGuiWindow.ActionCountAlert counts the actions of State ProfileAction against the 300-macro limit.
+            Assert.Equal(ActionStateEnum.ProfileAction, new MasterProfile(profile.ID, Dev(Sensei).ID).Profile.Actions.Single().State);
         }
     }
 }

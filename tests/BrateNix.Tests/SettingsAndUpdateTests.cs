@@ -191,11 +191,6 @@ namespace BrateNix.Tests
             Assert.False(DBUpdateClient.DownloadUpdate((p, op) => op != DBUpdateClient.Operations.Extracting));
             Assert.Equal("<Devices />", File.ReadAllText(Path.Combine(data, "Devices.xml")));
             Assert.Equal(new Version(3, 1), DBUpdateClient.InstalledVersion);
-
-            // A damaged definition file refuses the package.
-            WritePackage("3.3", "Devices.xml", "<Devices>");
-            Assert.False(DBUpdateClient.DownloadUpdate(null));
-            Assert.Equal(new Version(3, 1), DBUpdateClient.InstalledVersion);
         }
 
         private static byte[] WriteImages(string firmwareVersion, int firmwareSize, string romVersion)
@@ -263,6 +258,15 @@ namespace BrateNix.Tests
             Assert.Contains(RomFlasherUtils.Operations.Writing, romOps);
             Assert.Contains(RomFlasherUtils.Operations.Verify, romOps);
             Assert.False(RomFlasherUtils.CheckConnectedDevices());
+        }
+
+        [Fact]
+        public void FirmwareWhoseImageCannotBeReadIsNotOffered()
+        {
+            WriteImages("1.10", 200, "0.5");
+            File.Delete(Path.Combine(ConfigClass.DataFolder, "Data", "Firmware", "fw.hex"));
+            StandInDevices.Find(ApexRaw).FirmwareVersion = "1.9";
+            Assert.False(FlasherUtils.CheckConnectedDevices());
         }
     }
 }

@@ -11,9 +11,9 @@ namespace IxreRia.BLManager.Entities
         Default,
         /// <summary>A disabled key.</summary>
         Disabled,
-        /// <summary>A stored custom action of the profile (edited in place).</summary>
+        /// <summary>An edited custom action.</summary>
         Edited,
-        /// <summary>A custom action made in this session.</summary>
+        /// <summary>A custom action of the profile (made in this session or stored).</summary>
         ProfileAction
     }
 }

@@ -217,7 +217,7 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// The action: a custom action (ProfileAction, State Edited) or a shared one (Action, State Action).
+        /// The action: a custom action (ProfileAction, State ProfileAction) or a shared one (Action, State Action).
         /// </summary>
         internal Action ToAction(bool custom)
         {
@@ -232,7 +232,7 @@ namespace IxreRia.BLManager.Entities
             action.BackgroundColor = ColorOf(BackgroundColor, action.BackgroundColor);
             action.ForeColor = ColorOf(ForeColor, action.ForeColor);
             action.ActionLists = ActionLists ?? new ActionListCollection();
-            action.State = custom ? ActionStateEnum.Edited : ActionStateEnum.Action;
+            action.State = custom ? ActionStateEnum.ProfileAction : ActionStateEnum.Action;
             action.IsFresh = false;
             action.IsDirty = false;
             return action;

@@ -181,22 +181,14 @@ namespace IxreRia.BLManager.Entities
         }
 
         /// <summary>
-        /// The master profile of XML bytes; a file of one device's profile (the older form) gives a master profile
-        /// with that one part.
+        /// The master profile of XML bytes.
         /// </summary>
         /// <exception cref="InvalidOperationException">the bytes are no profile</exception>
         internal static MasterProfileFile DeserializeMaster(byte[] data)
         {
             using (XmlReader reader = XmlReader.Create(new MemoryStream(data)))
             {
-                if (masterSerializer.CanDeserialize(reader))
-                {
-                    return (MasterProfileFile)masterSerializer.Deserialize(reader);
-                }
-                ProfileFile part = (ProfileFile)serializer.Deserialize(reader);
-                MasterProfileFile master = new MasterProfileFile { ID = part.ID, Name = part.Name, State = part.State, ActivationApps = part.ActivationApps ?? new List<string>() };
-                master.Parts.Add(part);
-                return master;
+                return (MasterProfileFile)masterSerializer.Deserialize(reader);
             }
         }
 
