@@ -248,7 +248,7 @@ namespace IxreRia.BLManager
             remove { requestApexRawFWUpdate -= value; }
         }
 
-        // The GUI listens to the events below too; no cause in the engine raises them.
+        // The GUI listens to the events below too; those noted so are never raised.
 #pragma warning disable 67
         /// <summary>
         /// Asks the GUI to offer saving the edited profile: raised before <see cref="ActivationWatcher"/> switches the profile.
