@@ -64,6 +64,7 @@ namespace IxreRia.BLManager
         private static Action<int> requestRegionInput;
         private static EventHandler requestApexRawFWUpdate;
         private static bool subscribed;
+        private static System.Threading.SynchronizationContext context;
 
         #endregion
 
@@ -323,12 +324,13 @@ namespace IxreRia.BLManager
             ComsManager = new IxreRia.CommunicationsManager.CommunicationsManager.CommunicationsManager();
             LoadPlugins();
 
+            context = System.Threading.SynchronizationContext.Current;
             if (!subscribed)
             {
-                StandInDevices.DeviceConnected += StandInDevices_DeviceConnected;
-                StandInDevices.DeviceDisconnected += StandInDevices_DeviceDisconnected;
-                StandInDevices.LayerChanged += StandInDevices_LayerChanged;
-                StandInDevices.BatteryChanged += StandInDevices_BatteryChanged;
+                StandInDevices.DeviceConnected += device => OnGuiContext(StandInDevices_DeviceConnected, device);
+                StandInDevices.DeviceDisconnected += device => OnGuiContext(StandInDevices_DeviceDisconnected, device);
+                StandInDevices.LayerChanged += device => OnGuiContext(StandInDevices_LayerChanged, device);
+                StandInDevices.BatteryChanged += device => OnGuiContext(StandInDevices_BatteryChanged, device);
                 subscribed = true;
             }
             RefreshConnectedDevices();
@@ -555,6 +557,23 @@ namespace IxreRia.BLManager
             if (HasPid(device.PhysicalID, WoWWirelessPids))
             {
                 WoWWirelessBatteryStateChanged?.Invoke();
+            }
+        }
+
+        /// <summary>
+        /// Runs a device event handler on the SynchronizationContext of the thread that called <see cref="Init"/>
+        /// (directly when it had none): the stand-in raises the events on its list-file watcher thread too.
+        /// </summary>
+        private static void OnGuiContext(Action<StandInDevice> handler, StandInDevice device)
+        {
+            System.Threading.SynchronizationContext target = context;
+            if (target != null && target != System.Threading.SynchronizationContext.Current)
+            {
+                target.Send(state => handler(device), null);
+            }
+            else
+            {
+                handler(device);
             }
         }
 

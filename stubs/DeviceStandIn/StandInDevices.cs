@@ -2,22 +2,28 @@
 // the ones named in a plain list file (ConnectedDevices.txt next to the program, see ListFile). On Windows, the keys
 // pressed on this computer's keyboard and the mouse buttons clicked are the key reports of the first connected device
 // (the first line of the list file) only, so that no report is duplicated (see HostInput). The devices of the list
-// file keep their lasting state between runs in DeviceState.xml beside it (see DeviceState).
+// file keep their lasting state between runs in DeviceState.xml beside it (see DeviceState). While the program runs,
+// the list file is read again every second: a change plugs in, unplugs or updates the devices (see Check).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
 
 namespace DeviceStandIn
 {
     /// <summary>
-    /// The connected devices. Read from <see cref="ListFile"/> on first use; <see cref="Connect"/> and
-    /// <see cref="Disconnect"/> plug and unplug devices while the program runs.
+    /// The connected devices. Read from <see cref="ListFile"/> on first use, then again when it changes;
+    /// <see cref="Connect"/> and <see cref="Disconnect"/> plug and unplug devices while the program runs.
     /// </summary>
     public static class StandInDevices
     {
+        private const int Interval = 1000;
         private static readonly object sync = new object();
         private static List<StandInDevice> connected;
         private static string listFile;
+        private static string listText;
+        private static Timer watcher;
 
         static StandInDevices()
         {
@@ -53,7 +59,8 @@ namespace DeviceStandIn
         public static event Action<StandInDevice, int, int, int, int> JoystickReport;
 
         /// <summary>
-        /// The list file: one PhysicalID a line (optionally followed by a description), '#' starts a comment.
+        /// The list file: one PhysicalID a line, optionally followed by the device's active layer (layer=n), its battery
+        /// charger mode and status (battery=mode,status) and a description; '#' starts a comment.
         /// Default: ConnectedDevices.txt in the program folder.
         /// </summary>
         public static string ListFile
@@ -83,8 +90,8 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Plugs in a device (or returns the one already connected with that PhysicalID); a device plugged in here is
-        /// a new one, with fresh state.
+        /// Plugs in a device (or returns the one already connected with that PhysicalID), with the lasting state kept
+        /// for it in DeviceState.xml.
         /// </summary>
         public static StandInDevice Connect(string physicalID)
         {
@@ -97,6 +104,7 @@ namespace DeviceStandIn
                     return device;
                 }
                 device = new StandInDevice(physicalID);
+                DeviceState.Restore(device);
                 connected.Add(device);
             }
             DeviceConnected?.Invoke(device);
@@ -198,33 +206,103 @@ namespace DeviceStandIn
                 connected = new List<StandInDevice>();
                 string file = ListFile;
                 DeviceState.Open(file);
-                if (File.Exists(file))
+                listText = Read(file);
+                foreach (string[] line in Lines(listText))
                 {
-                    foreach (string raw in File.ReadAllLines(file))
+                    StandInDevice device = FindIn(connected, line[0]);
+                    if (device == null)
                     {
-                        string line = raw;
-                        int hash = line.IndexOf('#');
-                        if (hash >= 0)
-                        {
-                            line = line.Substring(0, hash);
-                        }
-                        line = line.Trim();
-                        if (line.Length == 0)
-                        {
-                            continue;
-                        }
-                        int space = line.IndexOfAny(new[] { ' ', '\t' });
-                        string id = space < 0 ? line : line.Substring(0, space);
-                        if (FindIn(connected, id) == null)
-                        {
-                            var device = new StandInDevice(id);
-                            DeviceState.Restore(device);
-                            connected.Add(device);
-                        }
+                        device = new StandInDevice(line[0]);
+                        DeviceState.Restore(device);
+                        connected.Add(device);
                     }
+                    Apply(device, line);
                 }
+                watcher = watcher ?? new Timer(state => Check(), null, Interval, Timeout.Infinite);
             }
             return connected;
+        }
+
+        /// <summary>
+        /// Reads the list file again (the timer calls it every second): when it changed, a device whose line was added
+        /// is plugged in, one whose line was removed is unplugged, and each takes the layer and battery of its line.
+        /// </summary>
+        private static void Check()
+        {
+            try
+            {
+                List<string[]> lines;
+                lock (sync)
+                {
+                    string text = Read(ListFile);
+                    if (connected == null || text == listText)
+                    {
+                        return;
+                    }
+                    listText = text;
+                    lines = Lines(text);
+                }
+                foreach (StandInDevice device in Connected)
+                {
+                    if (!lines.Any(line => string.Equals(line[0], device.PhysicalID, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        Disconnect(device.PhysicalID);
+                    }
+                }
+                foreach (string[] line in lines)
+                {
+                    Apply(Connect(line[0]), line);
+                }
+            }
+            catch (IOException)
+            {
+                // The file is being written: it is read again next time.
+            }
+            finally
+            {
+                watcher.Change(Interval, Timeout.Infinite);
+            }
+        }
+
+        private static string Read(string file)
+        {
+            return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
+        }
+
+        /// <summary>The lines of the list text that name a device, as their whitespace-separated fields (PhysicalID first).</summary>
+        private static List<string[]> Lines(string text)
+        {
+            var lines = new List<string[]>();
+            foreach (string raw in text.Split('\n'))
+            {
+                int hash = raw.IndexOf('#');
+                string[] fields = (hash < 0 ? raw : raw.Substring(0, hash)).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (fields.Length > 0)
+                {
+                    lines.Add(fields);
+                }
+            }
+            return lines;
+        }
+
+        /// <summary>The device takes the layer (layer=n) and battery (battery=mode,status) its line gives, if any.</summary>
+        private static void Apply(StandInDevice device, string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                string[] parts = field.Split('=', ',');
+                uint layer;
+                int mode, status;
+                if (parts.Length == 2 && parts[0] == "layer" && uint.TryParse(parts[1], out layer))
+                {
+                    device.SwitchLayer(layer);
+                }
+                else if (parts.Length == 3 && parts[0] == "battery" && int.TryParse(parts[1], out mode) && int.TryParse(parts[2], out status))
+                {
+                    device.BatteryChargerMode = mode;
+                    device.BatteryStatus = status;
+                }
+            }
         }
 
         private static StandInDevice FindIn(List<StandInDevice> list, string physicalID)

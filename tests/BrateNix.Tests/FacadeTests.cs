@@ -6,6 +6,7 @@ using DeviceStandIn;
 using ISSPlugin;
 using IxreRia.BLManager;
 using IxreRia.BLManager.Entities;
+using IxreRia.CommunicationsManager;
 using IxreRia.Utils;
 using Localization;
 using Xunit;
@@ -144,6 +145,43 @@ namespace BrateNix.Tests
         }
 
         [Fact]
+        public void EditingTheDeviceListWhileTheProgramRunsPlugsUnplugsAndSwitchesLayerAndBattery()
+        {
+            InitWith(Apex);
+            var seen = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            Action reload = () => seen.Enqueue("reload");
+            Action<uint> layer = l => seen.Enqueue("layer " + l);
+            Action battery = () => seen.Enqueue("battery");
+            BLManager.OnReloadDeviceListEvent += reload;
+            BLManager.ApexLayerChanged += layer;
+            BLManager.WoWWirelessBatteryStateChanged += battery;
+            try
+            {
+                // Each edit replaces the file at once, as the watcher must not read it half written.
+                Action<string, int> edit = (text, events) =>
+                {
+                    File.WriteAllText(StandInDevices.ListFile + ".new", text);
+                    File.Replace(StandInDevices.ListFile + ".new", StandInDevices.ListFile, null);
+                    Assert.True(System.Threading.SpinWait.SpinUntil(() => seen.Count == events, 10000));
+                };
+                edit(Apex + "\n" + WoWMouse + " wireless mouse", 1);
+                Assert.True(BLManager.IsWoWConnected);
+                edit(Apex + " layer=2\n" + WoWMouse + " battery=2,1", 4);
+                Assert.Equal(BateryChargerModeEnum.MouseNotOnPad, BLManager.ComsManager.WoWWirelessBatteryMode);
+                Assert.Equal(BateryStatusEnum.BatteryCritical, BLManager.ComsManager.WoWWirelessBatteryStatus);
+                edit(Apex + " layer=2", 5);
+                Assert.False(BLManager.IsWoWConnected);
+                Assert.Equal(new[] { "reload", "layer 2", "battery", "battery", "reload" }, seen);
+            }
+            finally
+            {
+                BLManager.OnReloadDeviceListEvent -= reload;
+                BLManager.ApexLayerChanged -= layer;
+                BLManager.WoWWirelessBatteryStateChanged -= battery;
+            }
+        }
+
+        [Fact]
         public void SwitchingAKeyboardLayerRaisesOnlyItsFamilysEvent()
         {
             InitWith(DALMERA, Apex);
@@ -186,7 +224,8 @@ namespace BrateNix.Tests
                 Assert.Equal(new[] { 0x1200 }, asked);
                 Assert.Equal(1, fixes);
 
-                // A keyboard plugged in later is asked when it arrives.
+                // A keyboard plugged in later without a region is asked when it arrives.
+                StandInDevices.Find(Apex).Region = -1;
                 StandInDevices.Disconnect(Apex);
                 StandInDevices.Connect(Apex);
                 Assert.Equal(new[] { 0x1200, 0x1202 }, asked);

@@ -346,7 +346,8 @@ namespace BrateNix.Tests
             profile.SetActive(true);
             StandInDevice keyboard = StandInDevices.Find(Apex);
             Assert.Equal(profile.ID, keyboard.ActiveProfile);
-            Assert.Same(profile.Profile.Settings, keyboard.Settings);
+            Assert.IsType<ApexSettings>(keyboard.Settings);
+            Assert.NotSame(profile.Profile.Settings, keyboard.Settings);
             Assert.Equal(profile.ID, MasterProfile.GetActiveProfileID(Dev(Apex).ID));
             Assert.Equal(profile.ID, UserSettings.LastSelectedProfile);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeviceStandIn;
+using IxreRia.BLManager.Entities;
 using Utilities;
 
 namespace IxreRia.CommunicationsManager.CommunicationsManager
@@ -22,9 +23,6 @@ namespace IxreRia.CommunicationsManager.CommunicationsManager
         private static readonly string[] DALMERAPids = { "0309", "030A" };
         private static readonly string[] IXNORIXPids = { "030B" };
         private static readonly string[] WirelessPids = { "1330", "1332" };
-
-        private BateryChargerModeEnum batteryMode = BateryChargerModeEnum.EnteredUnknownState;
-        private BateryStatusEnum batteryStatus = BateryStatusEnum.BatteryEmpty;
 
         /// <summary>
         /// True when the PhysicalID names one of the PIDs (e.g. "VID_1038&amp;PID_1200" and "1200").
@@ -184,45 +182,27 @@ namespace IxreRia.CommunicationsManager.CommunicationsManager
         #region Wireless battery
 
         /// <summary>
-        /// Charging-pad state of the connected wireless mouse (PID_1330/PID_1332); while none is connected, the
-        /// last value set (EnteredUnknownState at first).
+        /// Charging-pad state of the connected wireless mouse (PID_1330/PID_1332); EnteredUnknownState while none is
+        /// connected.
         /// </summary>
         public BateryChargerModeEnum WoWWirelessBatteryMode
         {
             get
             {
                 StandInDevice device = FindDevice(WirelessPids);
-                return device == null ? batteryMode : (BateryChargerModeEnum)device.BatteryChargerMode;
-            }
-            set
-            {
-                batteryMode = value;
-                StandInDevice device = FindDevice(WirelessPids);
-                if (device != null)
-                {
-                    device.BatteryChargerMode = (int)value;
-                }
+                return device == null ? BateryChargerModeEnum.EnteredUnknownState : (BateryChargerModeEnum)device.BatteryChargerMode;
             }
         }
 
         /// <summary>
-        /// Battery level of the connected wireless mouse; while none is connected, the last value set.
+        /// Battery level of the connected wireless mouse; BatteryEmpty while none is connected.
         /// </summary>
         public BateryStatusEnum WoWWirelessBatteryStatus
         {
             get
             {
                 StandInDevice device = FindDevice(WirelessPids);
-                return device == null ? batteryStatus : (BateryStatusEnum)device.BatteryStatus;
-            }
-            set
-            {
-                batteryStatus = value;
-                StandInDevice device = FindDevice(WirelessPids);
-                if (device != null)
-                {
-                    device.BatteryStatus = (int)value;
-                }
+                return device == null ? BateryStatusEnum.BatteryEmpty : (BateryStatusEnum)device.BatteryStatus;
             }
         }
 
@@ -296,7 +276,8 @@ namespace IxreRia.CommunicationsManager.CommunicationsManager
         #region Profiles
 
         /// <summary>
-        /// Makes the connected device run the profile with its settings; nothing when it is not connected.
+        /// Makes the connected device run the profile with a copy of its settings, as sent to it; nothing when it is not
+        /// connected.
         /// </summary>
         public void ApplyProfile(string physicalID, Guid profileID, object settings)
         {
@@ -306,7 +287,7 @@ namespace IxreRia.CommunicationsManager.CommunicationsManager
                 LogWriter.LogSystem("Profile " + profileID + " not applied: " + physicalID + " is not connected.");
                 return;
             }
-            device.ApplyProfile(profileID, settings);
+            device.ApplyProfile(profileID, ObjectData.From(settings)?.ToObject());
         }
 
         #endregion
