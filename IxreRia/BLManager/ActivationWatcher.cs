@@ -141,6 +141,7 @@ namespace IxreRia.BLManager
         /// </summary>
         private static void Activate(Guid profileId)
         {
+            Guid offered = UserSettings.LastSelectedProfile;
             if (context != null)
             {
                 context.Send(state => BLManager.OfferToSave(), null);
@@ -148,6 +149,11 @@ namespace IxreRia.BLManager
             else
             {
                 BLManager.OfferToSave();
+            }
+            if (previous != Guid.Empty && previous == offered)
+            {
+                // Saving an edited default profile makes a copy, which is then the one to go back to.
+                previous = UserSettings.LastSelectedProfile;
             }
             foreach (Guid deviceId in BLManager.ConnectedDevices.Select(d => d.ID).Distinct().ToList())
             {

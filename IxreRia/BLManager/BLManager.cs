@@ -404,11 +404,12 @@ namespace IxreRia.BLManager
         }
 
         /// <summary>
-        /// Makes each connected device run its recorded active profile (MasterProfile.GetActiveProfileID), if any.
+        /// Makes each connected device (or only the one of <paramref name="physicalID"/>) run its recorded active profile
+        /// (MasterProfile.GetActiveProfileID), if any.
         /// </summary>
-        private static void ApplyActiveProfiles()
+        private static void ApplyActiveProfiles(string physicalID = null)
         {
-            foreach (DeviceInfoStruct device in ConnectedDevices)
+            foreach (DeviceInfoStruct device in ConnectedDevices.Where(d => physicalID == null || string.Equals(d.PhysicalID, physicalID, StringComparison.OrdinalIgnoreCase)))
             {
                 Guid profile = MasterProfile.GetActiveProfileID(device.ID);
                 if (profile != Guid.Empty)
@@ -520,7 +521,7 @@ namespace IxreRia.BLManager
         private static void StandInDevices_DeviceConnected(StandInDevice device)
         {
             RefreshConnectedDevices();
-            ApplyActiveProfiles();
+            ApplyActiveProfiles(device.PhysicalID);
             OnReloadDeviceListEvent?.Invoke();
             if (HasPid(device.PhysicalID, D3Pids))
             {

@@ -9,10 +9,11 @@ namespace IxreRia.Devices
     {
         /// <summary>
         /// The factory settings (as the panels start): mouse and keyboard mode, left joystick four directions, right
-        /// joystick mouse, no auto corners, dead zone 25, speed 2..9, Y not inverted, linear acceleration.
+        /// joystick mouse, no auto corners, dead zone 25, speed 2..9, Y not inverted; acceleration off (Slow, as the panel shows
+        /// it where the mode has none) on the left, linear on the right.
         /// </summary>
         public FREESettings()
-            : this(true, (int)FreeConstants.DirectionalAdjustmentModeEnum.FourDir, false, 25, 2, 9, false, (int)FreeConstants.MouseAccelerationMode.Linear,
+            : this(true, (int)FreeConstants.DirectionalAdjustmentModeEnum.FourDir, false, 25, 2, 9, false, (int)FreeConstants.MouseAccelerationMode.Slow,
                    (int)FreeConstants.DirectionalAdjustmentModeEnum.Mouse, false, 25, 2, 9, false, (int)FreeConstants.MouseAccelerationMode.Linear)
         {
         }

@@ -242,9 +242,9 @@ namespace DeviceStandIn
                     Apply(Connect(line[0]), line);
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                // The file is being written: it is read again next time.
+                // The file is being written or replaced: it is read again next time.
             }
             finally
             {

@@ -407,7 +407,7 @@ namespace BrateNix.Tests
             gt72.DualModeColor1 = Shade(6);
             int q = Key(profile, "Q").HID[0], enter = Key(profile, "Enter").HID[0];
             Assert.Equal(new[] { 1, 3 }, new[] { q, enter }.Select(k => (int)profile.Profile.GetGT72KeyColor(3, 7, k).Value.R));
-            gt72.ColorMode = IXNORIXColorModeEnum.Gaming;
+            gt72.ColorMode = IXNORIXColorModeEnum.Gaming3;
             Assert.Equal(8, profile.Profile.GetGT72KeyColor(3, 7, enter).Value.R);
             gt72.ColorMode = IXNORIXColorModeEnum.Dual_Color;
             Assert.Equal(6, profile.Profile.GetGT72KeyColor(3, 7, enter).Value.R);
