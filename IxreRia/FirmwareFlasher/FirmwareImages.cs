@@ -27,15 +27,6 @@ namespace IxreRia.FirmwareFlasher
         internal enum Step { Writing, Verifying, Error }
 
         /// <summary>
-        /// Version of the image listed for the device (element "Firmware" or "Rom"), or null when none is listed.
-        /// </summary>
-        internal static string FindVersion(string kind, string physicalID)
-        {
-            XElement entry = FindEntry(kind, physicalID);
-            return entry == null ? null : (string)entry.Attribute("Version");
-        }
-
-        /// <summary>
         /// The image a list entry names (hex text file beside the list), or null when it cannot be read.
         /// </summary>
         private static byte[] Load(XElement entry, string physicalID)
@@ -86,8 +77,9 @@ namespace IxreRia.FirmwareFlasher
         {
             return StandInDevices.Connected.FirstOrDefault(d =>
             {
-                string version = FindVersion(kind, d.PhysicalID);
-                return version != null && needsImage(d, version) && Load(FindEntry(kind, d.PhysicalID), d.PhysicalID) != null;
+                XElement entry = FindEntry(kind, d.PhysicalID);
+                string version = entry == null ? null : (string)entry.Attribute("Version");
+                return version != null && needsImage(d, version) && Load(entry, d.PhysicalID) != null;
             });
         }
 
