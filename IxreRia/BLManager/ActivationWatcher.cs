@@ -142,14 +142,7 @@ namespace IxreRia.BLManager
         private static void Activate(Guid profileId)
         {
             Guid offered = UserSettings.LastSelectedProfile;
-            if (context != null)
-            {
-                context.Send(state => BLManager.OfferToSave(), null);
-            }
-            else
-            {
-                BLManager.OfferToSave();
-            }
+            SSUtil.RunOn(context, BLManager.OfferToSave, true);
             if (previous != Guid.Empty && previous == offered)
             {
                 // Saving an edited default profile makes a copy, which is then the one to go back to.
@@ -160,14 +153,7 @@ namespace IxreRia.BLManager
                 new MasterProfile(profileId, deviceId).SetActive(false);
             }
             UserSettings.LastSelectedProfile = profileId;
-            if (context != null)
-            {
-                context.Post(state => BLManager.ReloadProfileCategoriesPanel(), null);
-            }
-            else
-            {
-                BLManager.ReloadProfileCategoriesPanel();
-            }
+            SSUtil.RunOn(context, BLManager.ReloadProfileCategoriesPanel, false);
         }
     }
 }

@@ -336,10 +336,10 @@ namespace IxreRia.BLManager
             context = System.Threading.SynchronizationContext.Current;
             if (!subscribed)
             {
-                StandInDevices.DeviceConnected += device => OnGuiContext(StandInDevices_DeviceConnected, device);
-                StandInDevices.DeviceDisconnected += device => OnGuiContext(StandInDevices_DeviceDisconnected, device);
-                StandInDevices.LayerChanged += device => OnGuiContext(StandInDevices_LayerChanged, device);
-                StandInDevices.BatteryChanged += device => OnGuiContext(StandInDevices_BatteryChanged, device);
+                StandInDevices.DeviceConnected += device => SSUtil.RunOn(context, () => StandInDevices_DeviceConnected(device), true);
+                StandInDevices.DeviceDisconnected += device => SSUtil.RunOn(context, () => StandInDevices_DeviceDisconnected(device), true);
+                StandInDevices.LayerChanged += device => SSUtil.RunOn(context, () => StandInDevices_LayerChanged(device), true);
+                StandInDevices.BatteryChanged += device => SSUtil.RunOn(context, () => StandInDevices_BatteryChanged(device), true);
                 subscribed = true;
             }
             RefreshConnectedDevices();
@@ -584,23 +584,6 @@ namespace IxreRia.BLManager
             if (HasPid(device.PhysicalID, WoWWirelessPids))
             {
                 WoWWirelessBatteryStateChanged?.Invoke();
-            }
-        }
-
-        /// <summary>
-        /// Runs a device event handler on the SynchronizationContext of the thread that called <see cref="Init"/>
-        /// (directly when it had none): the stand-in raises the events on its list-file watcher thread too.
-        /// </summary>
-        private static void OnGuiContext(Action<StandInDevice> handler, StandInDevice device)
-        {
-            System.Threading.SynchronizationContext target = context;
-            if (target != null && target != System.Threading.SynchronizationContext.Current)
-            {
-                target.Send(state => handler(device), null);
-            }
-            else
-            {
-                handler(device);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Threading;
 using DeviceStandIn;
 using IxreRia.Actions;
+using IxreRia.Utils;
 using ZEngineLib.CommunicationsManager;
 
 namespace IxreRia.CommunicationsManager
@@ -117,15 +118,7 @@ namespace IxreRia.CommunicationsManager
 
         private void StandInDevices_KeyReport(StandInDevice device, int page, int usage, bool pressed)
         {
-            SynchronizationContext target = context;
-            if (target != null && target != SynchronizationContext.Current)
-            {
-                target.Send(state => Record(page, usage, pressed), null);
-            }
-            else
-            {
-                Record(page, usage, pressed);
-            }
+            SSUtil.RunOn(context, () => Record(page, usage, pressed), true);
         }
 
         /// <summary>

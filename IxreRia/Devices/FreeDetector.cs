@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using DeviceStandIn;
+using IxreRia.Utils;
 
 namespace IxreRia.Devices
 {
@@ -64,15 +65,7 @@ namespace IxreRia.Devices
                 return;
             }
             const uint pid = 0x1412;
-            SynchronizationContext target = context;
-            if (target != null && target != SynchronizationContext.Current)
-            {
-                target.Post(state => FreeJoystickMoved?.Invoke(pid, x, y, rx, ry), null);
-            }
-            else
-            {
-                FreeJoystickMoved?.Invoke(pid, x, y, rx, ry);
-            }
+            SSUtil.RunOn(context, () => FreeJoystickMoved?.Invoke(pid, x, y, rx, ry), false);
         }
     }
 }

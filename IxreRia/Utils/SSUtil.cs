@@ -17,6 +17,26 @@ namespace IxreRia.Utils
         private static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId);
 
         /// <summary>
+        /// Runs <paramref name="action"/> on <paramref name="target"/>, the context of the GUI's thread, waiting for it
+        /// (<paramref name="wait"/>) or not; directly when there is no context or the caller is on it already.
+        /// </summary>
+        internal static void RunOn(System.Threading.SynchronizationContext target, Action action, bool wait)
+        {
+            if (target == null || target == System.Threading.SynchronizationContext.Current)
+            {
+                action();
+            }
+            else if (wait)
+            {
+                target.Send(state => action(), null);
+            }
+            else
+            {
+                target.Post(state => action(), null);
+            }
+        }
+
+        /// <summary>
         /// Copies the rest of <paramref name="input"/> to <paramref name="output"/>.
         /// </summary>
         public static void CopyStream(Stream input, Stream output)
