@@ -11,12 +11,12 @@ namespace IxreRia.Devices
     {
         static ApexSettings()
         {
-            // Order as the zone lists read them: modifier keys/macro column (Z5), zones 1-3, logo strip (Z5), zone 4
-            // (right keys), bottom row (Z5).
+            // Order as the zone lists read them: modifier keys/macro column (Z5), zones 1-3, zone 4 (right keys), logo
+            // strip (Z5), bottom row (Z5).
             List<Point>[] zones =
             {
                 SettingsXml.Rectangle(20, 60, 60, 200), SettingsXml.Rectangle(90, 60, 160, 200), SettingsXml.Rectangle(255, 60, 160, 200),
-                SettingsXml.Rectangle(420, 60, 160, 200), SettingsXml.Rectangle(20, 15, 760, 35), SettingsXml.Rectangle(585, 60, 195, 200),
+                SettingsXml.Rectangle(420, 60, 160, 200), SettingsXml.Rectangle(585, 60, 195, 200), SettingsXml.Rectangle(20, 15, 760, 35),
                 SettingsXml.Rectangle(20, 265, 760, 40)
             };
             LargeZones = SettingsXml.Scale(1, zones);
@@ -38,7 +38,7 @@ namespace IxreRia.Devices
         public static List<List<Point>> LargeZones { get; set; }
 
         /// <summary>
-        /// Outlines of the zones in the panel's zone list: modifier keys (Z5), zones 1-3, logo (Z5), zone 4, bottom row (Z5).
+        /// Outlines of the zones in the panel's zone list: modifier keys (Z5), zones 1-4, logo (Z5), bottom row (Z5).
         /// </summary>
         public static List<List<Point>> SmallZones { get; set; }
 

@@ -37,8 +37,8 @@ namespace BrateNix.Apex
                 this.Add(new ColorZone(1, ApexSettings.SmallZones[1], aps.Layers[0].Z1Color, aps.Layers[0].Z1DisplayColor));
                 this.Add(new ColorZone(2, ApexSettings.SmallZones[2], aps.Layers[0].Z2Color, aps.Layers[0].Z2DisplayColor));
                 this.Add(new ColorZone(3, ApexSettings.SmallZones[3], aps.Layers[0].Z3Color, aps.Layers[0].Z3DisplayColor));
-                this.Add(new ColorZone(5, ApexSettings.SmallZones[4], aps.Layers[0].Z4Color, aps.Layers[0].Z4DisplayColor));
-                this.Add(new ColorZone(4, ApexSettings.SmallZones[5], aps.Layers[0].Z5Color, aps.Layers[0].Z5DisplayColor));
+                this.Add(new ColorZone(4, ApexSettings.SmallZones[4], aps.Layers[0].Z4Color, aps.Layers[0].Z4DisplayColor));
+                this.Add(new ColorZone(5, ApexSettings.SmallZones[5], aps.Layers[0].Z5Color, aps.Layers[0].Z5DisplayColor));
                 this.Add(new ColorZone(5, ApexSettings.SmallZones[6], aps.Layers[0].Z5Color, aps.Layers[0].Z5DisplayColor));                
             }
             catch (Exception) { /* nothing ?*/ }
@@ -150,8 +150,8 @@ namespace BrateNix.Apex
             this[1].BackgroundColor = settings.Layers[layer].Z1DisplayColor;
             this[2].BackgroundColor = settings.Layers[layer].Z2DisplayColor;
             this[3].BackgroundColor = settings.Layers[layer].Z3DisplayColor;
-            this[4].BackgroundColor = settings.Layers[layer].Z5DisplayColor;
-            this[5].BackgroundColor = settings.Layers[layer].Z4DisplayColor;
+            this[4].BackgroundColor = settings.Layers[layer].Z4DisplayColor;
+            this[5].BackgroundColor = settings.Layers[layer].Z5DisplayColor;
             this[6].BackgroundColor = settings.Layers[layer].Z5DisplayColor;
         }
     }

@@ -621,7 +621,7 @@ namespace IxreRia.BLManager.Entities
             ApexSettings settings = Settings as ApexSettings;
             return KeyColor(settings != null ? settings.Layers : null, ApexSettings.LargeZones, layout, page, hid, (layer, zone, left) =>
             {
-                System.Drawing.Color[] colors = { layer.Z5Color, layer.Z1Color, layer.Z2Color, layer.Z3Color, layer.Z5Color, layer.Z4Color, layer.Z5Color };
+                System.Drawing.Color[] colors = { layer.Z5Color, layer.Z1Color, layer.Z2Color, layer.Z3Color, layer.Z4Color, layer.Z5Color, layer.Z5Color };
                 return zone >= 0 && zone < colors.Length ? colors[zone] : layer.Z1Color;
             });
         }
