@@ -21,10 +21,17 @@ namespace BrateNix
     public class CommandReference : Freezable, ICommand
     {
         /// <summary>
-        /// Forwarded to the wrapped command: the Command property callback adds and removes this
-        /// event's current handlers on the old and new command.
+        /// Forwarded from the wrapped command: the Command property callback moves a forwarding
+        /// handler from the old command to the new one, which raises this event.
         /// </summary>
         public event EventHandler CanExecuteChanged;
+
+        private void OnCommandCanExecuteChanged(object sender, EventArgs e)
+        {
+            EventHandler handler = CanExecuteChanged;
+            if (handler != null)
+                handler(this, e);
+        }
 
         /// <summary>
         /// Changing Command moves the CanExecuteChanged subscription from the old command to the
@@ -38,10 +45,10 @@ namespace BrateNix
                 var newCommand = y.NewValue as ICommand;
 
                 if (oldCommand != null)
-                    oldCommand.CanExecuteChanged -= commandReference.CanExecuteChanged;
+                    oldCommand.CanExecuteChanged -= commandReference.OnCommandCanExecuteChanged;
 
                 if (newCommand != null)
-                    newCommand.CanExecuteChanged += commandReference.CanExecuteChanged;
+                    newCommand.CanExecuteChanged += commandReference.OnCommandCanExecuteChanged;
             })));
 
         public ICommand Command
