@@ -52,7 +52,8 @@ namespace BrateNix.DALMERA {
             _advancedPickerWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             _advancedPickerWindow.SizeToContent = SizeToContent.WidthAndHeight;
 
-            _advancedPickerWindow.DragMove();
+            if (Mouse.LeftButton == MouseButtonState.Pressed)
+                _advancedPickerWindow.DragMove();
 
             _advancedPickerWindow.KeyDown += this.AdvancedPickerPopUpKeyDown;
             azl.DialogResultEvent += this.AdvancedColorPickerDialogDialogResultEvent;
