@@ -89,7 +89,7 @@ namespace BrateNix.DALMERA
             get { return indIntensity; }
             set
             {
-                indIntensity = value; OnPropertyChanged("indIntensity");
+                indIntensity = value; OnPropertyChanged("IndIntensity");
             }
         }
 
