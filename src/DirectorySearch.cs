@@ -20,7 +20,15 @@ namespace BrateNix
             if (!path.Exists || depth > MaxDepth)
                 return;
 
-            FileInfo[] files = path.GetFiles(ApplicationExtension, SearchOption.TopDirectoryOnly);
+            FileInfo[] files;
+            try
+            {
+                files = path.GetFiles(ApplicationExtension, SearchOption.TopDirectoryOnly);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return;
+            }
             string exeName;
             foreach (FileInfo file in files)
             { 
@@ -31,7 +39,15 @@ namespace BrateNix
                 }
             }
 
-            DirectoryInfo[] subdirs = path.GetDirectories("*", SearchOption.TopDirectoryOnly);
+            DirectoryInfo[] subdirs;
+            try
+            {
+                subdirs = path.GetDirectories("*", SearchOption.TopDirectoryOnly);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return;
+            }
 
             foreach (DirectoryInfo subdir in subdirs)
             {
