@@ -65,7 +65,8 @@ namespace BrateNix.IXNORIX {
                                                         WindowStartupLocation = WindowStartupLocation.CenterOwner,
                                                         SizeToContent = SizeToContent.WidthAndHeight
                                                     };
-            this._advancedPickerWindow.DragMove();
+            if (this._advancedPickerWindow.IsVisible && Mouse.LeftButton == MouseButtonState.Pressed)
+                this._advancedPickerWindow.DragMove();
             this._advancedPickerWindow.KeyDown += this.AdvancedPickerPopUpKeyDown;
 
             advancedPicker.DialogResultEvent += this.AdvancedColorPickerDialogDialogResultEvent;
