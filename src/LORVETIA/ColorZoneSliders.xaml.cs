@@ -121,7 +121,7 @@ namespace BrateNix.LORVETIA
             set
             {
                 indIntensity = value;
-                OnPropertyChanged("indIntensity");
+                OnPropertyChanged("IndIntensity");
             }
         }
 
