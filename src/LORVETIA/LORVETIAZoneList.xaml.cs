@@ -88,7 +88,8 @@ namespace BrateNix.LORVETIA
                 WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner,
                 SizeToContent = System.Windows.SizeToContent.WidthAndHeight
             };
-            _advancedPickerWindow.DragMove();
+            if (_advancedPickerWindow.IsVisible && Mouse.LeftButton == MouseButtonState.Pressed)
+                _advancedPickerWindow.DragMove();
             _advancedPickerWindow.KeyDown += new KeyEventHandler(AdvancedPickerPopUpKeyDown);
             SelectColor.DialogResultEvent += new EventHandler(AdvancedColorPickerDialogDialogResultEvent);
             SelectColor.Drag += new System.Windows.Controls.Primitives.DragDeltaEventHandler(AdvancedColorPickerDialogDrag);
