@@ -98,7 +98,7 @@ namespace BrateNix.MSIGEColor
         internal MSIGEColorSettingsPanel parent;
         public bool IndIntensity
         {
-            set { indIntensity = value; OnPropertyChanged("indIntensity"); }
+            set { indIntensity = value; OnPropertyChanged("IndIntensity"); }
             get { return indIntensity; }
         }
 
