@@ -58,7 +58,10 @@ public partial class MSIGEColorZoneList : UserControl
 			WindowStartupLocation = WindowStartupLocation.CenterOwner,
 			SizeToContent = SizeToContent.WidthAndHeight
 		};
-		_advancedPickerWindow.DragMove();
+		if (_advancedPickerWindow.IsVisible && e.LeftButton == MouseButtonState.Pressed)
+		{
+			_advancedPickerWindow.DragMove();
+		}
 		_advancedPickerWindow.KeyDown += AdvancedPickerPopUpKeyDown;
 		advancedColorPickerDialog.DialogResultEvent += AdvancedColorPickerDialogDialogResultEvent;
 		advancedColorPickerDialog.Drag += AdvancedColorPickerDialogDrag;
