@@ -593,7 +593,9 @@ namespace BrateNix.UserControls
 					if (sdo1.Children.Count == 0)
 						sdo1.IsCollapsed = true;
 				}
-				_dataList.Remove(sdo);
+				int pos = _dataList.IndexOf(sdo);
+				if (pos >= 0)
+					_dataList[pos] = new SomeDataObject(sdo.Id);
 			}
 		}
 
