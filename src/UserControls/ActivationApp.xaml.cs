@@ -56,7 +56,8 @@ namespace BrateNix.UserControls
             lblMPActApp.IsEnabled = !isDeleted;
             txtMPActApp.IsEnabled = !isDeleted;
             btnActApp.IsEnabled = !isDeleted;
-            OnActivationAppChange(this, null);
+            if (OnActivationAppChange != null)
+                OnActivationAppChange(this, null);
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
