@@ -70,7 +70,8 @@ namespace BrateNix.UserControls
         /// <summary>
         /// ContextMenuOpening bubbles from the clicked item through its ancestor items. Clearing cm
         /// after a device item picks its menu makes the parent category's call only reset the flag
-        /// instead of replacing the menu.
+        /// instead of replacing the menu. A device at the top level has no parent item, so it sets
+        /// cm back itself.
         /// </summary>
         bool cm = true;
         bool tvchild = true;
@@ -333,6 +334,8 @@ namespace BrateNix.UserControls
                         DevicesTreeView.ContextMenu = (ContextMenu)DevicesTreeView.Resources["UserProfileCM"];
                     }
 
+                    if (!(ItemsControl.ItemsControlFromItemContainer(tvi) is TreeViewItem))
+                        cm = true;
                 }
                 else
                 {
