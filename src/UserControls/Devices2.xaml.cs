@@ -234,14 +234,14 @@ namespace BrateNix.UserControls
     public static class TreeViewItemExtensions
     {
         /// <summary>
-        /// Walks the logical Parent chain and skips non-TreeViewItem elements. A top-level item is
+        /// Walks the visual parent chain and skips non-TreeViewItem elements. A top-level item is
         /// depth 0, and each enclosing TreeViewItem adds 1.
         /// </summary>
         public static int GetDepth(this TreeViewItem item)
         {
-            for (FrameworkElement elem = item; elem.Parent != null; elem = elem.Parent as FrameworkElement)
+            for (DependencyObject elem = item; VisualTreeHelper.GetParent(elem) != null; elem = VisualTreeHelper.GetParent(elem))
             {
-                TreeViewItem parent = elem.Parent as TreeViewItem;
+                TreeViewItem parent = VisualTreeHelper.GetParent(elem) as TreeViewItem;
                 if (parent != null)
                     return GetDepth(parent) + 1;
             }
