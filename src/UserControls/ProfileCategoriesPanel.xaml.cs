@@ -1205,6 +1205,7 @@ namespace BrateNix.UserControls
             }
             catch (Exception ex)
             {
+                e.Handled = true;
                 GuiManager.ShowResultMessageBoxFromOtherThread(new Localization.LString("{88107762-0a22-4ce5-a8b1-7ca884d3cbd0}", "Mouse profile data download failed.").Translated, WPFMessageBoxButtons.OK, WPFMessageBoxImage.Error);
                 LogWriter.LogSystem(ex.ToString());
             }
