@@ -650,6 +650,10 @@ namespace BrateNix.UserControls.SepparateActionListEditors
 
         void MenuItemClearClick(object sender, RoutedEventArgs e)
         {
+            if (_activeTextBlock == null || _actionsToEdit == null || _actionsToHide == null)
+            {
+                return;
+            }
             _actionsToEdit.Clear();
             _actionsToHide.Clear();
 
