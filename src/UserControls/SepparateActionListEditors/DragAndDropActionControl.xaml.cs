@@ -967,7 +967,7 @@ namespace BrateNix.UserControls.SepparateActionListEditors
 
         private void resetBtn_Click(object sender, RoutedEventArgs e)
         {
-            ActionAbstract idaOld = getSelectedActionPress();
+            ActionAbstract idaOld = getSelectedAction(editorSelectedAction);
             if (idaOld == null)
             {
                 return;
