@@ -44,7 +44,8 @@ namespace BrateNix.UserControls.SepparateActionListEditors
         }
         private void UpdateStatus()
         {
-            this.notificationBarWYSYGW.ShowText("Error parsing data ");
+            if (!freeEditControl1.IsValidSaveState() || !freeEditControl1.IsDataValidForSwitching())
+                this.notificationBarWYSYGW.ShowText("Error parsing data ");
         }
         bool doubleAction;
         public void ShowActionList(ActionList actionsPress, ActionList actionsRelease, bool doubleAction)
