@@ -112,11 +112,10 @@ namespace BrateNix.UserControls
 
         public void RemovePanel(UserControl ui)
         {
-            // Every child is a Button from AddPanel. The caption is compared with ui.Name, so a
-            // button captioned by Tytle matches only if the two strings are equal.
+            // Every child is a Button from AddPanel. A button matches when its Tag is ui.
             foreach (Button c in st.Children)
             {
-                if ((string)(c).Content == ui.Name )
+                if (c.Tag == ui)
                 {
                     st.Children.Remove(c);
                     // Leaving right after Remove avoids continuing to enumerate the changed
