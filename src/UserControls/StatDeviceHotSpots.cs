@@ -37,7 +37,7 @@ namespace BrateNix.UserControls
 			try
 			{
 				s = new StatHotSpot(m);
-				this.Add(new StatHotSpot(m));
+				this.Add(s);
 			}
 			catch (Exception ex)
 			{
