@@ -11,12 +11,6 @@ namespace BrateNix
     /// </summary>
     public partial class WPFMessageBox : CustomDialog
     {
-        /// <summary>
-        /// Each thread holds its own dialog reference, so calls to Show on separate UI threads do
-        /// not share an instance.
-        /// </summary>
-        [ThreadStatic] private static WPFMessageBox ___MessageBox;
-
         public WPFMessageBox()
         {
             InitializeComponent();
@@ -98,7 +92,7 @@ namespace BrateNix
         public static WPFMessageBoxResult Show(Window owner, string title, string message, string details,
             string checkBoxText, WPFMessageBoxButtons buttonOption, WPFMessageBoxImage image, out bool checkBoxResult)
         {
-            ___MessageBox = new WPFMessageBox();
+            WPFMessageBox ___MessageBox = new WPFMessageBox();
             ___MessageBox.DataContext =
                 new MessageBoxViewModel(___MessageBox, title, message, details, checkBoxText, buttonOption,
                     image);
