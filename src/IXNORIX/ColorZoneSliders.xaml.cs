@@ -112,7 +112,7 @@ namespace BrateNix.IXNORIX
         public bool IndIntensity
         {
             get { return indIntensity; }
-            set { indIntensity = value; OnPropertyChanged("indIntensity"); }
+            set { indIntensity = value; OnPropertyChanged("IndIntensity"); }
         }
 
         #endregion

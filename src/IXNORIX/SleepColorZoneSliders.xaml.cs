@@ -144,7 +144,7 @@ namespace BrateNix.IXNORIX
             set
             {
                 indIntensity = value;
-                OnPropertyChanged("indIntensity");
+                OnPropertyChanged("IndIntensity");
             }
         }
         #endregion
