@@ -77,7 +77,8 @@ namespace BrateNix.Apex
                 SizeToContent = SizeToContent.WidthAndHeight
             };
 
-            _advancedPickerWindow.DragMove();
+            if (_advancedPickerWindow.IsVisible && Mouse.LeftButton == MouseButtonState.Pressed)
+                _advancedPickerWindow.DragMove();
             _advancedPickerWindow.KeyDown += AdvancedPickerPopUpKeyDown;
 
             advancedColorPickerDialog.DialogResultEvent += new EventHandler(AdvancedColorPickerDialogDialogResultEvent);
