@@ -800,14 +800,14 @@ namespace BrateNix {
                 if(currentDevice.PhysicalID == "VID_1038&PID_136B") {
                     bmp = currentDevice.GetCustomDeviceData(CustomDeviceDataTypeEnum.BackgroundImage) as Bitmap;
                     if(bmp != null) {
-                        mlgBorder.Background = ImgBrushas(bmp, true);
+                        mlgBorder.Background = ImageBrushFromBitmap(bmp, true);
                         mlgBorder.Visibility = Visibility.Visible;
                         return;
                     }
                 } else if(currentDevice.PhysicalID == "VID_1038&PID_1376") {
                     bmp = currentDevice.GetCustomDeviceData(CustomDeviceDataTypeEnum.ApexMLGSkinImage) as Bitmap;
                     if(bmp != null) {
-                        CustomDeviceBackgImgGrid.Background = ImgBrushas(bmp,false);
+                        CustomDeviceBackgImgGrid.Background = ImageBrushFromBitmap(bmp,false);
                         CustomDeviceBackgImgGrid.Width = 2000;
                         CustomDeviceBackgImgGrid.Height = 1598;
                         CustomDeviceBackgImgGrid.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
@@ -820,7 +820,7 @@ namespace BrateNix {
                 } else if(currentDevice.PhysicalID.ToLowerInvariant().Contains("pid_136d") || currentDevice.PhysicalID.ToLowerInvariant().Contains("pid_1204")) {
                     bmp = currentDevice.GetCustomDeviceData(CustomDeviceDataTypeEnum.Apex400ImageMLG) as Bitmap;
                     if(bmp != null) {
-                        CustomDeviceBackgImgGrid.Background = ImgBrushas(bmp, false);
+                        CustomDeviceBackgImgGrid.Background = ImageBrushFromBitmap(bmp, false);
                         CustomDeviceBackgImgGrid.Width = 1024;
                         CustomDeviceBackgImgGrid.Height = 768;
                         CustomDeviceBackgImgGrid.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
@@ -833,7 +833,7 @@ namespace BrateNix {
                 } else if(currentDevice.PhysicalID == "VID_1038&PID_1374") {
                     bmp = currentDevice.GetCustomDeviceData(CustomDeviceDataTypeEnum.Apex350ImageMLG) as Bitmap;
                     if(bmp != null) {
-                        CustomDeviceBackgImgGrid.Background = ImgBrushas(bmp,false);
+                        CustomDeviceBackgImgGrid.Background = ImageBrushFromBitmap(bmp,false);
                         CustomDeviceBackgImgGrid.Width = 1012;
                         CustomDeviceBackgImgGrid.Height = 1220;
                         CustomDeviceBackgImgGrid.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
@@ -847,7 +847,7 @@ namespace BrateNix {
                 } else if(currentDevice.PhysicalID.ToLowerInvariant().Contains("pid_1380")) {
                     bmp = currentDevice.GetCustomDeviceData(CustomDeviceDataTypeEnum.ApexRawImageMLG) as Bitmap;
                     if (bmp != null) {
-                        CustomDeviceBackgImgGrid.Background = ImgBrushas(bmp, false);
+                        CustomDeviceBackgImgGrid.Background = ImageBrushFromBitmap(bmp, false);
                         CustomDeviceBackgImgGrid.Width = 1024;
                         CustomDeviceBackgImgGrid.Height = 768;
                         CustomDeviceBackgImgGrid.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
@@ -875,7 +875,7 @@ namespace BrateNix {
         /// BitmapImage decodes it from a new stream built from ToArray. That stream starts at
         /// position 0, whereas ms is left at its end after Save.
         /// </summary>
-        private ImageBrush ImgBrushas(Bitmap bmp,bool tile) {
+        private ImageBrush ImageBrushFromBitmap(Bitmap bmp,bool tile) {
             ImageBrush image = new ImageBrush();
             var skinImg = bmp;
             if(skinImg != null) {
@@ -1130,8 +1130,8 @@ namespace BrateNix {
         private void AddNewAction(Action action,bool select) {
             CurrentProfile.Profile.Actions.Add(action);
 
-            SomeDataObject TreeViewItems1 = actionCategoriesPanel.FindCategory(new LString("{6f56a5a8-ed12-43b3-933a-e6d5e3018ee4}", "Custom Actions").Translated, true);
-            SomeDataObject sdo = actionCategoriesPanel.CreateAndAddNode(TreeViewItems1.Id, action);
+            SomeDataObject customActionsCategory = actionCategoriesPanel.FindCategory(new LString("{6f56a5a8-ed12-43b3-933a-e6d5e3018ee4}", "Custom Actions").Translated, true);
+            SomeDataObject sdo = actionCategoriesPanel.CreateAndAddNode(customActionsCategory.Id, action);
             actionCategoriesPanel.currentAction = sdo;
             sdo.AplyNewValues(action);
 
@@ -1186,14 +1186,14 @@ namespace BrateNix {
             action.IsFresh = true;
             IsEdited = true;
 
-            SomeDataObject TreeViewItems1 = actionCategoriesPanel.FindCategory(new LString("{6f56a5a8-ed12-43b3-933a-e6d5e3018ee4}", "Custom Actions").Translated, true);
+            SomeDataObject customActionsCategory = actionCategoriesPanel.FindCategory(new LString("{6f56a5a8-ed12-43b3-933a-e6d5e3018ee4}", "Custom Actions").Translated, true);
 
-            SomeDataObject tnode = actionCategoriesPanel.CreateAndAddNode(TreeViewItems1.Id, action,false);
+            SomeDataObject tnode = actionCategoriesPanel.CreateAndAddNode(customActionsCategory.Id, action,false);
             tnode.AplyNewValues(action);
             if(CurrentProfile != null) {
                 action.Name = CurrentProfile.Profile.GetUniqueActionName(action.Name.Trim(), action.ID, 100);
             }
-            actionCategoriesPanel.SortDataListChilder(TreeViewItems1.Id);
+            actionCategoriesPanel.SortDataListChilder(customActionsCategory.Id);
             actionCategoriesPanel.RefreshItems();
 
             actionCategoriesPanel.currentAction = tnode;
@@ -1313,9 +1313,9 @@ namespace BrateNix {
                         // last used profile or nothing.
                         if(profileCategoriesPanel.currentProfileID == pis.ID) {
                             profileCategoriesPanel.DeleteTreeViewItem(sdo);
-							SomeDataObject aaa = profileCategoriesPanel.GetFirstInTheList();
-							if(aaa != null) {
-								SelectProfile(aaa, false);
+							SomeDataObject firstProfile = profileCategoriesPanel.GetFirstInTheList();
+							if(firstProfile != null) {
+								SelectProfile(firstProfile, false);
 							} else {
 								LoadProfileCategoriesPanel(false);
 							}
@@ -1418,14 +1418,14 @@ namespace BrateNix {
                     return;
                 }
             } else if(CurrentProfile.Profile.Device.PhysicalID.ToLowerInvariant().Contains("pid_1202")) {
-                ApexSettings asss = CurrentProfile.Profile.Settings as ApexSettings;
+                ApexSettings apexSettings = CurrentProfile.Profile.Settings as ApexSettings;
                 int cur_apexReg = BLManager.ComsManager.GetApexRegionID();
                 if(cur_apexReg == -1) {
                     BLManager.ComsManager.DisconnectApex();
                     return;
                 }
-                if(cur_apexReg != asss.Region) {
-                    BLManager.ComsManager.SetApexRegionID(asss.Region,true);
+                if(cur_apexReg != apexSettings.Region) {
+                    BLManager.ComsManager.SetApexRegionID(apexSettings.Region,true);
                     return;
                 }
             }
@@ -1691,32 +1691,32 @@ namespace BrateNix {
                 if(((Device)deviceListPanel.currentDevice.Obj).DeviceType == DeviceType.KeyboardDevice) {
                     tabcol0.Width = GridLength.Auto;
                     rbButtons.Visibility = System.Windows.Visibility.Visible;
-                    tabcol1.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol1.Width = new GridLength(1.0, GridUnitType.Star);
                     rbCustomT.Visibility = System.Windows.Visibility.Visible;
-                    tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                     rbSettings.Visibility = System.Windows.Visibility.Visible;
-                    tabcol4.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol4.Width = new GridLength(1.0, GridUnitType.Star);
                     rbProp.Visibility = System.Windows.Visibility.Visible;
-                    tabcol5.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol5.Width = new GridLength(1.0, GridUnitType.Star);
                     rbStat.Visibility = System.Windows.Visibility.Visible;
                 } else if(((Device)deviceListPanel.currentDevice.Obj).DeviceType == DeviceType.MXDevice) {
                     // A base device without a keyset (UUID empty) shows no tabs.
                     if(!deviceListPanel.currentDevice.UUID.Equals(Guid.Empty)) {
                         tabcol0.Width = GridLength.Auto;
                         rbButtons.Visibility = System.Windows.Visibility.Visible;
-                        tabcol4.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                        tabcol4.Width = new GridLength(1.0, GridUnitType.Star);
                         rbProp.Visibility = System.Windows.Visibility.Visible;
-                        tabcol5.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                        tabcol5.Width = new GridLength(1.0, GridUnitType.Star);
                         rbStat.Visibility = System.Windows.Visibility.Visible;
 
                         if(((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_1200") || ((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_1204")) {
-                            tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                             rbSettings.Visibility = System.Windows.Visibility.Visible;
                         }
                         if(((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_1202")) {
-                            tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                             rbSettings.Visibility = System.Windows.Visibility.Visible;
-                            tabcol2.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol2.Width = new GridLength(1.0, GridUnitType.Star);
                             rbColors.Visibility = System.Windows.Visibility.Visible;
                         }
                         if(((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_0303") ||
@@ -1726,13 +1726,13 @@ namespace BrateNix {
                         ((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_0309") ||
                         ((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_030a") ||
                         ((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_030b")) {
-                            tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                             rbSettings.Visibility = System.Windows.Visibility.Visible;
-                            tabcol2.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol2.Width = new GridLength(1.0, GridUnitType.Star);
                             rbColors.Visibility = System.Windows.Visibility.Visible;
                         }
                         if(((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_0305") || ((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_0306")) {
-                            tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                             rbSettings.Visibility = System.Windows.Visibility.Visible;
                         }
                     }
@@ -1745,7 +1745,7 @@ namespace BrateNix {
                     // every Free device, is moved off that tab back to Buttons.
                     if(CurrentProfile != null) {
                         if(CurrentProfile.Profile.Device.PhysicalID == "VID_1038&PID_1361" || CurrentProfile.Profile.Device.PhysicalID == "VID_1038&PID_136B") {
-                            tabcol2.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                            tabcol2.Width = new GridLength(1.0, GridUnitType.Star);
                             rbOnBoardProf.Visibility = System.Windows.Visibility.Visible;
                         } else {
                             if(currentGuiState == GuiState.OnBoardProfiles) {
@@ -1754,16 +1754,16 @@ namespace BrateNix {
                         }
                     }
 
-                    tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                     rbSettings.Visibility = System.Windows.Visibility.Visible;
-                    tabcol4.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol4.Width = new GridLength(1.0, GridUnitType.Star);
                     rbProp.Visibility = System.Windows.Visibility.Visible;
-                    tabcol5.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol5.Width = new GridLength(1.0, GridUnitType.Star);
                     rbStat.Visibility = System.Windows.Visibility.Visible;
                 } else if(((Device)deviceListPanel.currentDevice.Obj).DeviceType == DeviceType.HeadsetDevice) {
                     tabcol3.Width = GridLength.Auto;
                     rbSettings.Visibility = System.Windows.Visibility.Visible;
-                    tabcol4.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol4.Width = new GridLength(1.0, GridUnitType.Star);
                     rbProp.Visibility = System.Windows.Visibility.Visible;
                 } else if(((Device)deviceListPanel.currentDevice.Obj).DeviceType == DeviceType.FreeDevice) {
                     tabcol0.Width = GridLength.Auto;
@@ -1773,11 +1773,11 @@ namespace BrateNix {
                         currentGuiState = GuiState.Buttons;
                     }
 
-                    tabcol3.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol3.Width = new GridLength(1.0, GridUnitType.Star);
                     rbSettings.Visibility = System.Windows.Visibility.Visible;
-                    tabcol4.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol4.Width = new GridLength(1.0, GridUnitType.Star);
                     rbProp.Visibility = System.Windows.Visibility.Visible;
-                    tabcol5.Width = (GridLength)new GridLength(1.0, GridUnitType.Star);
+                    tabcol5.Width = new GridLength(1.0, GridUnitType.Star);
                 }
 
             }
@@ -2142,7 +2142,7 @@ namespace BrateNix {
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e) {
 
-            txtMPPropName.MaxLength = 100;
+            txtMPPropName.MaxLength = GuiManager.maxTextLenght;
 
             GridLengthConverter converter = new GridLengthConverter();
             _ = (GridLength)converter.ConvertFromString("0");
@@ -2356,7 +2356,7 @@ namespace BrateNix {
                     _GridEditH = GridEdit.ActualHeight;
                 }
                 IsEditorOpen = false;
-                DGrid.RowDefinitions[1].Height = (GridLength)GridLength.Auto;
+                DGrid.RowDefinitions[1].Height = GridLength.Auto;
                 return;
             }
             IsEditorOpen = true;
@@ -2661,8 +2661,7 @@ namespace BrateNix {
             Category cat = new Category();
             var translation = new LString(nameGuidString, nameTranslateString);
             cat.Name = translation.Translated;
-            var sdo = profileCategoriesPanel.CreateCategory(cat);
-            return sdo;
+            return profileCategoriesPanel.CreateCategory(cat);
         }
 
         /// <summary>
@@ -2991,7 +2990,7 @@ namespace BrateNix {
                     if (rb == null) {
                         break;
                     }
-                    System.Windows.Point p = rb.TransformToAncestor((Visual)mainDevicePanel.LayoutPanel).Transform(new System.Windows.Point(0, 0));
+                    System.Windows.Point p = rb.TransformToAncestor(mainDevicePanel.LayoutPanel).Transform(new System.Windows.Point(0, 0));
                     // Before layout the button reports x = 0, so nothing moves. The flag set below
                     // makes LayoutPanel_LayoutUpdated call here once more after the next layout
                     // pass, then clears the flag.
@@ -3017,11 +3016,11 @@ namespace BrateNix {
             mainDevicePanel.LayoutPanel.Children.Clear();
             if (CurrentProfile != null) {
                 mainDevicePanel.LayoutPanel.Children.Add(mainDevicePanel.lblDeviceLayouts);
-				Dictionary<int, string> loPOranje = CurrentProfile.Profile.Alternators;
-				for(int i = 0; i < loPOranje.Count; i++) {
+				Dictionary<int, string> alternators = CurrentProfile.Profile.Alternators;
+				for(int i = 0; i < alternators.Count; i++) {
 					RadioButton rb = new RadioButton();
 					rb.Tag = i;
-					rb.Content = loPOranje[i];
+					rb.Content = alternators[i];
 					// IsChecked is set before Checked is hooked, so building the buttons does not
 					// fire rb_Checked and reload the mapping.
 					if (i == mainDevicePanel.currentLayout) {
@@ -3044,11 +3043,11 @@ namespace BrateNix {
                 // gives the base entries.
                 if(deviceListPanel.currentDevice!=null && ((Device)deviceListPanel.currentDevice.Obj).PhysicalID.ToLowerInvariant().Contains("pid_1100")) {
                     mainDevicePanel.HotKeyLayoutPanel.Children.Add(mainDevicePanel.lblHotKey);
-                    Dictionary<int, string> loPOranje1 = CurrentProfile.Profile.GetHotKeyAlternators();
-                    for(int i = 0; i < loPOranje1.Count; i++) {
+                    Dictionary<int, string> hotKeyAlternators = CurrentProfile.Profile.GetHotKeyAlternators();
+                    for(int i = 0; i < hotKeyAlternators.Count; i++) {
                         RadioButton rb = new RadioButton();
                         rb.Tag = i;
-                        rb.Content = loPOranje1[i];
+                        rb.Content = hotKeyAlternators[i];
                         if(i == mainDevicePanel.hkCurrentLayout) {
                             rb.IsChecked = true;
                         }
@@ -3426,9 +3425,9 @@ namespace BrateNix {
             CurrentProfile.Profile.IsLeftHanded = mainDevicePanel.chLeftHand.IsChecked.Value;
             ManageGuiButtons();
 
-            DeviceHotSpots ses = (DeviceHotSpots)mainDevicePanel.DeviceHotSpotList.Data;
-            ses.IsLeftHand = CurrentProfile.Profile.IsLeftHanded;
-            ses = null;
+            DeviceHotSpots deviceHotSpots = (DeviceHotSpots)mainDevicePanel.DeviceHotSpotList.Data;
+            deviceHotSpots.IsLeftHand = CurrentProfile.Profile.IsLeftHanded;
+            deviceHotSpots = null;
             EditorClose(true);
         }
 
