@@ -252,12 +252,12 @@ namespace BrateNix
                 strFolderPath = @"/BrateNix;component/Themes/DiabloSkin/";
                 strResourceFileName = @"resFrameStyleDiablo"+ Layout;
             }
-            else if (BrateNix.Properties.Settings.Default.GuiCurrentSkin == 1)
+            else if (BrateNix.Properties.Settings.Default.GuiCurrentSkin == (int)GuiSkin.Diablo3)
             {
                 strFolderPath = @"/BrateNix;component/Themes/DiabloSkin/";
                 strResourceFileName = @"resFrameStyleDiablo"+ Layout;
             }
-            else if (BrateNix.Properties.Settings.Default.GuiCurrentSkin == 2)
+            else if (BrateNix.Properties.Settings.Default.GuiCurrentSkin == (int)GuiSkin.WOW)
             {
                 strFolderPath = @"/BrateNix;component/Themes/WOWSkin/";
                 strResourceFileName = @"resFrameStyleWOW" + Layout; 
@@ -305,7 +305,7 @@ namespace BrateNix
         {
             // This runs on the UI thread at ContextIdle, after layout, so the frame's template
             // parts can be found. The caller may be a background thread.
-            this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (Delegate)new System.Threading.ThreadStart(delegate()
+            this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new System.Threading.ThreadStart(delegate()
             {
 
                 FrameworkElement elmTitleBar = (FrameworkElement)_customFrame.Template.FindName("PART_TitleBar", _customFrame);
@@ -411,7 +411,7 @@ namespace BrateNix
         /// <param name="borderText">The border text.</param>
         private void SetStatusBarText(String borderText)
         {
-            this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (Delegate)new System.Threading.ThreadStart(delegate()
+            this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new System.Threading.ThreadStart(delegate()
             {
                 if (_customFrame == null)
                     return;
