@@ -160,11 +160,11 @@ namespace BrateNix.Settings
         // swapped numbers 1 and 0, and position 2 stores 2. These must stay in step with the
         // GuiSkin values that UpdateSkinComboBox casts back to pick the selected index.
         if (SkinCmb.SelectedIndex == 0)
-          Properties.Settings.Default.GuiCurrentSkin = 1;
+          Properties.Settings.Default.GuiCurrentSkin = (int)GuiSkin.Diablo3;
         else if (SkinCmb.SelectedIndex == 1)
-          Properties.Settings.Default.GuiCurrentSkin = 0;
+          Properties.Settings.Default.GuiCurrentSkin = (int)GuiSkin.Black;
         else if (SkinCmb.SelectedIndex == 2)
-          Properties.Settings.Default.GuiCurrentSkin = 2;
+          Properties.Settings.Default.GuiCurrentSkin = (int)GuiSkin.WOW;
       }
       else if (SkinCmb.SelectedIndex == 0)
         GuiManager.Instance.ApplySkin(GuiSkin.Diablo3);
@@ -183,9 +183,9 @@ namespace BrateNix.Settings
         }
         else
         {
-          RegistryKey rk2 = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run",true);
+          RegistryKey runKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run",true);
           // Passing false means no exception is raised when the value is already absent.
-          rk2.DeleteValue("SteelSeries Engine",false);
+          runKey.DeleteValue("SteelSeries Engine",false);
         }
       }
       catch (Exception ex)
