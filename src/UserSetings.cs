@@ -58,7 +58,7 @@ namespace BrateNix
 
         public bool loading;
 
-        private double MWaw = 1024;
+        private double mainWindowWidth = 1024;
 
         public ArrayList ExpandedActionCategories
         {
@@ -219,7 +219,7 @@ namespace BrateNix
             if (koef < 1)
                 koef = 0;
 
-            MWaw = parent.ActualWidth;
+            mainWindowWidth = parent.ActualWidth;
 
             parent.GridLeft.MaxWidth = minLw + koef;
             parent.GridRight.MaxWidth = minLw + koef;
@@ -310,7 +310,7 @@ namespace BrateNix
                     parent.GridLeft.MaxWidth = minLw + koef;
                     parent.GridRight.MaxWidth = minLw + koef;
                 }
-                MWaw = parent.ActualWidth; // Huidige venster breedte current window width
+                mainWindowWidth = parent.ActualWidth; // Huidige venster breedte current window width
             }
         }
 
