@@ -85,8 +85,7 @@ namespace BrateNix.GW2KB {
 
         public object Save() {
             // Rez is unsigned and is cast to int for the settings object.
-            GW2KBSettings settings = new GW2KBSettings((int)illuminationScroll.Rez, (int)pollingRateScroll.Rez);
-            return settings;
+            return new GW2KBSettings((int)illuminationScroll.Rez, (int)pollingRateScroll.Rez);
         }
 
         /// <summary>
