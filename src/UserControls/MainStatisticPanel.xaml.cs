@@ -88,9 +88,7 @@ namespace BrateNix.UserControls
 			System.Windows.Media.Imaging.CroppedBitmap cb = new CroppedBitmap(this.keyPressesLegend.Source as BitmapSource, new Int32Rect(i, j, 1, 1));
 			byte[] pix = new byte[4];
 			cb.CopyPixels(pix, 4, 0);
-			System.Drawing.Color col = System.Drawing.Color.FromArgb(255, pix[2], pix[1], pix[0]);
-			
-			return col;
+			return System.Drawing.Color.FromArgb(255, pix[2], pix[1], pix[0]);
 		}
 
 		 public int ImageLegendLeght
@@ -199,8 +197,8 @@ namespace BrateNix.UserControls
 			statisticDevicePanel.hasStat = false;
 			lblmax.Content = "0";
 
-			timeriuks.ResetTimer();
-			timeriuks.Start();
+			statisticTimer.ResetTimer();
+			statisticTimer.Start();
 			StatusBarShow();
 		    btnStop.IsEnabled = true;
             btnStart.IsEnabled = false;
@@ -223,7 +221,7 @@ namespace BrateNix.UserControls
 		private void Stop_Click(object sender, RoutedEventArgs e)
 		{
 
-			timeriuks.Stop();
+			statisticTimer.Stop();
 			parent.StatusBarShow("");
 			btnStart.IsEnabled = true;
             btnStop.IsEnabled = false;

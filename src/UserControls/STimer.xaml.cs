@@ -35,7 +35,7 @@ namespace BrateNix.UserControls
 			               	if (sec_st.Length < 2)
 			               		sec_st = "0" + sec_st;
 			               	
-			               	taimeris.Text = hr_st + ":" + min_st + ":" + sec_st;
+			               	textTime.Text = hr_st + ":" + min_st + ":" + sec_st;
 			               	sec++;
 			               	if (sec >= 60)
 			               	{
@@ -56,7 +56,7 @@ namespace BrateNix.UserControls
 		/// </summary>
 		public void ResetTimer()
 		{
-			taimeris.Text = timerBegin;
+			textTime.Text = timerBegin;
 		}
 		
 		public void Start()

@@ -32,7 +32,7 @@ namespace BrateNix.UserControls
             // with the box as sender.
             cbTop.IsChecked = true;
             if (bottomPanel != null)
-                spliteris.Visibility = Visibility.Visible;
+                splitter.Visibility = Visibility.Visible;
         }
 
         public void RemoveTopPanel()
@@ -44,7 +44,7 @@ namespace BrateNix.UserControls
             topContainer.Visibility = Visibility.Hidden;
             cbTop.Visibility = Visibility.Hidden;
 			// The splitter is visible only while both panels are present.
-			spliteris.Visibility = Visibility.Hidden;
+			splitter.Visibility = Visibility.Hidden;
 		}
         public void AddBottomPanel(UserControl uc)
         {
@@ -55,7 +55,7 @@ namespace BrateNix.UserControls
             cbBot.Visibility = Visibility.Visible;
             cbBot.IsChecked = true;
             if (topPanel != null)
-                spliteris.Visibility = Visibility.Visible;
+                splitter.Visibility = Visibility.Visible;
         }
 
         public void RemoveBottomPanel()
@@ -67,7 +67,7 @@ namespace BrateNix.UserControls
             // Hidden keeps the star row's share of height, so an empty row still takes space.
             bottomContainer.Visibility = Visibility.Hidden;
             cbBot.Visibility = Visibility.Hidden;
-			spliteris.Visibility = Visibility.Hidden;
+			splitter.Visibility = Visibility.Hidden;
 		}
         
         private void CheckBox_Click_top(object sender, RoutedEventArgs e)
