@@ -33,7 +33,7 @@ namespace BrateNix.UserControls
 		private TreeViewItem _target;
 		public MainGuiWindow parent;
 
-		public IEnumerable<SomeDataObject> DataList { get { return (IEnumerable<SomeDataObject>)_dataList; } }
+		public IEnumerable<SomeDataObject> DataList { get { return _dataList; } }
 
 		public event EventHandler OnSelectAction;
 
@@ -148,7 +148,7 @@ namespace BrateNix.UserControls
 			if (sort)
 			{
 				// Lower-casing the key makes the order ignore case.
-				this._dataList[i].Children.Sort<string>((Func<SomeDataObject, string>)(someDataObject => someDataObject.Caption.ToLowerInvariant()), (IComparer<string>)new AlphanumComparer());
+				this._dataList[i].Children.Sort<string>(someDataObject => someDataObject.Caption.ToLowerInvariant(), new AlphanumComparer());
 			}
 			this.itemToCategory.Add(data1, this._dataList[i]);
 			this._dataList.Add(data1);
@@ -159,7 +159,7 @@ namespace BrateNix.UserControls
 
 		public void SortDataListChilder(int index)
 		{
-			_dataList[index].Children.Sort<string>((Func<SomeDataObject, string>)(someDataObject => someDataObject.Caption.ToLowerInvariant()), (IComparer<string>)new AlphanumComparer());
+			_dataList[index].Children.Sort<string>(someDataObject => someDataObject.Caption.ToLowerInvariant(), new AlphanumComparer());
 		}
 
 		private void Addcategory(object sender, RoutedEventArgs e)
@@ -297,14 +297,14 @@ namespace BrateNix.UserControls
 			{
 				return false;
 			}
-			bool _isEqual = false;
+			bool _isDifferent = false;
 			// A target is valid only when its header text differs from the source's, so an item is
 			// never dropped on itself.
 			if (!_sourceItem.Header.ToString().Equals(_targetItem.Header.ToString()))
 			{
-				_isEqual = true;
+				_isDifferent = true;
 			}
-			return _isEqual;
+			return _isDifferent;
 		}
 
 		private TreeViewItem GetNearestContainer(UIElement element)
@@ -334,7 +334,7 @@ namespace BrateNix.UserControls
 
 			this.currentAction = this.ActionsTreeView.SelectedItem as SomeDataObject;
 			if (this.OnSelectAction != null)
-				this.OnSelectAction((object)this.currentAction, (EventArgs)null);
+				this.OnSelectAction(this.currentAction, null);
 			this.itemEdited = this.ActionsTreeView.SelectedItem as SomeDataObject;
 			// A non-null path makes RefreshItems reselect the edited node. ClearSelectedItem nulls
 			// it to stop that.
@@ -370,7 +370,7 @@ namespace BrateNix.UserControls
 						this.itemEdited.Caption = new Localization.LString("{a18d3394-5ffb-4c3c-93b2-82be9d5e9eb8}", "No Name").Translated;
 					}
 				}
-				SomeDataObject key = (SomeDataObject)null;
+				SomeDataObject key = null;
 				if (this.itemToCategory.ContainsKey(this.itemEdited))
 					key = this.itemToCategory[itemEdited];
 				if (key != null)
@@ -400,20 +400,20 @@ namespace BrateNix.UserControls
 			if (!parent.showWoWWarning())
 				return;
 			if (this.OnNewAction != null)
-				this.OnNewAction((object)this, (EventArgs)null);
+				this.OnNewAction(this, null);
 		}
 
 		public SomeDataObject FindAction(Action action, bool select)
 		{
-			SomeDataObject data1 = (SomeDataObject)null;
+			SomeDataObject data1 = null;
 			if (action != null)
 			{
-				foreach (SomeDataObject sdo in (Collection<SomeDataObject>)this._dataList)
+				foreach (SomeDataObject sdo in this._dataList)
 				{
 					// Only action nodes can match, and the first match wins.
 					if (sdo.DataType == NodeType.Child && sdo.UUID == action.ID)
 					{
-						this.currentAction = sdo as SomeDataObject;
+						this.currentAction = sdo;
 						if (select)
 							this.SelectNode(sdo);
 						data1 = sdo;
@@ -426,7 +426,7 @@ namespace BrateNix.UserControls
 
 		public SomeDataObject FindCategory(string categoryName, bool addIfNotFound)
 		{
-			SomeDataObject data1 = (SomeDataObject)null;
+			SomeDataObject data1 = null;
 			if (categoryName != null)
 			{
 
@@ -452,10 +452,10 @@ namespace BrateNix.UserControls
 
 		public SomeDataObject FindAction(Guid AID)
 		{
-			SomeDataObject data1 = (SomeDataObject)null;
+			SomeDataObject data1 = null;
 			if (AID != Guid.Empty)
 			{
-				foreach (SomeDataObject sdo in (Collection<SomeDataObject>)this._dataList)
+				foreach (SomeDataObject sdo in this._dataList)
 				{
 					if (sdo.DataType == NodeType.Child && sdo.UUID == AID)
 					{
@@ -469,7 +469,7 @@ namespace BrateNix.UserControls
 
 		public SomeDataObject FindAction(int catID)
 		{
-			SomeDataObject data1 = (SomeDataObject)null;
+			SomeDataObject data1 = null;
 			if (_dataList != null && _dataList.Count > catID)
 			{
 				data1 = _dataList[catID];
@@ -551,14 +551,14 @@ namespace BrateNix.UserControls
 			else if (mi.Name == "miCreateCopyDef" || mi.Name == "miCreateCopy")
 			{
 				if (OnActionCreateCopy != null)
-					OnActionCreateCopy((object)this.currentCMtvItem, (EventArgs)null);
+					OnActionCreateCopy(this.currentCMtvItem, null);
 			}
 			else if (mi.Name== "miDeleteDef" || mi.Name== "miDelete")
 			{
 				if (currentCMtvItem != null)
 				{
 					if (OnActionDelete != null)
-						OnActionDelete((object)this.currentCMtvItem, (EventArgs)null);
+						OnActionDelete(this.currentCMtvItem, null);
 				}
 			}
 		}
@@ -628,7 +628,7 @@ namespace BrateNix.UserControls
 						action2.Name = name;
 						currentCMtvItem.AplyNewValues(action2);
 						if (OnActionCreateCopy != null)
-							OnActionCreateCopy((object)currentCMtvItem, (EventArgs)null);
+							OnActionCreateCopy(currentCMtvItem, null);
 					}
 					else
 					{
@@ -640,9 +640,9 @@ namespace BrateNix.UserControls
 							// Handlers can tell a UserNodeDP rename apart by the non-null event
 							// args.
 							if (currentCMtvItem.UserNodeDP)
-								OnActionRename((object)action, e);
+								OnActionRename(action, e);
 							else
-								OnActionRename((object)action, (EventArgs)null);
+								OnActionRename(action, null);
 						}
 					}
 				}
@@ -672,8 +672,8 @@ namespace BrateNix.UserControls
 
 		private void DoEditByClick(SomeDataObject currentCMtvItem)
 		{
-			ItemsControl parent = this.ActionsTreeView as ItemsControl;
-			object item = currentCMtvItem as object;
+			ItemsControl parent = this.ActionsTreeView;
+			object item = currentCMtvItem;
 
 			TreeViewItem therTV = null;
 			bool found = false;
@@ -686,7 +686,7 @@ namespace BrateNix.UserControls
 				{
 					if (movementTreeView.Items.Count > 0)
 					{
-						ItemsControl parent1 = movementTreeView as ItemsControl;
+						ItemsControl parent1 = movementTreeView;
 						foreach (object move in parent1.Items)
 						{
 							therTV = parent1.ItemContainerGenerator.ContainerFromItem(move) as TreeViewItem;
@@ -703,10 +703,10 @@ namespace BrateNix.UserControls
 			}
 
 
-			TreeViewItem childrenItem = therTV as TreeViewItem;
+			TreeViewItem childrenItem = therTV;
 			if (childrenItem != null)
 			{
-				ContentPresenter childPresenter = this.FindVisualChild<ContentPresenter>(childrenItem as TreeViewItem);
+				ContentPresenter childPresenter = this.FindVisualChild<ContentPresenter>(childrenItem);
 				if (childPresenter != null)
 				{
 					EditBox txtBox = this.FindVisualChild<EditBox>(childPresenter);
