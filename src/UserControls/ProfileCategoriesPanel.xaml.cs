@@ -341,7 +341,7 @@ namespace BrateNix.UserControls
 
                 if (currentCMtvItem == null)
                 {
-                    currentCMtvItem = (SomeDataObject)res;
+                    currentCMtvItem = res;
                 }
 
                 if (res.DataType == NodeType.Child)
@@ -653,7 +653,7 @@ namespace BrateNix.UserControls
 
             ContentPresenter myContentPresenter = FindVisualChild<ContentPresenter>(found);
 
-            EditBox itemLabel = (EditBox)this.FindVisualChild<EditBox>(found);
+            EditBox itemLabel = this.FindVisualChild<EditBox>(found);
 
             // Set so that a second F2 ends editing mode instead of starting another edit.
             inEditMod = true;
@@ -1218,8 +1218,7 @@ namespace BrateNix.UserControls
         {
             // Only drags carrying mouseOBP data count. Anything else gets no effect and is ignored
             // on drop.
-            bool result = e.Data.GetDataPresent("mouseOBP");
-            return result;
+            return e.Data.GetDataPresent("mouseOBP");
         }
         
         private void TreeViewItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -1244,8 +1243,7 @@ namespace BrateNix.UserControls
                 return false;
 
             // Two items count as the same target when their headers give the same text.
-            bool result = !(_sourceItem.Header.ToString().Equals(_targetItem.Header.ToString()));
-            return result;
+            return !(_sourceItem.Header.ToString().Equals(_targetItem.Header.ToString()));
         }
 
         private TreeViewItem GetNearestContainer(UIElement element)
