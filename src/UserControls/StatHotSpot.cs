@@ -23,7 +23,7 @@ namespace BrateNix.UserControls
 		
 		public static readonly DependencyProperty HsIsVisibleProperty = DependencyProperty.Register("HsIsVisible",
 		                                                                                            typeof (bool), typeof (StatHotSpot),
-		                                                                                            new UIPropertyMetadata((bool) false));
+		                                                                                            new UIPropertyMetadata(false));
 		
 		
 		/// <summary>
@@ -31,7 +31,7 @@ namespace BrateNix.UserControls
 		/// </summary>
 		public static readonly DependencyProperty KeyPressCountProperty = DependencyProperty.Register("KeyPressCount",
 		                                                                                              typeof (int), typeof (StatHotSpot),
-		                                                                                              new UIPropertyMetadata((int) (-1)));
+		                                                                                              new UIPropertyMetadata(-1));
 		public bool HsIsVisible
 		{
 			get { return (bool) GetValue(HsIsVisibleProperty); }
@@ -180,26 +180,25 @@ namespace BrateNix.UserControls
 		/// </summary>
 		private Point GetMinXY(PointCollection lp)
 		{
-			double Minival = 0;
-			double Maxival = 0;
+			double MinivalX = 0;
+			double MinivalY = 0;
 			if (lp != null && lp.Count>0)
 			{
-				Minival = lp[0].X;
-				Maxival = lp[0].Y;
+				MinivalX = lp[0].X;
+				MinivalY = lp[0].Y;
 				foreach (Point p in lp)
 				{
-					if (p.X < Minival)
+					if (p.X < MinivalX)
 					{
-						Minival = p.X;
+						MinivalX = p.X;
 					}
-					if (p.Y < Maxival)
+					if (p.Y < MinivalY)
 					{
-						Maxival = p.Y;
+						MinivalY = p.Y;
 					}
 				}
 			}
-			Point mmm = new Point(Minival,Maxival);
-			return mmm;
+			return new Point(MinivalX,MinivalY);
 		}
 		
 		public string Caption
