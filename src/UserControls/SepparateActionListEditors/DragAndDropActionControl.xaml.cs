@@ -379,7 +379,7 @@ namespace BrateNix.UserControls.SepparateActionListEditors
                     KeyboardAction ka = oa as KeyboardAction;
                     if (!HIDChecker.IsValid(ka.HidId, ka.HidPage))
                     {
-                        message = string.Format(new LString("{3de3412d-6094-477f-9b01-71f537f54dc2}", "Action {0} is invalid").Translated, ((ActionAbstract)ka).ToReadableString());
+                        message = string.Format(new LString("{3de3412d-6094-477f-9b01-71f537f54dc2}", "Action {0} is invalid").Translated, ka.ToReadableString());
                         return false;
                     }
                 }

@@ -42,8 +42,7 @@ namespace BrateNix.UserControls.SepparateActionListEditors.SepparateActionEditor
             {
                 // Parsed as Int32 before the uint cast, so "" or text above 2147483647 lands in
                 // the catch and returns null.
-                uint val = (uint)System.Convert.ToInt32(this.delayTextBox.Text);
-                return val;
+                return (uint)System.Convert.ToInt32(this.delayTextBox.Text);
 
             }
             catch (Exception ex)
