@@ -558,11 +558,11 @@ namespace BrateNix.UserControls
             Boolean res = false;
 
             HotSpot hs = item as HotSpot;
-            if (_freeFilterSet == 2)
+            if (_freeFilterSet == (int)FreeBtnType.LJoy8)
             {
                 res = hs.HotSpotType == 2 || hs.HotSpotType == 1;
             }
-            else if (_freeFilterSet == 5)
+            else if (_freeFilterSet == (int)FreeBtnType.RJoy8)
             {
                 res = hs.HotSpotType == 5 || hs.HotSpotType == 4;
             }
@@ -1072,15 +1072,15 @@ namespace BrateNix.UserControls
 
             // Only the saved values 0, 1 and 2 select a tab; any other value leaves the radio
             // buttons as they are.
-            if (Properties.Settings.Default.FreeTabSet == 0)
+            if (Properties.Settings.Default.FreeTabSet == (int)FreeDeviceTabMode.Button)
             {
                 rbBtn.IsChecked = true;
             }
-            else if (1 == Properties.Settings.Default.FreeTabSet)
+            else if ((int)FreeDeviceTabMode.LeftJoy == Properties.Settings.Default.FreeTabSet)
             {
                 rbLJoy.IsChecked = true;
             }
-            else if (2 == Properties.Settings.Default.FreeTabSet)
+            else if ((int)FreeDeviceTabMode.RightJoy == Properties.Settings.Default.FreeTabSet)
             {
                 rbRJoy.IsChecked = true;
             }
