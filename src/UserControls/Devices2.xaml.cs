@@ -196,8 +196,7 @@ namespace BrateNix.UserControls
         {
             get
             {
-                bool res = nType == NodeType.Header;
-                return res;
+                return nType == NodeType.Header;
             }
         }
 
