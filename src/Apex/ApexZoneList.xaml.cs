@@ -136,11 +136,11 @@ namespace BrateNix.Apex
             // Data is the ColorZones instance that the ObjectDataProvider created for the
             // ListView.
             ColorZones _list = (ColorZones)this.ColorsZoneList.Data;
-            foreach (ColorZone _cityList in _list)
+            foreach (ColorZone zone in _list)
             {
-                if (_cityList.ColorZoneID == id)
+                if (zone.ColorZoneID == id)
                 {
-                    _cityList.ZoneColor = c;
+                    zone.ZoneColor = c;
                 }
             }
             _list = null;
@@ -248,11 +248,11 @@ namespace BrateNix.Apex
         private void SetUserMouseOver(uint i, bool b)
         {
             ColorZones _list = (ColorZones)this.ColorsZoneList.Data;
-            foreach (ColorZone _cityList in _list)
+            foreach (ColorZone zone in _list)
             {
-                if (_cityList.ColorZoneID == i)
+                if (zone.ColorZoneID == i)
                 {
-                    _cityList.UserMouseOver = b;
+                    zone.UserMouseOver = b;
                 }
             }
             _list = null;
@@ -263,15 +263,15 @@ namespace BrateNix.Apex
             ColorZones _list = (ColorZones)ColorsZoneList.Data;
             // Selection mirrors hover. On a click, every shape currently hovered (all shapes of
             // that ID) becomes selected and all others are cleared.
-            foreach (ColorZone _cityList in _list)
+            foreach (ColorZone zone in _list)
             {
-                if (_cityList.UserMouseOver) 
+                if (zone.UserMouseOver) 
                 {
-                    _cityList.UserSelect = true;
+                    zone.UserSelect = true;
                 }
                 else
                 {
-                    _cityList.UserSelect = false;
+                    zone.UserSelect = false;
                 }
             }
             _list = null;

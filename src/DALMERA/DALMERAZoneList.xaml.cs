@@ -35,12 +35,12 @@ namespace BrateNix.DALMERA {
 
             this.cz = lvi.DataContext as ColorZone;
 
-            AdvancedColorPickerDialog azl = new AdvancedColorPickerDialog();
-            azl.SetColor(ColorFromWF(this.cz.BackgroundColor));
+            AdvancedColorPickerDialog advancedPicker = new AdvancedColorPickerDialog();
+            advancedPicker.SetColor(ColorFromWF(this.cz.BackgroundColor));
 
             _advancedPickerWindow = new Window();
             _advancedPickerWindow.AllowsTransparency = true;
-            _advancedPickerWindow.Content = azl;
+            _advancedPickerWindow.Content = advancedPicker;
             _advancedPickerWindow.WindowStyle = WindowStyle.None;
             _advancedPickerWindow.ShowInTaskbar = false;
             _advancedPickerWindow.Background = new SolidColorBrush(Colors.Transparent);
@@ -56,8 +56,8 @@ namespace BrateNix.DALMERA {
                 _advancedPickerWindow.DragMove();
 
             _advancedPickerWindow.KeyDown += this.AdvancedPickerPopUpKeyDown;
-            azl.DialogResultEvent += this.AdvancedColorPickerDialogDialogResultEvent;
-            azl.Drag += this.AdvancedColorPickerDialogDrag;
+            advancedPicker.DialogResultEvent += this.AdvancedColorPickerDialogDialogResultEvent;
+            advancedPicker.Drag += this.AdvancedColorPickerDialogDrag;
             // ShowDialog blocks here until the picker window closes.
             ShowModal(this, _advancedPickerWindow);
         }
@@ -181,11 +181,11 @@ namespace BrateNix.DALMERA {
                 ListTop.ContextMenu = ListTop.Resources["ColorZoneCM"] as ContextMenu;
                 // Items[1] is Paste because of the item order in the XAML. Reordering the menu
                 // items changes which item this enables.
-                MenuItem miA = (MenuItem)ListTop.ContextMenu.Items[1];
+                MenuItem pasteItem = (MenuItem)ListTop.ContextMenu.Items[1];
                 // The copied colour and the paste flag live on the settings panel, so a colour
                 // copied in one layer's list can be pasted in another. Paste stays disabled until
                 // Copy has run once.
-                miA.IsEnabled = parent.parent.isCanPaste;
+                pasteItem.IsEnabled = parent.parent.isCanPaste;
             }
         }
 

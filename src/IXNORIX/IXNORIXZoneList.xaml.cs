@@ -170,8 +170,8 @@ namespace BrateNix.IXNORIX {
 
                 // Index 1 is Paste, by the item order in the XAML menu. Paste stays disabled until
                 // a Copy has set isCanPaste.
-                MenuItem m1 = (MenuItem) this.ListTop.ContextMenu.Items[1];
-                m1.IsEnabled = grandparent.isCanPaste;
+                MenuItem pasteItem = (MenuItem) this.ListTop.ContextMenu.Items[1];
+                pasteItem.IsEnabled = grandparent.isCanPaste;
 
             }
         }
