@@ -25,7 +25,7 @@ namespace BrateNix.IXNORIX
         internal bool isCanPaste = false;
         internal System.Drawing.Color copiedColor;
 
-        private EventHandler fg;
+        private EventHandler onStateChange;
 
         private IXNORIXSettings ixnoRixSettings = null;
 
@@ -168,21 +168,21 @@ namespace BrateNix.IXNORIX
             {
                 _isEdited = true;
 
-                // fg is null while nothing is subscribed to OnStateChange.
-                if (fg != null)
+                // onStateChange is null while nothing is subscribed to OnStateChange.
+                if (onStateChange != null)
                 {
-                    fg(this, new EventArgs());
+                    onStateChange(this, new EventArgs());
                 }
             }
         }
 
         /// <summary>
-        /// The handler is kept in fg so FireChange can raise it with this panel as sender.
+        /// The handler is kept in onStateChange so FireChange can raise it with this panel as sender.
         /// </summary>
         public event EventHandler OnStateChange
         {
-            add { fg += value; }
-            remove { fg -= value; }
+            add { onStateChange += value; }
+            remove { onStateChange -= value; }
         }
 
         public object Save()
@@ -284,8 +284,7 @@ namespace BrateNix.IXNORIX
                 // ComsManager.
                 if (ixnoRixSettings.Region == 0)
                 {
-                    byte region = IxreRia.BLManager.BLManager.ComsManager.GetPELRAVELRegionID();
-                    ixnoRixSettings.Region = region;
+                    ixnoRixSettings.Region = IxreRia.BLManager.BLManager.ComsManager.GetPELRAVELRegionID();
                 }
 
                 SetRegionCombo(ixnoRixSettings.Region);
@@ -361,7 +360,7 @@ namespace BrateNix.IXNORIX
             {
                 // With nothing selected, region 3 is used, the same default the constructor
                 // selects.
-                return (byte)3;
+                return 3;
             }
         }
 
@@ -419,9 +418,7 @@ namespace BrateNix.IXNORIX
 
                     string tline2 = "KEYBOARD ZONE SETTINGS (Layer " + (j + 1).ToString() + ")";
 
-                    string tline3 = "          " + tline2;
-
-                    czl.gbColorZones.Header = tline3;
+                    czl.gbColorZones.Header = "          " + tline2;
                     if (czl.czl != null)
                     {
                         ColorZones cz = (ColorZones)czl.czl.ColorsZoneList.Data;
@@ -468,9 +465,7 @@ namespace BrateNix.IXNORIX
 
                 string tline2 = "KEYBOARD ZONE SETTINGS ( Sleep )";
 
-                string tline3 = "          " + tline2;
-
-                czls.gbColorZones.Header = tline3;
+                czls.gbColorZones.Header = "          " + tline2;
                 if (czls.czl != null)
                 {
                     ColorZones cz = (ColorZones)czls.czl.ColorsZoneList.Data;

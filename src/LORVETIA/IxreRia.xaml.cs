@@ -16,7 +16,7 @@ namespace BrateNix.LORVETIA
     {
         private Boolean _isEdited = false;
         private Boolean _isLoading = false;        
-        private event EventHandler bx;
+        private event EventHandler onStateChange;
         private Guid pID = Guid.NewGuid();
         private MainGuiWindow parent;
         internal bool isCanPaste = false;
@@ -130,9 +130,9 @@ namespace BrateNix.LORVETIA
             {
                 _isEdited = true;
 
-                if (bx != null)
+                if (onStateChange != null)
                 {
-                    bx(this, new EventArgs());
+                    onStateChange(this, new EventArgs());
                 }
             }
         }
@@ -141,12 +141,12 @@ namespace BrateNix.LORVETIA
         {
             add
             {
-                bx += value;
+                onStateChange += value;
             }
 
             remove
             {
-                bx -= value;
+                onStateChange -= value;
             }
         }
 
@@ -220,8 +220,7 @@ namespace BrateNix.LORVETIA
             {
                 if (lorveTiaSettings.Region == 0)
                 {
-                    byte id = BLManager.ComsManager.GetPELRAVELRegionID(); 
-                    lorveTiaSettings.Region = id;
+                    lorveTiaSettings.Region = BLManager.ComsManager.GetPELRAVELRegionID();
                 }
 
                 SetRegionCombo(lorveTiaSettings.Region);
@@ -291,8 +290,7 @@ namespace BrateNix.LORVETIA
             {
                 // The Tag is the region key written as a decimal string. byte.Parse throws if the
                 // key is above 255.
-                byte ret = byte.Parse((string)((ComboBoxItem)(cmbRegion.SelectedItem)).Tag);
-                return ret;
+                return byte.Parse((string)((ComboBoxItem)(cmbRegion.SelectedItem)).Tag);
             }
             return 0x3;
         }
