@@ -45,8 +45,7 @@ namespace BrateNix.DALMERA
         {
             get
             {
-                var sm = (Color)GetValue(BackgroundColorProperty);
-                return ColorFromWPF(sm);
+                return ColorFromWPF((Color)GetValue(BackgroundColorProperty));
             }
             set
             {

@@ -220,9 +220,7 @@ namespace BrateNix.DALMERA {
                 // written back into the settings before the combo is set.
                 if (dalmeRaSettings.Region == 0)
                 {
-                    byte region = BLManager.ComsManager.GetPELRAVELRegionID();
-
-                    dalmeRaSettings.Region = region;
+                    dalmeRaSettings.Region = BLManager.ComsManager.GetPELRAVELRegionID();
                 }
 
                 SetRegionCombo(dalmeRaSettings.Region);
@@ -335,9 +333,7 @@ namespace BrateNix.DALMERA {
 
                 string s = "KEYBOARD ZONE SETTINGS (Layer " + (i + 1) + ")";
 
-                string os = "          " + s;
-
-                azl.gbColorZones.Header = os;
+                azl.gbColorZones.Header = "          " + s;
 
                 ColorZones cz;
                 if (azl.czl != null) {

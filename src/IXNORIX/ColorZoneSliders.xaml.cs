@@ -127,9 +127,7 @@ namespace BrateNix.IXNORIX
                 return null;
             if (dependencyObject is System.Windows.Window)
             {
-                System.Windows.Window parentWindow1 = dependencyObject
-                                                      as System.Windows.Window;
-                return parentWindow1;
+                return dependencyObject as System.Windows.Window;
             }
             return GetParentWindow(
                 dependencyObject.Parent as FrameworkElement);

@@ -128,7 +128,7 @@ namespace BrateNix.IXNORIX
         // Using a DependencyProperty as the backing store for ZoneBrightness.  This enables animation, styling, binding, etc...
         public static readonly System.Windows.DependencyProperty ZoneBrightnessProperty =
             System.Windows.DependencyProperty.Register("ZoneBrightness", typeof(int),
-            typeof(ColorZoneLarge), new System.Windows.UIPropertyMetadata((int)0));
+            typeof(ColorZoneLarge), new System.Windows.UIPropertyMetadata(0));
 
 
         public bool UserMouseOver 
@@ -175,8 +175,7 @@ namespace BrateNix.IXNORIX
 
             }
 
-            System.Windows.Point t = new System.Windows.Point(minx, miny);
-            return t;
+            return new System.Windows.Point(minx, miny);
         }
 
         double GetH(System.Windows.Media.PointCollection lp)

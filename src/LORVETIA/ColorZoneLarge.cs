@@ -155,8 +155,7 @@ namespace BrateNix.LORVETIA
                 }
             }
 
-            System.Windows.Point np = new System.Windows.Point(minX, minY);
-            return np;
+            return new System.Windows.Point(minX, minY);
         }
 
         /// <summary>

@@ -136,8 +136,7 @@ namespace BrateNix.MSIGEMono {
                 // Region 0 means none is stored, so the device is asked for its region and the
                 // combo follows it.
                 if (pelravelGEMonoSettings.Region == 0) {
-                    byte r = BLManager.ComsManager.GetPELRAVELRegionID();
-                    pelravelGEMonoSettings.Region = r;
+                    pelravelGEMonoSettings.Region = BLManager.ComsManager.GetPELRAVELRegionID();
                 }
                 SetRegionCombo(pelravelGEMonoSettings.Region);
 
@@ -203,8 +202,7 @@ namespace BrateNix.MSIGEMono {
                 a.PropertyChanged += azl_PropertyChanged;
                 a.Tag = i;
                 // The header counts from 1, so layer index 0 is shown as "Layer 1".
-                string sTIP = "KEYBOARD ZONE SETTINGS (Layer " + (i + 1).ToString() + ")";
-                a.gbColorZones.Header = sTIP;
+                a.gbColorZones.Header = "KEYBOARD ZONE SETTINGS (Layer " + (i + 1).ToString() + ")";
                 a.svZ1 = aps.Layers[i].Z1Intensity;
                 a.svZ2 = aps.Layers[i].Z2Intensity;
                 spColorZone.Children.Add(a);
