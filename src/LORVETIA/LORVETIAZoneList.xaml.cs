@@ -223,8 +223,8 @@ namespace BrateNix.LORVETIA
             {
                 // Matches the x:Name of the menu item, not its header text, so renaming the XAML
                 // item stops this branch from running.
-                string header = Item.Name;
-                if (header.Equals("miCopy"))
+                string name = Item.Name;
+                if (name.Equals("miCopy"))
                 {
                     // Copy only stores the colour. Nothing changes on screen, so no change event
                     // is raised.
@@ -232,7 +232,7 @@ namespace BrateNix.LORVETIA
                     parent.parent.isCanPaste = true;
 
                 }
-                else if (header.Equals("miPaste"))
+                else if (name.Equals("miPaste"))
                 {
                     copyColorZone.BackgroundColor = parent.parent.copiedColor;
 
@@ -395,8 +395,7 @@ namespace BrateNix.LORVETIA
                     min_y = item.Y;
                 }
             }
-            Point p = new Point(min_x, min_y);
-            return p;
+            return new Point(min_x, min_y);
         }
 
         private double GetH(PointCollection lp)

@@ -52,13 +52,13 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 		// The region with key 3 starts selected until Load or the user picks another.
 		foreach (KeyValuePair<int, string> pelraVelRegion in global::IxreRia.BLManager.BLManager.PELRAVELRegions)
 		{
-			ComboBoxItem value = new ComboBoxItem
+			ComboBoxItem item = new ComboBoxItem
 			{
 				Tag = pelraVelRegion.Key.ToString(),
 				Content = pelraVelRegion.Value,
 				IsSelected = pelraVelRegion.Key == 3
 			};
-			cmbRegion.Items.Add(value);
+			cmbRegion.Items.Add(item);
 		}
 	}
 
@@ -80,13 +80,13 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 		cmbRegion.Items.Clear();
 		foreach (KeyValuePair<int, string> pelraVelRegion in global::IxreRia.BLManager.BLManager.PELRAVELRegions)
 		{
-			ComboBoxItem value = new ComboBoxItem
+			ComboBoxItem item = new ComboBoxItem
 			{
 				Tag = pelraVelRegion.Key.ToString(),
 				Content = pelraVelRegion.Value,
 				IsSelected = pelraVelRegion.Key.ToString().Equals(selectedTag, StringComparison.InvariantCultureIgnoreCase)
 			};
-			cmbRegion.Items.Add(value);
+			cmbRegion.Items.Add(item);
 		}
 		if (spColorZone.Children.Count > 0)
 		{
@@ -183,11 +183,11 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 				if (child is ColorZoneSliders slider && pelravelGEColorSettings != null)
 				{
 					// The slider's Tag is its layer index, set in CreateMSIGEColorZoneList.
-					uint param = Convert.ToUInt32(slider.Tag);
+					uint layer = Convert.ToUInt32(slider.Tag);
 					if (slider.cmbEffects.SelectedItem != null)
 					{
 						// Effect items carry the numeric enum value as a string Tag.
-						pelravelGEColorSettings.Layers[param].ColorMode = (MSIGEColorColorModeEnum)int.Parse(((ComboBoxItem)slider.cmbEffects.SelectedItem).Tag.ToString());
+						pelravelGEColorSettings.Layers[layer].ColorMode = (MSIGEColorColorModeEnum)int.Parse(((ComboBoxItem)slider.cmbEffects.SelectedItem).Tag.ToString());
 					}
 					if (slider.czl?.ColorsZoneList.Data is ColorZones colorZones)
 					{
@@ -197,27 +197,27 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 							// other ID are not saved.
 							if (item.ColorZoneID == 1)
 							{
-								pelravelGEColorSettings.Layers[param].Z1Color = item.BackgroundColor;
+								pelravelGEColorSettings.Layers[layer].Z1Color = item.BackgroundColor;
 							}
 							else if (item.ColorZoneID == 2)
 							{
-								pelravelGEColorSettings.Layers[param].Z2Color = item.BackgroundColor;
+								pelravelGEColorSettings.Layers[layer].Z2Color = item.BackgroundColor;
 							}
 							else if (item.ColorZoneID == 3)
 							{
-								pelravelGEColorSettings.Layers[param].Z3Color = item.BackgroundColor;
+								pelravelGEColorSettings.Layers[layer].Z3Color = item.BackgroundColor;
 							}
 							else if (item.ColorZoneID == 4)
 							{
-								pelravelGEColorSettings.Layers[param].DualModeColor1 = item.BackgroundColor;
+								pelravelGEColorSettings.Layers[layer].DualModeColor1 = item.BackgroundColor;
 							}
 							else if (item.ColorZoneID == 5)
 							{
-								pelravelGEColorSettings.Layers[param].DualModeColor2 = item.BackgroundColor;
+								pelravelGEColorSettings.Layers[layer].DualModeColor2 = item.BackgroundColor;
 							}
 							else if (item.ColorZoneID == 6)
 							{
-								pelravelGEColorSettings.Layers[param].GamingColor = item.BackgroundColor;
+								pelravelGEColorSettings.Layers[layer].GamingColor = item.BackgroundColor;
 							}
 						}
 					}
@@ -244,8 +244,7 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 			// combo.
 			if (pelravelGEColorSettings.Region == 0)
 			{
-				byte pelraVelRegionID = global::IxreRia.BLManager.BLManager.ComsManager.GetPELRAVELRegionID();
-				pelravelGEColorSettings.Region = pelraVelRegionID;
+				pelravelGEColorSettings.Region = global::IxreRia.BLManager.BLManager.ComsManager.GetPELRAVELRegionID();
 			}
 			SetRegionCombo(pelravelGEColorSettings.Region);
 			// A different profile rebuilds the layer controls; the same profile only refreshes the
@@ -360,8 +359,7 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 			colorZoneSliders.d1.Visibility = System.Windows.Visibility.Hidden;
 			colorZoneSliders.d2.Visibility = System.Windows.Visibility.Collapsed;
 			string text = "KEYBOARD ZONE SETTINGS (Layer " + (num + 1) + ")";
-			string text2 = "          " + text;
-			colorZoneSliders.gbColorZones.Header = text2;
+			colorZoneSliders.gbColorZones.Header = "          " + text;
 			if (colorZoneSliders.czl?.ColorsZoneList.Data is ColorZones colorZones)
 			{
 				colorZones.ManualUpdate(colorMode);
@@ -395,8 +393,8 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 			{
 				continue;
 			}
-			uint param = Convert.ToUInt32(slider.Tag);
-			MSIGEColorColorModeEnum colorMode = aps.Layers[param].ColorMode;
+			uint layer = Convert.ToUInt32(slider.Tag);
+			MSIGEColorColorModeEnum colorMode = aps.Layers[layer].ColorMode;
 			slider.Start_cmbEffects_SelectionChanged(false);
 			foreach (ComboBoxItem item in slider.cmbEffects.Items)
 			{
@@ -424,27 +422,27 @@ public partial class MSIGEColorSettingsPanel : UserControl, ISSSettingsEditor
 				{
 					if (item2.ColorZoneID == 1)
 					{
-						item2.BackgroundColor = pelravelGEColorSettings.Layers[param].Z1Color;
+						item2.BackgroundColor = pelravelGEColorSettings.Layers[layer].Z1Color;
 					}
 					else if (item2.ColorZoneID == 2)
 					{
-						item2.BackgroundColor = pelravelGEColorSettings.Layers[param].Z2Color;
+						item2.BackgroundColor = pelravelGEColorSettings.Layers[layer].Z2Color;
 					}
 					else if (item2.ColorZoneID == 3)
 					{
-						item2.BackgroundColor = pelravelGEColorSettings.Layers[param].Z3Color;
+						item2.BackgroundColor = pelravelGEColorSettings.Layers[layer].Z3Color;
 					}
 					else if (item2.ColorZoneID == 4)
 					{
-						item2.BackgroundColor = pelravelGEColorSettings.Layers[param].DualModeColor1;
+						item2.BackgroundColor = pelravelGEColorSettings.Layers[layer].DualModeColor1;
 					}
 					else if (item2.ColorZoneID == 5)
 					{
-						item2.BackgroundColor = pelravelGEColorSettings.Layers[param].DualModeColor2;
+						item2.BackgroundColor = pelravelGEColorSettings.Layers[layer].DualModeColor2;
 					}
 					else if (item2.ColorZoneID == 6)
 					{
-						item2.BackgroundColor = pelravelGEColorSettings.Layers[param].GamingColor;
+						item2.BackgroundColor = pelravelGEColorSettings.Layers[layer].GamingColor;
 					}
 				}
 			}

@@ -41,8 +41,8 @@ public partial class MSIGEColorZoneList : UserControl
 	/// </summary>
 	private void item_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 	{
-		ListViewItem obj = sender as ListViewItem;
-		cz = obj.DataContext as ColorZone;
+		ListViewItem item = sender as ListViewItem;
+		cz = item.DataContext as ColorZone;
 		AdvancedColorPickerDialog advancedColorPickerDialog = new AdvancedColorPickerDialog();
 		advancedColorPickerDialog.SetColor(ColorFromWF(cz.BackgroundColor));
 		_advancedPickerWindow = new Window
@@ -87,7 +87,7 @@ public partial class MSIGEColorZoneList : UserControl
 	private void AdvancedColorPickerDialogDialogResultEvent(object sender, EventArgs e)
 	{
 		_advancedPickerWindow.Close();
-		DialogEventArgs dialogEventArgs = (DialogEventArgs)(object)e;
+		DialogEventArgs dialogEventArgs = (DialogEventArgs)e;
 		if (dialogEventArgs.DialogResult != DialogResult.Cancel)
 		{
 			CurrentColor = dialogEventArgs.SelectedColor;
