@@ -84,7 +84,7 @@ namespace BrateNix.Tests
             Assert.True(BLManager.IsShiftBaseConnected());
             Assert.False(BLManager.IsZboardBaseConnected());
 
-            // J1/J43: the family's device becomes the first one and the one the GUI selects; the GUI reloads its list once.
+            // The family's device becomes the first one and the one the GUI selects; the GUI reloads its list once.
             int reloads = 0;
             Action onReload = () => reloads++;
             BLManager.OnReloadDeviceListEvent += onReload;
