@@ -23,12 +23,12 @@ namespace BrateNix.Tests
         [Fact]
         public void LeftHandedViewExchangesMirroredKeysAndBack()
         {
-            // J18: LoadMappingByLayout adds the keys with their mirrors, then sets IsLeftHand.
+            // LoadMappingByLayout adds the keys with their mirrors, then sets IsLeftHand.
             Mapping left = NewMapping("Left Click"), right = NewMapping("Right Click"), wheel = NewMapping("Wheel");
             DeviceHotSpots dhs = new DeviceHotSpots();
             dhs.ManualUpdate(left, right);
             dhs.ManualUpdate(right, left);
-            dhs.ManualUpdate(wheel, (Mapping)null);
+            dhs.ManualUpdate(wheel, null);
             HotSpot leftSpot = dhs[0], rightSpot = dhs[1];
 
             dhs.IsLeftHand = true;
@@ -58,7 +58,7 @@ namespace BrateNix.Tests
         [Fact]
         public void KeyFollowsItsMappingAndDefaultRestore()
         {
-            // J15: a drop changes a mapping's action and assigns the same mapping again.
+            // A drop changes a mapping's action and assigns the same mapping again.
             Mapping m = NewMapping("A");
             DeviceHotSpots dhs = new DeviceHotSpots();
             dhs.ManualUpdate(m, false);
@@ -79,7 +79,7 @@ namespace BrateNix.Tests
             Assert.Equal("Paste", spot.HLabel);
             Assert.Null(dhs.FindHotSpot(NewMapping("B")));
 
-            // J14: "Default" shows the key as unchanged for that one refresh.
+            // "Default" shows the key as unchanged for that one refresh.
             m.IsOriginal = true;
             m.IsDirty = true;
             spot.MappingObj = m;
@@ -88,7 +88,7 @@ namespace BrateNix.Tests
             spot.AplyNewValues(m.Action);
             Assert.False(spot.IsChanged);
 
-            // J10: the key editor's first edit of a library key hands its new custom action to the key's mapping.
+            // The key editor's first edit of a library key hands its new custom action to the key's mapping.
             Action custom = new Action { Name = "Macro" };
             spot.AplyNewValues(custom);
             Assert.Same(custom, m.Action);
@@ -100,7 +100,7 @@ namespace BrateNix.Tests
         [Fact]
         public void FreeViewFollowsTabAndShownJoystickMode()
         {
-            // J29: radio buttons set the tab, combos the joystick modes.
+            // Radio buttons set the tab, combos the joystick modes.
             FreeDeviceModes modes = new FreeDeviceModes();
             List<string> raised = new List<string>();
             modes.PropertyChanged += (s, e) =>
