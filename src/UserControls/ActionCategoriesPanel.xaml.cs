@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using IxreRia.BLManager.Entities;
-using System.Collections.ObjectModel;
 using IxreRia.BLManager;
 using Utilities;
 using System.Windows.Threading;
