@@ -975,6 +975,7 @@ namespace BrateNix {
                                     // are rebound, since only those are on screen.
                                     if(map.IsFresh) {
                                         (CurrentProfile.Profile.Layers[map.Alternator] as List<Mapping>).Remove(map);
+                                        i--;
                                         if(actIndex == mainDevicePanel.currentLayout || actIndex == 0) {
                                             var spot = mainDevicePanel.FindSpotForMapObjHspotID(map.HotspotID);
                                             if(spot != null) {
@@ -996,7 +997,7 @@ namespace BrateNix {
                                                 spot.MappingObj = mpL;
                                                 mpL.IsDirty = true;
                                             }
-                                            if(mainDevicePanel.listboxsas.SelectedIndex != -1 && spot.MappingObj.HotspotID == mainDevicePanel.CurrentHotSpot.MappingObj.HotspotID) {
+                                            if(spot != null && mainDevicePanel.listboxsas.SelectedIndex != -1 && mainDevicePanel.CurrentHotSpot != null && spot.MappingObj.HotspotID == mainDevicePanel.CurrentHotSpot.MappingObj.HotspotID) {
                                                 mainDevicePanel.SelectKey(-1);
                                                 mainDevicePanel.SelectKey(spot);
                                             }

@@ -35,6 +35,8 @@ namespace BrateNix.UserControls.SepparateActionListEditors.SepparateActionEditor
         public void Load(ActionAbstract action)
         {
             this.mouseMoveAction = (MouseMoveAction)action;
+            this.xEdit.Text = this.mouseMoveAction.X.ToString();
+            this.yEdit.Text = this.mouseMoveAction.Y.ToString();
         }
 
         /// <summary>
